@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class TooltipGUI : MonoBehaviour
+{
+	public NewNavMenu menuGUI;
+
+	public TooltipGUI() {}
+
+	/// <summary>
+	/// Drawing is left entirely to the nav menu's current tooltip.
+	/// </summary>
+	public virtual void OnDraw()
+	{
+		this.menuGUI.DrawCurrentTooltip();
+	}
+}
