@@ -10,6 +10,7 @@ public enum LogCategory
     GameModes,
     Effects,
     Asset,
+    PlayerController,
     /// <summary>
     /// Length is a count sentinel that sizes the per-category arrays; add new categories above it.
     /// </summary>

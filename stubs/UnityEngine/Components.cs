@@ -1,0 +1,440 @@
+// Stand-in for the Unity engine's assets and built-in components: textures, sprites, clips, fonts, materials,
+// cameras, renderers, audio, legacy animation, physics and legacy networking. Plain state holders; the camera
+// projects for real, Texture2D keeps pixels and encodes JPEG through StbImageWriteSharp, AudioSource records what it
+// played, Animation keeps its AnimationStates by name; raycasts hit nothing and collisions are sent by the host.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp }
+	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode;
+		public TextureWrapMode wrapMode;
+	}
+
+	public class Texture2D : Texture
+	{
+		Color[] pixels;
+		public TextureFormat format;
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			this.width = width; this.height = height; this.format = format;
+			pixels = new Color[width * height];
+		}
+		internal Texture2D() : this(2, 2) { }
+		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
+		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
+		public void Apply() { }
+		public void Apply(bool updateMipmaps) { }
+		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
+		/// Reads the screen into the texture: the stand-in renders nothing, so the screen is black.
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
+		}
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
+		public byte[] EncodeToJPG() { return EncodeToJPG(75); }
+		public byte[] EncodeToJPG(int quality)
+		{
+			byte[] rgb = new byte[width * height * 3];
+			for (int y = 0; y < height; y++)
+				for (int x = 0; x < width; x++)
+				{
+					Color32 c = pixels[(height - 1 - y) * width + x];
+					int i = (y * width + x) * 3;
+					rgb[i] = c.r; rgb[i + 1] = c.g; rgb[i + 2] = c.b;
+				}
+			using (MemoryStream stream = new MemoryStream())
+			{
+				new StbImageWriteSharp.ImageWriter().WriteJpg(rgb, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlue, stream, quality);
+				return stream.ToArray();
+			}
+		}
+	}
+
+	public class RenderTexture : Texture
+	{
+		public int depth;
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+		public bool Create() { return true; }
+		public void Release() { }
+		public static RenderTexture active;
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture;
+		public Rect rect, textureRect;
+		public Vector2 pivot;
+		public Vector4 border;
+		public bool packed;
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+		{
+			return new Sprite { texture = texture, rect = rect, textureRect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+		}
+	}
+
+	public class AudioClip : Object { public float length; public int samples, channels = 1, frequency = 44100; }
+	public class Font : Object { public int fontSize; }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public class AnimationClip : Object { public float length = 1f; public float frameRate = 30f; public WrapMode wrapMode; public bool legacy = true; }
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		public Shader shader;
+		public Color color = Color.white;
+		public Texture mainTexture;
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
+		internal Material() { }
+		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
+		public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out float v) ? v : 0f; }
+		public void SetColor(string propertyName, Color value) { if (propertyName == "_Color") color = value; }
+	}
+
+	// ---- rendering ----
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material sharedMaterial;
+		public Material[] sharedMaterials = new Material[0];
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public Material material { get { return sharedMaterial ?? (sharedMaterial = new Material()); } set { sharedMaterial = value; } }
+		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
+	public class TrailRenderer : Renderer { public float time = 5f; }
+	public class LineRenderer : Renderer
+	{
+		public Vector3[] positions = new Vector3[2];
+		public void SetPosition(int index, Vector3 position) { if (index >= positions.Length) Array.Resize(ref positions, index + 1); positions[index] = position; }
+		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
+	}
+
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	public class Camera : Behaviour
+	{
+		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+		public bool orthographic, hdr;
+		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
+		public RenderTexture targetTexture;
+		public Rect rect = new Rect(0, 0, 1, 1);
+		public int cullingMask = -1;
+		public Color backgroundColor = Color.black;
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); } }
+		public int pixelWidth { get { return (int)(rect.width * (targetTexture != null ? targetTexture.width : Screen.width)); } }
+		public int pixelHeight { get { return (int)(rect.height * (targetTexture != null ? targetTexture.height : Screen.height)); } }
+		public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
+
+		/// The viewport point (0..1, 0..1, distance along the view) of a world point.
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			if (orthographic) return new Vector3(0.5f + local.x / (2f * orthographicSize * aspect), 0.5f + local.y / (2f * orthographicSize), local.z);
+			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * local.z;
+			if (Mathf.Abs(h) < 1e-6f) return new Vector3(0.5f, 0.5f, local.z);
+			return new Vector3(0.5f + local.x / (2f * h * aspect), 0.5f + local.y / (2f * h), local.z);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 v)
+		{
+			float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * v.z;
+			Vector3 local = new Vector3((v.x - 0.5f) * 2f * h * aspect, (v.y - 0.5f) * 2f * h, v.z);
+			return transform.position + transform.rotation * local;
+		}
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 v = WorldToViewportPoint(position);
+			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z)); }
+		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
+		public Ray ViewportPointToRay(Vector3 v) { Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f)); return new Ray(transform.position, far - transform.position); }
+		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
+		public void Render() { }
+	}
+
+	public enum LightType { Spot, Directional, Point }
+	public class Light : Behaviour { public float intensity = 1f, range = 10f; public Color color = Color.white; public LightType type = LightType.Point; }
+
+	// ---- audio ----
+	public class AudioListener : Behaviour { public static float volume = 1f; }
+
+	public class AudioSource : Behaviour
+	{
+		/// Every clip this source played, in order (PlayOneShot and Play).
+		public readonly List<AudioClip> played = new List<AudioClip>();
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f, dopplerLevel = 1f, minDistance = 1f, maxDistance = 500f, spatialBlend, time;
+		public bool loop, playOnAwake = true, mute;
+		bool playing;
+		public bool isPlaying { get { return playing; } }
+		public void Play() { if (clip != null) played.Add(clip); playing = clip != null; }
+		public void Play(ulong delay) { Play(); }
+		public void PlayDelayed(float delay) { Play(); }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
+		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) played.Add(clip); }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+	}
+
+	// ---- legacy animation ----
+	public enum QueueMode { CompleteOthers, PlayNow }
+	public enum AnimationBlendMode { Blend, Additive }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+
+	public class AnimationState
+	{
+		public string name;
+		public AnimationClip clip;
+		public int layer;
+		public float speed = 1f, weight, time;
+		public bool enabled;
+		public AnimationBlendMode blendMode;
+		public WrapMode wrapMode;
+		public readonly List<Transform> mixingTransforms = new List<Transform>();
+		public float length { get { return clip != null ? clip.length : 0f; } }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		public float normalizedSpeed { get { return length > 0f ? speed / length : speed; } set { speed = value * length; } }
+		public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
+		public void AddMixingTransform(Transform mix, bool recursive) { mixingTransforms.Add(mix); }
+	}
+
+	/// Keeps its states by name; playing states advance their time by speed each frame.
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		public WrapMode wrapMode;
+
+		public AnimationState this[string name] { get { return states.TryGetValue(name, out AnimationState s) ? s : null; } }
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			if (clip == null) { Debug.LogError("AddClip: the clip is null"); return; }
+			states[newName] = new AnimationState { name = newName, clip = clip };
+		}
+		public void RemoveClip(string clipName) { states.Remove(clipName); }
+		public int GetClipCount() { return states.Count; }
+		public bool isPlaying { get { return states.Values.Any(s => s.enabled); } }
+		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
+		public bool Play() { return clip != null && Play(clip.name); }
+		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+		public bool Play(string animation, PlayMode mode)
+		{
+			AnimationState s = this[animation];
+			if (s == null) return false;
+			foreach (AnimationState other in states.Values)
+				if (other != s && (mode == PlayMode.StopAll || other.layer == s.layer)) { other.enabled = false; other.weight = 0f; }
+			s.enabled = true; s.weight = 1f; s.time = 0f;
+			return true;
+		}
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { if (queue == QueueMode.PlayNow || !isPlaying) Play(animation); return this[animation]; }
+		public AnimationState PlayQueued(string animation, QueueMode queue) { return CrossFadeQueued(animation, 0f, queue); }
+		public void Blend(string animation, float targetWeight) { AnimationState s = this[animation]; if (s != null) { s.enabled = true; s.weight = targetWeight; } }
+		public void Stop() { foreach (AnimationState s in states.Values) { s.enabled = false; s.time = 0f; } }
+		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
+		public void Sample() { }
+		public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
+
+		void Awake() { if (playAutomatically && clip != null) { AddClip(clip, clip.name); Play(clip.name); } }
+		void Update()
+		{
+			foreach (AnimationState s in states.Values)
+			{
+				if (!s.enabled) continue;
+				s.time += s.speed * Time.deltaTime;
+				if (s.length > 0f && s.time > s.length && s.wrapMode != WrapMode.Loop && s.wrapMode != WrapMode.ClampForever && s.speed > 0f) { s.enabled = false; s.time = 0f; }
+			}
+		}
+	}
+
+	// ---- physics: state holders; raycasts hit nothing, collisions and triggers are sent by the host ----
+	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
+
+	public class Collider : Component
+	{
+		public bool enabled = true, isTrigger;
+		public PhysicMaterial material;
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
+	}
+	public class PhysicMaterial : Object { }
+	public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
+	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
+	public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f, height = 2f; }
+	public class MeshCollider : Collider { }
+	public class CharacterController : Collider
+	{
+		public float height = 2f, radius = 0.5f, slopeLimit = 45f, stepOffset = 0.3f;
+		public Vector3 center, velocity;
+		public bool detectCollisions = true, isGrounded;
+	}
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity, angularVelocity, centerOfMass;
+		public float mass = 1f, drag, angularDrag = 0.05f;
+		public bool isKinematic, useGravity = true, detectCollisions = true;
+		public CollisionDetectionMode collisionDetectionMode;
+		public RigidbodyConstraints constraints;
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			if (isKinematic) return;
+			float m = mode == ForceMode.Acceleration || mode == ForceMode.VelocityChange ? 1f : mass;
+			velocity += force / m * (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? 1f : Time.fixedDeltaTime);
+		}
+		public void AddTorque(Vector3 torque) { }
+		public void AddTorque(float x, float y, float z) { }
+		public void AddTorque(Vector3 torque, ForceMode mode) { }
+		public void MovePosition(Vector3 position) { transform.position = position; }
+		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+		public void Sleep() { }
+		public void WakeUp() { }
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point, normal;
+		public float distance;
+		public Collider collider;
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+	}
+
+	public struct ContactPoint
+	{
+		public Vector3 point, normal;
+		public Collider thisCollider, otherCollider;
+	}
+
+	public class Collision
+	{
+		public Collider collider;
+		public Vector3 relativeVelocity;
+		public ContactPoint[] contacts = new ContactPoint[0];
+		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+	}
+
+	public static class Physics
+	{
+		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+		public const int DefaultRaycastLayers = -5;
+		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = default; return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
+		public static bool Linecast(Vector3 start, Vector3 end) { return false; }
+		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return false; }
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { hitInfo = default; return false; }
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { hitInfo = default; return false; }
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+		public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
+		/// The pairs of colliders told to ignore each other.
+		public static readonly List<(Collider, Collider)> ignored = new List<(Collider, Collider)>();
+		public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
+		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { if (ignore) ignored.Add((a, b)); else ignored.Remove((a, b)); }
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
+	}
+
+	// ---- particles ----
+	public class ParticleSystem : Component
+	{
+		public bool isPlaying { get; private set; }
+		public bool loop = true;
+		public float duration = 5f, startLifetime = 5f, startSize = 1f;
+		public int emitted;
+		public void Play() { Play(true); }
+		public void Play(bool withChildren) { isPlaying = true; }
+		public void Stop() { Stop(true); }
+		public void Stop(bool withChildren) { isPlaying = false; }
+		public void Clear() { emitted = 0; }
+		public void Emit(int count) { emitted += count; }
+		public bool enableEmission { get { return isPlaying; } set { isPlaying = value; } }
+	}
+	public class ParticleEmitter : Component { public bool emit = true; public float minSize, maxSize; public void Emit(int count) { } public void ClearParticles() { } }
+
+	// ---- legacy networking ----
+	public enum RPCMode { Server = 0, Others = 1, OthersBuffered = 5, All = 2, AllBuffered = 6 }
+	public enum NetworkStateSynchronization { Off, ReliableDeltaCompressed, Unreliable }
+
+	public struct NetworkViewID
+	{
+		internal int id;
+		public static NetworkViewID unassigned { get { return new NetworkViewID(); } }
+		public bool isMine { get { return true; } }
+		public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
+		public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
+		public override bool Equals(object o) { return o is NetworkViewID v && v.id == id; }
+		public override int GetHashCode() { return id; }
+		public override string ToString() { return "ViewID " + id; }
+	}
+
+	public struct NetworkPlayer
+	{
+		internal int index;
+		public override string ToString() { return index.ToString(); }
+	}
+
+	/// The game's server is not rebuilt: RPCs are kept in sent, in order, with their arguments.
+	public class NetworkView : Behaviour
+	{
+		static int lastID;
+		public NetworkViewID viewID;
+		public NetworkStateSynchronization stateSynchronization;
+		public Component observed;
+		public static readonly List<(NetworkView view, string name, object target, object[] args)> sent = new List<(NetworkView, string, object, object[])>();
+		public static NetworkViewID AllocateViewID() { return new NetworkViewID { id = ++lastID }; }
+		public void RPC(string name, RPCMode mode, params object[] args) { sent.Add((this, name, mode, args)); }
+		public void RPC(string name, NetworkPlayer target, params object[] args) { sent.Add((this, name, target, args)); }
+	}
+}
+
+namespace UnityStandardAssets.ImageEffects
+{
+	/// Stand-in for the Standard Assets image effects: switched on and off, nothing is drawn.
+	public class ColorCorrectionCurves : UnityEngine.MonoBehaviour { }
+	public class Tonemapping : UnityEngine.MonoBehaviour { }
+}
