@@ -336,7 +336,7 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
 			if (type == typeof(GUIStyle)) return new GUIStyle();
 			Type asset = assetTypes.FirstOrDefault(a => a == type);
-			if (asset != null) { Object placeholder = (Object)Activator.CreateInstance(asset); placeholder.name = "placeholder"; return placeholder; }
+			if (asset != null) { Object placeholder = (Object)Activator.CreateInstance(asset, true); placeholder.name = "placeholder"; return placeholder; }
 			if (depth < 4 && type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Object).IsAssignableFrom(type)
 				&& !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null && type.Namespace == null)
 			{

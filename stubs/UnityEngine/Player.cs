@@ -101,7 +101,7 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		static LogCallback registered;
 		public static event LogCallback logMessageReceived;
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static RuntimePlatform platform { get { return World.Platform; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isWebPlayer { get { return false; } }
@@ -228,7 +228,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, (int version, byte[] bytes)> cache = new Dictionary<string, (int, byte[])>();
 		public static bool ready { get { return true; } }
 		public static bool enabled = true;
-		public static bool IsVersionCached(string url, int version) { return cache.TryGetValue(url, out var e) && e.version == version; }
+		public static bool IsVersionCached(string url, int version) { lock (cache) return cache.TryGetValue(url, out var e) && e.version == version; }
 		public static bool CleanCache() { cache.Clear(); return true; }
 	}
 

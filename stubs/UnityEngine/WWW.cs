@@ -49,8 +49,6 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(100) };
 		readonly Task<(byte[] bytes, string error)> task;
-		readonly string cacheUrl;
-		readonly int cacheVersion = -1;
 		public string url { get; private set; }
 		public ThreadPriority threadPriority = ThreadPriority.Normal;
 
@@ -58,8 +56,15 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form) { this.url = url; task = Request(url, form); }
 		WWW(string url, int version)
 		{
-			this.url = url; cacheUrl = url; cacheVersion = version;
-			task = Caching.IsVersionCached(url, version) ? Task.FromResult((Caching.cache[url].bytes, (string)null)) : Request(url, null);
+			this.url = url;
+			task = Caching.IsVersionCached(url, version) ? Task.FromResult((Caching.cache[url].bytes, (string)null)) : Cached(url, version, Request(url, null));
+		}
+		/// A finished download is kept in the cache under its URL and version.
+		static async Task<(byte[], string)> Cached(string url, int version, Task<(byte[] bytes, string error)> request)
+		{
+			var result = await request;
+			if (result.error == null) lock (Caching.cache) Caching.cache[url] = (version, result.bytes);
+			return result;
 		}
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url, version); }
 
@@ -77,7 +82,6 @@ namespace UnityEngine
 			get
 			{
 				if (!isDone || error != null) return null;
-				if (cacheUrl != null) Caching.cache[cacheUrl] = (cacheVersion, bytes);
 				return new AssetBundle { bytes = bytes, name = Path.GetFileName(url) };
 			}
 		}

@@ -45,6 +45,7 @@ namespace StandIn
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<string> sceneOrder = new List<string>();
 		static Coroutine running;
+		static List<Behaviour> building;
 		static string pendingScene;
 		internal static AsyncOperation pendingSceneOperation;
 		internal static List<string> screenNow = new List<string>();
@@ -56,6 +57,8 @@ namespace StandIn
 		/// Every line the game logged through Debug, as "Log: ...", "Warning: ...", "Error: ...".
 		public static readonly List<string> Log = new List<string>();
 		public static bool QuitCalled { get; internal set; }
+		/// The platform that Application.platform answers (LinuxPlayer unless the host sets another).
+		public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
 		public static string LoadedScene { get; internal set; } = "";
 		/// When set, Debug lines are also written to the console.
 		public static bool Echo;
@@ -67,8 +70,8 @@ namespace StandIn
 			objects.Clear(); coroutines.Clear(); pendingDestroys.Clear(); awoken.Clear(); started.Clear();
 			scenes.Clear(); sceneOrder.Clear(); pendingScene = null; pendingSceneOperation = null;
 			Screen = new List<string>(); screenNow = new List<string>(); Log.Clear(); clicks.Clear(); typed = null;
-			QuitCalled = false; LoadedScene = "";
-			Time.Reset(); Input.Reset(); Application.Reset(); GUI.Reset();
+			QuitCalled = false; LoadedScene = ""; Platform = RuntimePlatform.LinuxPlayer; building = null;
+			Time.Reset(); Input.Reset(); Application.Reset(); GUI.Reset(); Caching.CleanCache();
 			if (!keepPlayerPrefs) PlayerPrefs.DeleteAll();
 		}
 
@@ -78,12 +81,20 @@ namespace StandIn
 		internal static bool HasScene(string name) { return name != null && scenes.ContainsKey(name); }
 		internal static string SceneName(int index) { return index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : null; }
 		internal static int SceneIndex(string name) { return sceneOrder.IndexOf(name); }
-		/// Loads a scene at once: destroys every object not kept across loads, then builds the scene.
+		/// Loads a scene at once: destroys every object not kept across loads, builds the scene, then wakes its
+		/// objects in the order they were created, as the engine does once every object of a scene is there.
 		public static void LoadScene(string name)
 		{
 			foreach (GameObject g in objects.ToArray()) if (g && g.transform.parent == null && !g.persistent) DestroyNow(g);
 			LoadedScene = name;
-			scenes[name]();
+			building = new List<Behaviour>();
+			try { scenes[name](); }
+			finally
+			{
+				List<Behaviour> woken = building;
+				building = null;
+				foreach (Behaviour b in woken) if (b && b.gameObject.activeInHierarchy) Wake(b);
+			}
 		}
 		internal static void RequestScene(string name, AsyncOperation op) { pendingScene = name; pendingSceneOperation = op; }
 
@@ -114,7 +125,7 @@ namespace StandIn
 		public static bool RunUntil(Func<bool> condition, float seconds)
 		{
 			float end = Time.time + seconds;
-			while (!condition()) { if (Time.time >= end || QuitCalled) return false; Frame(); System.Threading.Thread.Sleep(1); }
+			while (!condition()) { if (Time.time >= end || QuitCalled) return false; Frame(); System.Threading.Thread.Sleep(5); }
 			return true;
 		}
 
@@ -166,6 +177,7 @@ namespace StandIn
 
 		static void Wake(Behaviour b)
 		{
+			if (building != null) { if (!building.Contains(b)) building.Add(b); return; }
 			if (!awoken.Contains(b)) { awoken.Add(b); Call(b, "Awake"); }
 			if (b && b.isActiveAndEnabled) Call(b, "OnEnable");
 		}
@@ -180,9 +192,8 @@ namespace StandIn
 			foreach (Behaviour b in g.GetComponentsInChildren(typeof(Behaviour), true).Cast<Behaviour>().ToArray())
 			{
 				bool was = before.Contains(b), now = b.isActiveAndEnabled;
-				if (now && !was) Wake(b);
-				else if (!now && was) { Call(b, "OnDisable"); StopCoroutine((MonoBehaviour)(b as MonoBehaviour), null, null); }
-				else if (!awoken.Contains(b) && b.gameObject.activeInHierarchy) { awoken.Add(b); Call(b, "Awake"); }
+				if (!now && was) { Call(b, "OnDisable"); StopCoroutine(b as MonoBehaviour, null, null); }
+				else if (!was && b.gameObject.activeInHierarchy) Wake(b);
 			}
 		}
 

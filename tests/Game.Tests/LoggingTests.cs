@@ -8,6 +8,8 @@ public class LoggingTests
 	public void CategoryLogPrintsOnlyWhenOnAndKeepsStateAcrossWakes()
 	{
 		World.Reset();
+		// A fresh start of the game: no LogMgr has woken yet.
+		typeof(LogMgr).GetField("_activeLogs", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 		// The serialized array is shorter than the enum: the missing categories are filled, switched off.
 		World.Create<LogMgr>("LogMgr", m => m.activeLogs = new[] { new ActiveLog("General") { enabled = true }, new ActiveLog("GUI") { enabled = true } });
 		LogMgr.Log("general");

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class GameControllerScript : MonoBehaviour
+{
+	public Font defaultFont;
+	public Transform features;
+}

@@ -1,0 +1,6 @@
+using System;
+
+public class PlayerPrefs2
+{
+	public static bool useCustom;
+}

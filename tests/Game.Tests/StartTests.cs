@@ -1,0 +1,124 @@
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+	static void Load(string scene)
+	{
+		World.Reset();
+		Scenes.Register();
+		World.LoadScene(scene);
+	}
+
+	[Fact]
+	public void LoaderDownloadsFromTheMirrorThenLoadsTheClientSceneFromTheCacheNextTime()
+	{
+		using TestServer mirror = new TestServer();
+		foreach (string file in new[] { "sharedassets_2", "arena_sharedassets_2", "gameclient_1" }) mirror.Answers["/platform/lin/" + file + ".unity3d"] = "bundle";
+		mirror.Answers.Remove("/platform/lin/arena_sharedassets_2.unity3d");
+		System.Environment.SetEnvironmentVariable("GAME_MIRROR", mirror.Url);
+		try
+		{
+			Load("Loader");
+			World.RunFrames(2);
+			Assert.Contains(World.Screen, s => s.StartsWith("Texture (0,0,1280,720)"));
+			Assert.True(World.RunUntil(() => World.LoadedScene == "GameClient", 60f));
+			Assert.Equal(3, mirror.Count("/platform/lin/arena_sharedassets_2.unity3d"));
+			Assert.Equal(1, mirror.Count("/platform/lin/gameclient_1.unity3d"));
+			Assert.Contains("Log: Shared Asset loaded successfully: 0", World.Log);
+			World.RunSeconds(6f);
+			Assert.Null(Object.FindObjectOfType<LoaderScript>());
+
+			// The client bundle is cached by version: the next start takes it from the cache.
+			World.LoadScene("Loader");
+			Assert.True(World.RunUntil(() => World.LoadedScene == "GameClient", 60f));
+			Assert.Equal(1, mirror.Count("/platform/lin/gameclient_1.unity3d"));
+		}
+		finally { System.Environment.SetEnvironmentVariable("GAME_MIRROR", null); }
+	}
+
+	[Fact]
+	public void LocalClientLoadsTheSceneAndAMissingSceneIsLogged()
+	{
+		Load("Loader");
+		BuildTargetController.theInstance.localGameClient = true;
+		Assert.True(World.RunUntil(() => World.LoadedScene == "GameClient", 60f));
+
+		Load("Loader");
+		BuildTargetController.theInstance.localGameClient = true;
+		BuildTargetController.theInstance.clientSceneName = "Missing";
+		Assert.True(World.RunUntil(() => World.Log.Contains("Error: Please include GameClient scene in the Build Settings!"), 60f));
+	}
+
+	[Fact]
+	public void BuildTargetIsAppliedWhenTheClientSceneLoads()
+	{
+		Load("Loader");
+		BuildTargetController target = BuildTargetController.theInstance;
+		target.language = "Deutsch";
+		target.region = 2;
+		target.useEPIN = true;
+		World.Create<BuildTargetController>("BuildTargetController");
+		World.RunFrames(1);
+		Assert.Single(Object.FindObjectsOfType<BuildTargetController>());
+
+		World.LoadScene("GameClient");
+		MSConnectionClientSide ms = Object.FindObjectOfType<MSConnectionClientSide>();
+		DynamicAssetController assets = Object.FindObjectOfType<DynamicAssetController>();
+		Assert.Equal(2, ms.regionIdx);
+		Assert.Equal("", ms.masterServerIP);
+		Assert.Equal(target.interfaceServerName, ms.interfaceServerName);
+		Assert.True(Object.FindObjectOfType<StoreManager>().useEPIN);
+		Assert.Equal(target.downloadPaths[0], assets.baseURL);
+		Assert.Equal(assets.baseURL, DynamicAssetController.s_baseURL);
+		Assert.Equal(LoginMode.Windows, LobbyController.loginMode);
+		Assert.Equal("Deutsch", Language.currentLanguage.name);
+		Assert.True(CodeSigner.active);
+
+		// Outside the client scene it only warns.
+		CodeSigner.active = false;
+		World.LoadScene("Updater");
+		BuildTargetController.init();
+		Assert.Contains("Warning: Please change to the GameClient scene!", World.Log);
+		Assert.False(CodeSigner.active);
+	}
+
+	[Fact]
+	public void GameInitializerKeepsItsPrefabInstancesAcrossScenes()
+	{
+		Load("Loader");
+		NetworkView own = GameObject.Find("GameInitializer").GetComponent<NetworkView>();
+		NetworkViewID id = own.viewID;
+		World.RunFrames(1);
+		GameObject manager = GameObject.Find("GameManager");
+		NetworkView found = GameInitializer.FindComponent<NetworkView>();
+		Assert.Equal(manager.transform, found.transform.parent);
+		Assert.Equal(id, found.viewID);
+		Assert.Null(GameObject.Find("Music(Clone)").transform.parent);
+
+		World.LoadScene("GameClient");
+		World.RunFrames(1);
+		Assert.Single(Object.FindObjectsOfType<GameInitializer>());
+		Assert.True(manager && found && GameObject.Find("Music(Clone)"));
+	}
+
+	[Fact]
+	public void UpdaterOpensThisPlatformsDownloadPageThenQuits()
+	{
+		Load("Updater");
+		World.Platform = RuntimePlatform.WindowsPlayer;
+		World.RunFrames(1);
+		Assert.Contains(World.Screen, s => s.StartsWith("Texture (0,0,1280,720)"));
+		World.RunSeconds(3.1f);
+		Assert.Equal(new[] { Object.FindObjectOfType<UpdaterScript>().winDownload }, Application.openedURLs);
+		World.RunSeconds(3f);
+		Assert.True(World.QuitCalled);
+
+		Load("Updater");
+		World.RunSeconds(6.1f);
+		Assert.Empty(Application.openedURLs);
+		Assert.True(World.QuitCalled);
+	}
+}
