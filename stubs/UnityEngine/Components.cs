@@ -237,7 +237,7 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			if (clip == null) { Debug.LogError("AddClip: the clip is null"); return; }
-			states[newName] = new AnimationState { name = newName, clip = clip };
+			states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode };
 		}
 		public void RemoveClip(string clipName) { states.Remove(clipName); }
 		public int GetClipCount() { return states.Count; }
@@ -266,13 +266,15 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
 
 		void Awake() { if (playAutomatically && clip != null) { AddClip(clip, clip.name); Play(clip.name); } }
-		void Update()
+		/// Called by the frame loop after Update and coroutines, as the engine advances animations.
+		internal void Advance()
 		{
 			foreach (AnimationState s in states.Values)
 			{
 				if (!s.enabled) continue;
 				s.time += s.speed * Time.deltaTime;
-				if (s.length > 0f && s.time > s.length && s.wrapMode != WrapMode.Loop && s.wrapMode != WrapMode.ClampForever && s.speed > 0f) { s.enabled = false; s.time = 0f; }
+				WrapMode mode = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
+				if (s.length > 0f && s.time > s.length && mode != WrapMode.Loop && mode != WrapMode.ClampForever && s.speed > 0f) { s.enabled = false; s.time = 0f; }
 			}
 		}
 	}

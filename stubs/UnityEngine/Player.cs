@@ -41,11 +41,12 @@ namespace UnityEngine
 		internal static void Release(KeyCode k) { releaseNext.Add(k); }
 		internal static void BeginFrame()
 		{
-			foreach (KeyCode k in pressNext.Concat(holdNext)) if (held.Add(k)) down.Add(k);
+			// Releases first, so that a key pressed in the last frame and pressed again now goes up and down.
 			foreach (KeyCode k in releaseNext) if (held.Remove(k)) up.Add(k);
+			releaseNext.Clear();
+			foreach (KeyCode k in pressNext.Concat(holdNext)) if (held.Add(k)) down.Add(k);
 			foreach (KeyCode k in pressNext) releaseNext.Add(k);
 			pressNext.Clear(); holdNext.Clear();
-			foreach (KeyCode k in up) releaseNext.Remove(k);
 		}
 		internal static void EndFrame() { down.Clear(); up.Clear(); }
 

@@ -118,7 +118,7 @@ namespace StandIn
 			return true;
 		}
 
-		/// One frame: Start, Update, coroutines, LateUpdate, OnGUI (Layout and Repaint), end-of-frame coroutines, destroys, scene load.
+		/// One frame: Start, Update, coroutines, animations, LateUpdate, OnGUI (Layout and Repaint), end-of-frame coroutines, destroys, scene load.
 		public static void Frame()
 		{
 			Time.Advance();
@@ -127,6 +127,7 @@ namespace StandIn
 			foreach (Behaviour b in Live()) if (!started.Contains(b) && b.isActiveAndEnabled) { started.Add(b); Call(b, "Start"); }
 			foreach (Behaviour b in Live()) if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "Update");
 			StepCoroutines(false);
+			foreach (Behaviour b in Live()) if (b is Animation a && a.isActiveAndEnabled) a.Advance();
 			foreach (Behaviour b in Live()) if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "LateUpdate");
 			Behaviour[] gui = Live().Where(b => b is MonoBehaviour && Messages.Find(b.GetType(), "OnGUI", 0) != null).ToArray();
 			foreach (EventType type in new[] { EventType.Layout, EventType.Repaint })
@@ -156,7 +157,7 @@ namespace StandIn
 			return objects.ToArray().Where(g => g && g.activeInHierarchy).SelectMany(g => g.components.ToArray()).OfType<Behaviour>().Where(b => b);
 		}
 
-		static void Call(Behaviour b, string message) { if (b is MonoBehaviour) Messages.Invoke(b, message, null, false); }
+		static void Call(Behaviour b, string message) { if (b is MonoBehaviour || b is Animation) Messages.Invoke(b, message, null, false); }
 
 		// ---- life cycle ----
 		internal static void Added(Component c)
