@@ -1,0 +1,45 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Base of the menus' IMGUI controls. screenAnchor is the control's rect in fractions of its
+/// parent's rect (of the screen for a control without a parent).
+/// </summary>
+[Serializable]
+public class GUIControl
+{
+	public static GUISkin TheSkin;
+
+	private static int lastID;
+
+	[NonSerialized]
+	public int id;
+
+	public Rect screenAnchor;
+
+	[NonSerialized]
+	public GUIControl parent;
+
+	[NonSerialized]
+	public float alpha = 1f;
+
+	public virtual void Init()
+	{
+		this.id = ++GUIControl.lastID;
+	}
+
+	public virtual Rect GetAlignedPos()
+	{
+		Rect p = (this.parent != null) ? this.parent.GetAlignedPos() : new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+		return new Rect(p.x + this.screenAnchor.x * p.width, p.y + this.screenAnchor.y * p.height, this.screenAnchor.width * p.width, this.screenAnchor.height * p.height);
+	}
+
+	public virtual void Alpha(float a)
+	{
+		this.alpha = a;
+	}
+
+	public virtual void Draw()
+	{
+	}
+}
