@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class InventoryItem
+{
+	public string title;
+}
