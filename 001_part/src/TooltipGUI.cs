@@ -8,6 +8,11 @@ public class TooltipGUI : MonoBehaviour
 
 	public TooltipGUI() {}
 
+	public virtual void OnGUI()
+	{
+		this.OnDraw();
+	}
+
 	/// <summary>
 	/// Drawing is left entirely to the nav menu's current tooltip.
 	/// </summary>
