@@ -32,10 +32,11 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> pressNext = new HashSet<KeyCode>(), holdNext = new HashSet<KeyCode>(), releaseNext = new HashSet<KeyCode>();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+		internal static string[] joysticks = new string[0];
 		public static Vector3 mousePosition;
 		public static string inputString { get; private set; } = "";
 
-		internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); pressNext.Clear(); holdNext.Clear(); releaseNext.Clear(); axes.Clear(); mousePosition = Vector3.zero; }
+		internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); pressNext.Clear(); holdNext.Clear(); releaseNext.Clear(); axes.Clear(); joysticks = new string[0]; mousePosition = Vector3.zero; }
 		internal static void Press(KeyCode k) { pressNext.Add(k); }
 		internal static void Hold(KeyCode k) { holdNext.Add(k); }
 		internal static void Release(KeyCode k) { releaseNext.Add(k); }
@@ -48,6 +49,7 @@ namespace UnityEngine
 			foreach (KeyCode k in up) releaseNext.Remove(k);
 		}
 		internal static void EndFrame() { down.Clear(); up.Clear(); }
+		internal static IEnumerable<KeyCode> KeysDown() { return down.ToArray(); }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -64,7 +66,7 @@ namespace UnityEngine
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
-		public static string[] GetJoystickNames() { return new string[0]; }
+		public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
 	}
 
 	public struct Resolution

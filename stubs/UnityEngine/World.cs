@@ -103,6 +103,8 @@ namespace StandIn
 		public static void Hold(KeyCode key) { Input.Hold(key); }
 		public static void Release(KeyCode key) { Input.Release(key); }
 		public static void SetAxis(string axis, float value) { Input.axes[axis] = value; }
+		/// Joysticks that Input.GetJoystickNames lists from now on (none after a reset).
+		public static void ConnectJoysticks(params string[] names) { Input.joysticks = names; }
 		/// In the next frame, a GUI button with this text returns true.
 		public static void Click(string text) { clicks.Add(text); }
 		/// In the next frame, the focused (or every) text field returns this text.
@@ -129,10 +131,14 @@ namespace StandIn
 			StepCoroutines(false);
 			foreach (Behaviour b in Live()) if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "LateUpdate");
 			Behaviour[] gui = Live().Where(b => b is MonoBehaviour && Messages.Find(b.GetType(), "OnGUI", 0) != null).ToArray();
-			foreach (EventType type in new[] { EventType.Layout, EventType.Repaint })
+			// A key (not a mouse or joystick button) that went down this frame first reaches OnGUI as a KeyDown event.
+			List<Event> events = Input.KeysDown().Where(k => k < KeyCode.Mouse0).Select(k => new Event { type = EventType.KeyDown, keyCode = k }).ToList();
+			events.Add(new Event { type = EventType.Layout });
+			events.Add(new Event { type = EventType.Repaint });
+			foreach (Event e in events)
 			{
-				Event.current = new Event { type = type };
-				GUI.BeginFrame(type == EventType.Repaint);
+				Event.current = e;
+				GUI.BeginFrame(e.type == EventType.Repaint);
 				foreach (Behaviour b in gui) if (b.isActiveAndEnabled) Call(b, "OnGUI");
 			}
 			Event.current = new Event { type = EventType.Repaint };
