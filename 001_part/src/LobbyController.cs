@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The lobby. Its object carries the lobby music.
+/// </summary>
+[Serializable]
+public class LobbyController : MonoBehaviour
+{
+	public static LobbyController theInstance;
+
+	// The platform the player logged in with.
+	public static LoginMode loginMode;
+
+	public virtual void Awake()
+	{
+		theInstance = this;
+	}
+
+	/// <summary>
+	/// Music plays at the music volume and every other sound at the sound volume, in percent;
+	/// a switched off one is silent.
+	/// </summary>
+	public virtual void updateVolume()
+	{
+		AudioSource music = (AudioSource)GetComponent(typeof(AudioSource));
+		music.volume = GameSettingsController.musicOn ? GameSettingsController.musicVolume / 100f : 0f;
+		AudioListener.volume = GameSettingsController.audioOn ? GameSettingsController.audioVolume / 100f : 0f;
+	}
+}
