@@ -64,7 +64,7 @@ public static class Scenes
 	public static void GameClient()
 	{
 		World.Create<MSConnectionClientSide>("MSConnectionClientSide");
-		World.Create<LobbyController>("LobbyController");
+		World.Create<LobbyController>("LobbyController", l => l.gameObject.AddComponent<AudioSource>());
 		World.Create<LocalizationController>("LocalizationController", l =>
 		{
 			l.languages = new[] { Language(l.transform, "English", "Loading"), Language(l.transform, "Deutsch", "Laden") };
