@@ -1,0 +1,5 @@
+public class FeatureManager
+{
+	// Which game this client is: 0 or 1 picks the payment keys and the backend path.
+	public static int appID;
+}

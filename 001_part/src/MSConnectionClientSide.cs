@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class MSConnectionClientSide : MonoBehaviour
+{
+	// What the platform login signs in with: the platform ("steam", "facebook"), its user id and its token.
+	public string loginPlatform;
+	public string platformUserID;
+	public string platformToken;
+	public string facebookID;
+
+	public virtual void Start()
+	{
+		// A Steam login waits for the Steam client, which answers with doPlatformLoginWithParams.
+		if (LobbyController.loginMode == LoginMode.Steam) {
+			Component steamClient = (Component) FindObjectOfType(typeof(RC_SteamClient));
+			steamClient.SendMessage("setMasterServer", gameObject);
+			steamClient.SendMessage("LoginSteam");
+		}
+	}
+
+	public virtual void setFacebookID(string id)
+	{
+		facebookID = id;
+	}
+
+	public virtual void DoFacebookLoginStandalone(string token)
+	{
+		doPlatformLoginWithParams(new string[] { "facebook", facebookID, token });
+	}
+
+	public virtual void doPlatformLoginWithParams(string[] parameters)
+	{
+		loginPlatform = parameters[0];
+		platformUserID = parameters[1];
+		platformToken = parameters[2];
+	}
+}

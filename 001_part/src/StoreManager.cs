@@ -1,0 +1,25 @@
+using System.Collections;
+using UnityEngine;
+
+public class StoreManager : MonoBehaviour
+{
+	// Set by CreditCardPayment on this object: 2 paid, 3 declined, 4 expiry date, 5 CVV, 6 card number, 7 e-mail.
+	public int creditCardStatus;
+	public string creditCardMessage;
+
+	private static string[] creditCardTexts = { "", "", "Purchase complete", "Payment declined", "Invalid expiry date", "Invalid security code", "Invalid card number", "Invalid e-mail address" };
+
+	public virtual void setCreditCardStatus(Hashtable data)
+	{
+		creditCardStatus = (int)data["status"];
+		// The message comes only after a charge was tried.
+		creditCardMessage = data["message"] + string.Empty;
+	}
+
+	public virtual void OnGUI()
+	{
+		if (creditCardStatus != 0) {
+			GUILayout.Label(creditCardTexts[creditCardStatus] + (creditCardMessage == string.Empty ? string.Empty : ": " + creditCardMessage));
+		}
+	}
+}
