@@ -37,7 +37,7 @@ namespace Steamworks
 	public struct MicroTxnAuthorizationResponse_t { public uint m_unAppID; public ulong m_ulOrderID; public byte m_bAuthorized; }
 	public struct GetAuthSessionTicketResponse_t { public HAuthTicket m_hAuthTicket; public EResult m_eResult; }
 	public struct GameWebCallback_t { public string m_szURL; }
-	public struct EncryptedAppTicketResponse_t { public EResult m_eResult; }
+	public struct EncryptedAppTicketResponse_t { }
 	public struct StoreAuthURLResponse_t { public string m_szURL; }
 
 	public sealed class Callback<T>
