@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// An achievement or mission. A mission with an expiration (a Unix time in seconds) above 0 is
@@ -8,6 +9,12 @@ using System;
 [Serializable]
 public class Achievement
 {
+	public int id;
+
+	public AchievementType type;
+
+	public AchievementLifetime lifetime;
+
 	public string achievementName;
 
 	/// <summary>
@@ -16,6 +23,8 @@ public class Achievement
 	public string description;
 
 	public AchievementRank[] ranks;
+
+	public List<AchievementObjective> objectives;
 
 	public int rewardCoins;
 

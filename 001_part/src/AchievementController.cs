@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
@@ -8,6 +9,9 @@ public class AchievementController : MonoBehaviour
 	/// Every achievement and badge, by id.
 	/// </summary>
 	public static Achievement[] achievements;
+
+	// The player's active missions.
+	public static List<PlayerAchievement> activeMissions = new List<PlayerAchievement>();
 
 	public static Achievement GetAchievement(int id)
 	{

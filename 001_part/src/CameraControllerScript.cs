@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// The main camera's controller. Its object carries the camera's image effects.
@@ -9,10 +10,39 @@ public class CameraControllerScript : MonoBehaviour
 {
 	public static CameraControllerScript theInstance;
 
+	// The scope's fisheye image effect.
+	public static Fisheye fisheye;
+
+	// What the camera follows.
+	public static Transform target;
+
+	// The player is steering a guided rocket.
+	public static bool rocketCam;
+
 	public Camera mainCamera;
 
 	public virtual void Awake()
 	{
 		theInstance = this;
+	}
+
+	public static bool isRocketCam()
+	{
+		return rocketCam;
+	}
+
+	public static void updateRocketCam()
+	{
+		// TODO(issue 8): move the camera with the guided rocket.
+	}
+
+	public static void setTarget(Transform t)
+	{
+		target = t;
+	}
+
+	public static void stopShake(float duration)
+	{
+		// TODO(issue 8): stop the camera shake (over duration).
 	}
 }

@@ -1,11 +1,103 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
 public class ClientScript : MonoBehaviour
 {
+	public static ClientScript theInstance;
+
 	/// <summary>
 	/// The player's clan; empty when not in one.
 	/// </summary>
 	public static string clanName = string.Empty;
+
+	// The local player: ids (the game's and the server's), session, name, class and team (-1 none).
+	public static int playerID = -1;
+	public static int serverID = -1;
+	public static int sessionID;
+	public static string playerName = string.Empty;
+	public static int infantryClass;
+	public static int teamID = -1;
+	public static Player player;
+
+	// The match: the players by player id, the network objects by network id, teams (0 is free-for-all) and scores.
+	public static Player[] players = new Player[0];
+	public static Dictionary<int, DynamicObject> dynamicObjects = new Dictionary<int, DynamicObject>();
+	public static int mapID;
+	public static int gameType;
+	public static int teamCount;
+	public static int[] teamScore = new int[0];
+	// -1 means none; opponent names "" or "_P" mean none.
+	public static int defendingTeam = -1;
+	public static string opponent1 = string.Empty;
+	public static string opponent2 = string.Empty;
+	// A player id in free-for-all, a team index with teams; -1 none.
+	public static int leader = -1;
+	public static bool allowKillInBaseCamp;
+	public static bool gameStarted;
+	public static bool gameEnded;
+	public static bool lateJoiner;
+	public static bool isGameRanked;
+	public static MatchStats matchStats = new MatchStats();
+
+	// The real XP total, and the XP shown, which counts up to it.
+	public static int xp;
+	public static int currentxp;
+
+	// The prefab that checks a deployable's footprint.
+	public DeployZone deployZone;
+
+	public virtual void Awake()
+	{
+		theInstance = this;
+	}
+
+	public static bool getGameStarted()
+	{
+		return gameStarted;
+	}
+
+	public static bool getLateJoiner()
+	{
+		return lateJoiner;
+	}
+
+	public static bool playerIsInGame()
+	{
+		// TODO(issue 8): true when the local player is spawned in the match.
+		return false;
+	}
+
+	// m:ss
+	public static string formatTime(int seconds)
+	{
+		return seconds / 60 + ":" + (seconds % 60).ToString("D2");
+	}
+
+	public static void updateInGamePlayers()
+	{
+		// TODO(issue 8): refresh the in-game player list (after a clan-name change).
+	}
+
+	public virtual float getTimeRemaining()
+	{
+		// TODO(issue 8): the seconds left in the match.
+		return 0f;
+	}
+
+	public virtual void updateAntiHack()
+	{
+		// TODO(issue 8): re-sign the protected values after XP changed.
+	}
+
+	public virtual void specialMessage(string text)
+	{
+		// TODO(issue 8): show a message in the centre of the screen.
+	}
+
+	public virtual void resetMatchStats()
+	{
+		matchStats = new MatchStats();
+	}
 }

@@ -10,6 +10,13 @@ public class GUIControl
 {
 	public static GUISkin TheSkin;
 
+	// The screen centre, and the screen's size over the reference resolution.
+	public static Vector2 halfScreen;
+	public static Vector2 screenRatio = Vector2.one;
+
+	// The colour of each item rarity.
+	public static Color[] itemQualityColors = new Color[0];
+
 	private static int lastID;
 
 	[NonSerialized]

@@ -45,6 +45,8 @@ public class GameSettingsController : MonoBehaviour
 	public static bool missionTracking;
 	public static float hudScale = 1f;
 	public static bool holdAimKey;
+	// The selected item-bar slot, 19-25.
+	public static int currentSlot = 19;
 
 	public static bool musicOn = true;
 	public static bool audioOn = true;
@@ -161,5 +163,10 @@ public class GameSettingsController : MonoBehaviour
 		CameraControllerScript.theInstance.mainCamera.farClipPlane = clippingDistance * maxClippingDistance / 100f;
 		ColorCorrectionCurves colorCorrection = (ColorCorrectionCurves)CameraControllerScript.theInstance.GetComponent(typeof(ColorCorrectionCurves));
 		colorCorrection.enabled = colorEffect;
+	}
+
+	public static void updateObjectQuality(GameObject obj)
+	{
+		// TODO(issue 8): apply the quality settings (shadows, effects, distances) to a spawned object.
 	}
 }

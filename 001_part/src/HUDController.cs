@@ -477,7 +477,6 @@ public class HUDController : MonoBehaviour
 		}
 		if (ReferenceEquals(hud, null))
 		{
-			hud.OnUpdate();
 			return;
 		}
 		float angle = 0;
@@ -895,7 +894,7 @@ public class HUDController : MonoBehaviour
 					{
 						// While reloading, the ammo bar shows reload progress instead of the
 						// rounds left in the clip.
-						if (weaponCtrl.isPrimaryReloading()) cutoff = primaryStatus;
+						if (weaponCtrl.isReloadingPrimary()) cutoff = primaryStatus;
 						else cutoff = 1f * (weaponCtrl.primaryAmmoCount - weaponCtrl.primaryAmmoCounter) / weaponCtrl.primaryAmmoCount;
 						cutoff = Mathf.Max(1 - cutoff, 0.01f);
 						priAmmoImage.material.SetFloat("_Cutoff", cutoff);
@@ -919,7 +918,7 @@ public class HUDController : MonoBehaviour
 					}
 					if (hasSecondaryWeapon)
 					{
-						if (weaponCtrl.isSecondaryReloading()) cutoff = secondaryStatus;
+						if (weaponCtrl.isReloadingSecondary()) cutoff = secondaryStatus;
 						else cutoff = 1f * (weaponCtrl.secondaryAmmoCount - weaponCtrl.secondaryAmmoCounter) / weaponCtrl.secondaryAmmoCount;
 						cutoff = Mathf.Max(1 - cutoff, 0.01f);
 						secAmmoImage.material.SetFloat("_Cutoff", cutoff);

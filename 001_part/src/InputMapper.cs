@@ -52,6 +52,12 @@ public class InputMapper
 		return bindings.TryGetValue(action, out key) && Input.GetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), key));
 	}
 
+	public static bool GetKeyUp(string action)
+	{
+		string key;
+		return bindings.TryGetValue(action, out key) && Input.GetKeyUp((KeyCode)Enum.Parse(typeof(KeyCode), key));
+	}
+
 	public static float GetAxis(string action)
 	{
 		string axis;

@@ -16,6 +16,12 @@ public class LobbyController : MonoBehaviour
 
 	public static int tabIndex;
 
+	// The user's role; 4 and above are moderators and admins.
+	public static int role;
+
+	// The GUI scale.
+	public static float scaleRatio = 1f;
+
 	public static bool visible;
 
 	public virtual void Awake()

@@ -4,6 +4,8 @@ using UnityEngine;
 [Serializable]
 public class MSConnectionClientSide : MonoBehaviour
 {
+	public static MSConnectionClientSide theInstance;
+
 	public int regionIdx;
 	public string trackingCode;
 	public string accountServerName;
@@ -16,8 +18,14 @@ public class MSConnectionClientSide : MonoBehaviour
 
 	public virtual void Awake()
 	{
+		theInstance = this;
 		// The client scene has loaded: the build target's servers, mirrors and language apply before the
 		// other controllers wake.
 		BuildTargetController.init();
+	}
+
+	public virtual void kickAntiHack(DataPointType type)
+	{
+		// TODO(issue 8): report the cheat to the master server and kick the player.
 	}
 }

@@ -9,6 +9,14 @@ public class NavMenuViewController : MonoBehaviour
 	/// </summary>
 	public static bool inMatch;
 
+	// The menu shown over the game; None is the gameplay view.
+	public static MenuState menuState;
+
+	public static MenuState getMenuState()
+	{
+		return NavMenuViewController.menuState;
+	}
+
 	public static bool IsInMatch()
 	{
 		return NavMenuViewController.inMatch;

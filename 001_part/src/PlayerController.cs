@@ -664,7 +664,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
         {
             if (weaponsControllerScript)
             {
-                if ((weaponsControllerScript.primaryUseReload || weaponsControllerScript.secondaryUseReload) && InputMapper.GetKeyDown("Reload") && !weaponsControllerScript.waitForReload && (!theCharacter.motor.isFreeFalling() || operable) && !theCharacter.theAnimationController.isAttacking() && !theCharacter.theAnimationController.isDeployingObject() && ((weaponsControllerScript.primaryUseReload && !weaponsControllerScript.isPrimaryReloading() && weaponsControllerScript.primaryAmmoCounter > 0) || (weaponsControllerScript.secondaryUseReload && !weaponsControllerScript.isSecondaryReloading())))
+                if ((weaponsControllerScript.primaryUseReload || weaponsControllerScript.secondaryUseReload) && InputMapper.GetKeyDown("Reload") && !weaponsControllerScript.waitForReload && (!theCharacter.motor.isFreeFalling() || operable) && !theCharacter.theAnimationController.isAttacking() && !theCharacter.theAnimationController.isDeployingObject() && ((weaponsControllerScript.primaryUseReload && !weaponsControllerScript.isReloadingPrimary() && weaponsControllerScript.primaryAmmoCounter > 0) || (weaponsControllerScript.secondaryUseReload && !weaponsControllerScript.isReloadingSecondary())))
                 {
                     if (operable)
                     {

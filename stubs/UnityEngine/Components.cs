@@ -439,4 +439,5 @@ namespace UnityStandardAssets.ImageEffects
 	/// Stand-in for the Standard Assets image effects: switched on and off, nothing is drawn.
 	public class ColorCorrectionCurves : UnityEngine.MonoBehaviour { }
 	public class Tonemapping : UnityEngine.MonoBehaviour { }
+	public class Fisheye : UnityEngine.MonoBehaviour { }
 }

@@ -1,0 +1,6 @@
+// How long an Achievement lasts: a Timed mission expires.
+public enum AchievementLifetime
+{
+	Permanent,
+	Timed
+}

@@ -1,0 +1,7 @@
+using System;
+
+// A floating combat (damage) message.
+[Serializable]
+public class CombatMessage
+{
+}

@@ -1,0 +1,7 @@
+using System;
+
+// A death marker on the map.
+[Serializable]
+public class DeathIndicator
+{
+}

@@ -1,0 +1,7 @@
+using System;
+
+// A game event message.
+[Serializable]
+public class GameMessage
+{
+}

@@ -1,0 +1,10 @@
+using System;
+
+// The definition of a game mode: teams (more than 1 is a team game), rounds and the winning score.
+[Serializable]
+public class GameMode
+{
+	public int teams;
+	public int rounds = 1;
+	public int maxScore;
+}

@@ -1,0 +1,4 @@
+// Information about a received network message, like Unity's NetworkMessageInfo.
+public struct GameNetworkMessageInfo
+{
+}

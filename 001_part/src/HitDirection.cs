@@ -1,0 +1,7 @@
+using System;
+
+// A damage-direction arrow.
+[Serializable]
+public class HitDirection
+{
+}

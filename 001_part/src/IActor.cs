@@ -1,0 +1,4 @@
+// Anything with health that can carry a HUD health bar.
+public interface IActor
+{
+}

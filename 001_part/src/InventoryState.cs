@@ -1,0 +1,5 @@
+// Where an owned item is: equipped (or in the inventory).
+public enum InventoryState
+{
+	Equipped
+}

@@ -1,0 +1,4 @@
+// The store and inventory item lists by category (IInventoryView callbacks); no category is named yet.
+public enum ItemCategory
+{
+}

@@ -1,0 +1,6 @@
+// The category of an inventory item.
+public enum ItemType
+{
+	Boost,
+	Consumable
+}

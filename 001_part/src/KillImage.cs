@@ -1,0 +1,7 @@
+using System;
+
+// A kill medal image in the kill feed.
+[Serializable]
+public class KillImage
+{
+}

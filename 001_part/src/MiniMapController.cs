@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+// The top-down camera that renders the minimap.
+[Serializable]
+public class MiniMapController : MonoBehaviour
+{
+	public static Camera theCamera;
+}

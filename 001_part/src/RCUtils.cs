@@ -1,0 +1,26 @@
+using UnityEngine;
+
+// Transform hierarchy helpers.
+public class RCUtils
+{
+	public static void SetChildrenActive(Transform parent, bool active)
+	{
+		for (int i = 0; i < parent.childCount; i++)
+			parent.GetChild(i).gameObject.SetActive(active);
+	}
+
+	public static void setLayerRecursively(Transform root, int layer)
+	{
+		root.gameObject.layer = layer;
+		for (int i = 0; i < root.childCount; i++)
+			setLayerRecursively(root.GetChild(i), layer);
+	}
+
+	// Objects on the Ignore Raycast layer (2) keep it.
+	public static void setLayerRecursivelyNotRaycast(Transform root, int layer)
+	{
+		if (root.gameObject.layer != 2) root.gameObject.layer = layer;
+		for (int i = 0; i < root.childCount; i++)
+			setLayerRecursivelyNotRaycast(root.GetChild(i), layer);
+	}
+}

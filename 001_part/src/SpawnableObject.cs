@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+// An object spawned over the network: a deployable, consumable, objective or vehicle.
+[Serializable]
+public class SpawnableObject : MonoBehaviour
+{
+	// The generic spawnables and objectives in the world.
+	public static List<SpawnableObject> spawnables = new List<SpawnableObject>();
+
+	public int maxHealth = 100;
+	public ConsumableBehavior consumableBehavior;
+	public string consumableScriptName = string.Empty;
+	public string operableScriptName = string.Empty;
+	[NonSerialized]
+	public int id = -1;
+	// -1 means no owner.
+	[NonSerialized]
+	public int ownerID = -1;
+	[NonSerialized]
+	public int itemID = -1;
+	[NonSerialized]
+	public int state;
+	[NonSerialized]
+	public int health;
+	// The spawn time in seconds.
+	[NonSerialized]
+	public int timeAlive;
+
+	public static void addSpawnable(SpawnableObject spawnable)
+	{
+		spawnables.Add(spawnable);
+	}
+
+	public virtual string getOperableScriptName()
+	{
+		return operableScriptName;
+	}
+
+	public virtual void OnNetworkAwake()
+	{
+		OnNetworkAwake(false);
+	}
+
+	public virtual void OnNetworkAwake(bool deployed)
+	{
+		// TODO(issue 8): initialise the object after its network spawn (state, health, effects).
+	}
+
+	public virtual void destroyObject()
+	{
+		Destroy(gameObject);
+	}
+}
