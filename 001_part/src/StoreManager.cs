@@ -26,4 +26,15 @@ public class StoreManager : MonoBehaviour
 			GUILayout.Label(creditCardTexts[creditCardStatus] + (creditCardMessage == string.Empty ? string.Empty : ": " + creditCardMessage));
 		}
 	}
+
+	// The time left, as "2d 5h" or "2h 5m".
+	public static string formatExpiration(float secondsLeft)
+	{
+		TimeSpan left = TimeSpan.FromSeconds(Mathf.Max(0f, secondsLeft));
+		if (left.Days > 0)
+		{
+			return left.Days + "d " + left.Hours + "h";
+		}
+		return left.Hours + "h " + left.Minutes + "m";
+	}
 }
