@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class InventoryController : MonoBehaviour
+{
+	public static InventoryItem[] itemList;
+}

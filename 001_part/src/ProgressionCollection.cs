@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class ProgressionCollection
+{
+	public string name;
+	public int[] items;
+}
