@@ -83,7 +83,7 @@ public class SpawnableProgressionManager : MonoBehaviour
 		List<object> honorlist = dict["honormultipliers"] as List<object>; //defensive int-parsing
 		// The level count must not exceed either multiplier list, because both lists are indexed
 		// from 0 to maxUpgradeLevel - 1 below.
-		if (dictCollections == null || coinlist == null || honorlist == null || maxUpgradeLevel < 0 || maxUpgradeLevel > coinlist.Count || maxUpgradeLevel > honorlist.Count)
+		if (version != CurrentVersion || dictCollections == null || coinlist == null || honorlist == null || maxUpgradeLevel < 0 || maxUpgradeLevel > coinlist.Count || maxUpgradeLevel > honorlist.Count)
 		{
 			LogMgr.Log("progression config rejected");
 			return;
@@ -232,14 +232,14 @@ public class SpawnableProgressionManager : MonoBehaviour
 
 	public static object GetItem(string collection, int level)
 	{
-		if (instance)
+		if (IsInit())
 			return instance._GetItem(collection, level);
 		return null;
 	}
 
 	public static object GetNextItem(int itemID)
 	{
-		if (instance)
+		if (IsInit())
 			return instance._GetNextItem(itemID);
 		return null;
 	}
