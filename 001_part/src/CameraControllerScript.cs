@@ -26,6 +26,11 @@ public class CameraControllerScript : MonoBehaviour
 		theInstance = this;
 	}
 
+	public virtual void playAudio(AudioClip clip)
+	{
+		((AudioSource)mainCamera.GetComponent(typeof(AudioSource))).PlayOneShot(clip);
+	}
+
 	public static bool isRocketCam()
 	{
 		return rocketCam;

@@ -16,6 +16,7 @@ public class ClientScript : MonoBehaviour
 	public static int playerID = -1;
 	public static int serverID = -1;
 	public static int sessionID;
+	public static int userID;
 	public static string playerName = string.Empty;
 	public static int infantryClass;
 	public static int teamID = -1;

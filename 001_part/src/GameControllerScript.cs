@@ -11,6 +11,7 @@ public class GameControllerScript : MonoBehaviour
 	// TODO(issue 10): nothing sets it yet; it must be the same HUD as HUDController.instance.
 	public static HUDController theHudController;
 	public static GameModeController gameModeController;
+	public static bool cursorVisible;
 	public static bool allowMouseInput = true;
 	public static bool allowKeyInput = true;
 	public static bool allowFiring = true;

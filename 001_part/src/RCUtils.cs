@@ -3,6 +3,12 @@ using UnityEngine;
 // Transform hierarchy helpers.
 public class RCUtils
 {
+	public static string md5Sum(string text)
+	{
+		byte[] hash = System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(text));
+		return System.Convert.ToHexString(hash).ToLowerInvariant();
+	}
+
 	public static void SetChildrenActive(Transform parent, bool active)
 	{
 		for (int i = 0; i < parent.childCount; i++)

@@ -5,6 +5,8 @@ using UnityEngine;
 [Serializable]
 public class SpawnPoint : MonoBehaviour
 {
+	public int priority;
+
 	public static Transform getSpawnPoint(int index, int teamID)
 	{
 		// TODO(issue 8): the spawn point with that index for that team, or null.
