@@ -1,57 +1,15 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using StandIn;
 using UnityEngine;
 using Xunit;
 
 public class ClientServicesTests
 {
-	/// A local HTTP server: answer(n) gives the status and text for the n-th request (from 1); status 0 never answers.
-	sealed class Server : IDisposable
-	{
-		readonly HttpListener listener = new HttpListener();
-		readonly List<(string path, byte[] body)> requests = new List<(string, byte[])>();
-		public readonly string Url;
-
-		public Server(Func<int, (int status, string text)> answer)
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start(); int port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop();
-			Url = "http://127.0.0.1:" + port + "/";
-			listener.Prefixes.Add(Url);
-			listener.Start();
-			new Thread(() =>
-			{
-				while (true)
-				{
-					HttpListenerContext ctx;
-					try { ctx = listener.GetContext(); } catch { return; }
-					MemoryStream body = new MemoryStream();
-					ctx.Request.InputStream.CopyTo(body);
-					int n;
-					lock (requests) { requests.Add((ctx.Request.Url.AbsolutePath, body.ToArray())); n = requests.Count; }
-					(int status, string text) = answer(n);
-					if (status == 0) continue;
-					ctx.Response.StatusCode = status;
-					ctx.Response.OutputStream.Write(Encoding.UTF8.GetBytes(text));
-					ctx.Response.Close();
-				}
-			}) { IsBackground = true }.Start();
-		}
-
-		public int Count { get { lock (requests) return requests.Count; } }
-		public (string path, byte[] body) this[int i] { get { lock (requests) return requests[i]; } }
-		public void Dispose() { listener.Close(); }
-	}
-
 	static void Start()
 	{
 		World.Reset();
@@ -72,7 +30,7 @@ public class ClientServicesTests
 	public void BugReportPostsTextAndScreenshot()
 	{
 		Start();
-		using Server server = new Server(n => (200, "report #7 stored"));
+		using TestServer server = new TestServer((n, path) => (200, "report #7 stored"));
 		ClientScript.userID = 42;
 		ClientScript.playerName = "Ann";
 		ScreenshotSubmitter s = World.Create<ScreenshotSubmitter>("Submitter", x => x.screenshotURL = server.Url + "bugsubmitter.php");
@@ -103,7 +61,7 @@ public class ClientServicesTests
 	public void BugReportHotkeyNeedsCtrlAndAltAndCancelClears()
 	{
 		Start();
-		using Server server = new Server(n => (200, "ok"));
+		using TestServer server = new TestServer((n, path) => (200, "ok"));
 		ScreenshotSubmitter s = World.Create<ScreenshotSubmitter>("Submitter", x => x.screenshotURL = server.Url);
 		World.Hold(KeyCode.LeftControl); World.Press(KeyCode.P);
 		World.RunFrames(2);
@@ -133,7 +91,7 @@ public class ClientServicesTests
 	public void BugReportLogsServerErrorAndGivesUpAfterThirtySeconds()
 	{
 		Start();
-		using Server server = new Server(n => n == 1 ? (500, "") : (0, null));
+		using TestServer server = new TestServer((n, path) => n == 1 ? (500, "") : (0, null));
 		ScreenshotSubmitter s = World.Create<ScreenshotSubmitter>("Submitter", x => x.screenshotURL = server.Url);
 		World.RunFrames(1);
 		s.DoSubmit();
@@ -160,7 +118,7 @@ public class ClientServicesTests
 	{
 		Start();
 		InventoryItem[] items = Items();
-		using Server server = new Server(n => n == 1 ? (500, "") : (200, Config));
+		using TestServer server = new TestServer((n, path) => n == 1 ? (500, "") : (200, Config));
 		SpawnableProgressionManager m = World.Create<SpawnableProgressionManager>("SPM", x => x.url = server.Url + "prConfig");
 		Assert.Null(SpawnableProgressionManager.GetItem("rifles", 0));
 		Assert.True(World.RunUntil(SpawnableProgressionManager.IsInit, 120));
@@ -187,7 +145,7 @@ public class ClientServicesTests
 	{
 		Start();
 		InventoryItem[] items = Items();
-		using Server server = new Server(n => (200, Config));
+		using TestServer server = new TestServer((n, path) => (200, Config));
 		SpawnableProgressionManager m = World.Create<SpawnableProgressionManager>("SPM", x => x.url = server.Url + "prConfig");
 		Assert.True(World.RunUntil(SpawnableProgressionManager.IsInit, 120));
 
@@ -214,7 +172,7 @@ public class ClientServicesTests
 	public void ProgressionConfigRetriesOnErrorAndTimeoutUpToMaxRetries()
 	{
 		Start();
-		using Server server = new Server(n => n == 1 ? (500, "") : (0, null));
+		using TestServer server = new TestServer((n, path) => n == 1 ? (500, "") : (0, null));
 		SpawnableProgressionManager.RetryDelay = 2;
 		try
 		{

@@ -2,11 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading.Tasks;
 using Facebook.Unity;
 using StandIn;
 using Steamworks;
@@ -24,36 +21,12 @@ public class PlatformSignInAndPaymentsTests : IDisposable
 		typeof(LogMgr).GetField("_activeLogs", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
-	/// The backend on this machine: records each request's path and query and answers "ok <path>".
-	sealed class Backend : IDisposable
+	/// The backend on this machine: answers "ok <path>"; the host name the code fixes is mapped to it.
+	static TestServer Backend()
 	{
-		readonly HttpListener http = new HttpListener();
-		public readonly List<string> requests = new List<string>();
-
-		public Backend()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			http.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			http.Start();
-			Environment.SetEnvironmentVariable("STANDIN_HOSTS", "api2.game-backend.example=127.0.0.1:" + port);
-			Task.Run(async () =>
-			{
-				while (http.IsListening)
-				{
-					HttpListenerContext ctx;
-					try { ctx = await http.GetContextAsync(); } catch { return; }
-					lock (requests) requests.Add(ctx.Request.Url.PathAndQuery);
-					byte[] body = Encoding.UTF8.GetBytes("ok " + ctx.Request.Url.AbsolutePath);
-					ctx.Response.OutputStream.Write(body, 0, body.Length);
-					ctx.Response.Close();
-				}
-			});
-		}
-
-		public void Dispose() { http.Close(); }
+		TestServer backend = new TestServer((n, path) => (200, "ok " + path.Split('?')[0]));
+		Environment.SetEnvironmentVariable("STANDIN_HOSTS", "api2.game-backend.example=127.0.0.1:" + backend.Port);
+		return backend;
 	}
 
 	const string SteamID = "76561197960287930";
@@ -140,7 +113,7 @@ public class PlatformSignInAndPaymentsTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("STANDIN_STEAM", SteamID);
 		FeatureManager.appID = 0;
-		using Backend backend = new Backend();
+		using TestServer backend = Backend();
 		var (client, steam, stats) = SteamScene();
 		World.RunFrames(2);
 		Assert.True(stats.ready);
@@ -156,7 +129,7 @@ public class PlatformSignInAndPaymentsTests : IDisposable
 		Assert.True(World.RunUntil(() => World.Log.Contains("Log: ok /wt3/payments/buy_steam.php"), 60f));
 		Assert.Contains("Log: [101 - SteamServersConnected]", World.Log);
 		Assert.Contains("Log: [152 - MicroTxnAuthorizationResponse] - 480 -- 43 -- 0", World.Log);
-		Assert.Equal(new[] { "/wt3/payments/buy_steam.php?method=finalize&orderID=42" }, backend.requests);
+		Assert.Equal(new[] { "/wt3/payments/buy_steam.php?method=finalize&orderID=42" }, backend.Paths);
 	}
 
 	[Fact]
@@ -185,13 +158,13 @@ public class PlatformSignInAndPaymentsTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("STANDIN_STEAM", SteamID);
 		FeatureManager.appID = 1;
-		using Backend backend = new Backend();
+		using TestServer backend = Backend();
 		var (client, steam, stats) = SteamScene();
 		steam.StartCoroutine(steam.validate("t+k"));
 		steam.StartCoroutine(steam.initPurchase(new[] { "100", "en" }));
 		Assert.True(World.RunUntil(() => World.Log.Count(l => l.StartsWith("Log: ok /wt2/")) == 2, 60f));
 		Assert.Equal(new[] { "/wt2/authenticate/login_steam.php?platformUserID=" + SteamID + "&token=t%2Bk", "/wt2/payments/buy_steam.php?language=en&userID=" + SteamID + "&productID=coins100" },
-			backend.requests.OrderBy(r => r));
+			backend.Paths.OrderBy(r => r));
 		Assert.Contains("Log: https://api2.game-backend.example/wt2/authenticate/login_steam.php", World.Log);
 		Assert.DoesNotContain(World.Log, l => l.Contains("t%2Bk"));
 		Assert.Contains("Log: https://api2.game-backend.example/wt2/payments/buy_steam.php?language=en&userID=" + SteamID + "&productID=coins100", World.Log);

@@ -15,9 +15,8 @@ public class StartTests
 	[Fact]
 	public void LoaderDownloadsFromTheMirrorThenLoadsTheClientSceneFromTheCacheNextTime()
 	{
-		using TestServer mirror = new TestServer();
-		foreach (string file in new[] { "sharedassets_2", "arena_sharedassets_2", "gameclient_1" }) mirror.Answers["/platform/lin/" + file + ".unity3d"] = "bundle";
-		mirror.Answers.Remove("/platform/lin/arena_sharedassets_2.unity3d");
+		// The mirror lacks the arena's shared assets.
+		using TestServer mirror = new TestServer((n, path) => path.Contains("arena") ? (404, "") : (200, "bundle"));
 		System.Environment.SetEnvironmentVariable("GAME_MIRROR", mirror.Url);
 		try
 		{
@@ -25,8 +24,8 @@ public class StartTests
 			World.RunFrames(2);
 			Assert.Contains(World.Screen, s => s.StartsWith("Texture (0,0,1280,720)"));
 			Assert.True(World.RunUntil(() => World.LoadedScene == "GameClient", 60f));
-			Assert.Equal(3, mirror.Count("/platform/lin/arena_sharedassets_2.unity3d"));
-			Assert.Equal(1, mirror.Count("/platform/lin/gameclient_1.unity3d"));
+			Assert.Equal(3, mirror.Paths.Count(p => p == "/platform/lin/arena_sharedassets_2.unity3d"));
+			Assert.Equal(1, mirror.Paths.Count(p => p == "/platform/lin/gameclient_1.unity3d"));
 			Assert.Contains("Log: Shared Asset loaded successfully: 0", World.Log);
 			World.RunSeconds(6f);
 			Assert.Null(Object.FindObjectOfType<LoaderScript>());
@@ -34,7 +33,7 @@ public class StartTests
 			// The client bundle is cached by version: the next start takes it from the cache.
 			World.LoadScene("Loader");
 			Assert.True(World.RunUntil(() => World.LoadedScene == "GameClient", 60f));
-			Assert.Equal(1, mirror.Count("/platform/lin/gameclient_1.unity3d"));
+			Assert.Equal(1, mirror.Paths.Count(p => p == "/platform/lin/gameclient_1.unity3d"));
 		}
 		finally { System.Environment.SetEnvironmentVariable("GAME_MIRROR", null); }
 	}

@@ -1,48 +1,50 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 
-/// A local HTTP server on 127.0.0.1 with a free port: answers each path from a table and keeps what it received.
+/// A local HTTP server on 127.0.0.1 with a free port. answer(n, path) gives the status and text for the n-th request
+/// (from 1) to that path and query; status 0 never answers. It keeps each request's path and query and body.
 public sealed class TestServer : IDisposable
 {
 	readonly HttpListener listener = new HttpListener();
-	public readonly Dictionary<string, string> Answers = new Dictionary<string, string>();
-	public readonly List<(string path, string body)> Received = new List<(string, string)>();
-	public int Port { get; }
-	public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
+	readonly List<(string path, byte[] body)> requests = new List<(string, byte[])>();
+	public readonly string Url;
+	public readonly int Port;
 
-	public TestServer()
+	public TestServer(Func<int, string, (int status, string text)> answer)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		probe.Start(); Port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop();
+		Url = "http://127.0.0.1:" + Port + "/";
 		listener.Prefixes.Add(Url);
 		listener.Start();
-		Task.Run(Serve);
-	}
-
-	async Task Serve()
-	{
-		while (listener.IsListening)
+		new Thread(() =>
 		{
-			HttpListenerContext context;
-			try { context = await listener.GetContextAsync(); } catch { return; }
-			string body = new StreamReader(context.Request.InputStream, Encoding.Latin1).ReadToEnd();
-			string path = context.Request.Url.PathAndQuery;
-			lock (Received) Received.Add((path, body));
-			bool known = Answers.TryGetValue(context.Request.Url.AbsolutePath, out string answer);
-			context.Response.StatusCode = known ? 200 : 404;
-			byte[] bytes = Encoding.UTF8.GetBytes(answer ?? "not found");
-			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			context.Response.Close();
-		}
+			while (true)
+			{
+				HttpListenerContext ctx;
+				try { ctx = listener.GetContext(); } catch { return; }
+				MemoryStream body = new MemoryStream();
+				ctx.Request.InputStream.CopyTo(body);
+				string path = ctx.Request.Url.PathAndQuery;
+				int n;
+				lock (requests) { requests.Add((path, body.ToArray())); n = requests.Count; }
+				(int status, string text) = answer(n, path);
+				if (status == 0) continue;
+				ctx.Response.StatusCode = status;
+				ctx.Response.OutputStream.Write(Encoding.UTF8.GetBytes(text));
+				ctx.Response.Close();
+			}
+		}) { IsBackground = true }.Start();
 	}
 
-	public int Count(string path) { lock (Received) return Received.FindAll(r => r.path == path).Count; }
-	public void Dispose() { listener.Stop(); }
+	public int Count { get { lock (requests) return requests.Count; } }
+	public string[] Paths { get { lock (requests) return requests.Select(r => r.path).ToArray(); } }
+	public (string path, byte[] body) this[int i] { get { lock (requests) return requests[i]; } }
+	public void Dispose() { listener.Close(); }
 }
