@@ -1,0 +1,23 @@
+// The match scene's game mode, as code that creates its objects: a two-team Territories match with its controller and
+// two control points. GAME_NETWORK (server, client or both; default client) says which sides this process plays.
+using System;
+using StandIn;
+
+public static class GameModeScene
+{
+	public static void Create()
+	{
+		string network = Environment.GetEnvironmentVariable("GAME_NETWORK") ?? "client";
+		NetworkFunctions.network.isServer = network == "server" || network == "both";
+		NetworkFunctions.network.isClient = network == "client" || network == "both";
+		ClientScript.teamCount = 2;
+		ClientScript.teamScore = new int[2];
+		World.Create<ControlPoint>("ControlPoint A", p => { p.tagName = "CapturePoint"; p.id = 0; p.captureName = "Alpha"; });
+		World.Create<ControlPoint>("ControlPoint B", p => { p.tagName = "CapturePoint"; p.id = 1; p.captureName = "Bravo"; });
+		World.Create<GameModeController>("GameModeController", c =>
+		{
+			c.gameMode = new GameMode { teams = 2, maxScore = 500, timeLimit = 900 };
+			c.mode = c.gameObject.AddComponent<Territories_GameMode>();
+		});
+	}
+}
