@@ -8,7 +8,7 @@ public class GameControllerScript : MonoBehaviour
 
 	// The player being controlled or viewed here; may be null.
 	public static PlayerController thePlayerController;
-	// TODO(issue 10): nothing sets it yet; it must be the same HUD as HUDController.instance.
+	// The same HUD as HUDController.instance, set when it wakes.
 	public static HUDController theHudController;
 	public static GameModeController gameModeController;
 	public static bool allowMouseInput = true;

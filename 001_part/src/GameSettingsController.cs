@@ -130,6 +130,8 @@ public class GameSettingsController : MonoBehaviour
 		PlayerPrefs2.SetInt("musicVolume", musicVolume);
 		PlayerPrefs2.SetInt("audioVolume", audioVolume);
 		PlayerPrefs.Save();
+		// The HUD takes the saved key labels, chat, FPS line and scale at once.
+		if (HUDController.instance != null) HUDController.instance.OnSaveSettings();
 	}
 
 	public static void setResolution(bool fullscreen)

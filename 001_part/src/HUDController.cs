@@ -289,6 +289,7 @@ public class HUDController : MonoBehaviour
 		// Only the first instance registers. Later copies leave the static state alone.
 		if (instance != null) return;
 		instance = this;
+		GameControllerScript.theHudController = this;
 		updateableHUDs = new List<IUpdateable>();
 		minimapLayer = LayerMask.NameToLayer("MiniMap");
 	}
@@ -2385,6 +2386,7 @@ public class HUDController : MonoBehaviour
 		hud.SetItemBindings(keyStrings);
 		hud.SetChatEnabled(!GameSettingsController.hideChat);
 		hud.SetStatsEnabled(GameSettingsController.displayFPS && !GameSettingsController.hideHUD);
+		SetScale(GameSettingsController.hudScale);
 	}
 
 	public void OnEquippedItemsLoaded()

@@ -62,10 +62,29 @@ public class HUDObject : MonoBehaviour
 		return progress;
 	}
 
+	// Each marker colours its own copy of the icon's material.
+	public virtual void Awake()
+	{
+		mapMaterial = mapObject.material;
+	}
+
+	// Objectives and vehicles join the HUD when they appear; a player's marker joins in SetAsPlayer.
+	public virtual void Start()
+	{
+		if (!isPlayerObject) HUDController.AddHUDObject(this);
+	}
+
+	public virtual void OnDestroy()
+	{
+		HUDController.RemoveHUDObject(this);
+	}
+
+	// HUDController colours and places a player's marker each frame from its network player. A body's marker
+	// is set again at each spawn and joins once.
 	public virtual void SetAsPlayer(NetworkPlayerScript player)
 	{
 		isPlayerObject = true;
 		networkPlayer = player;
-		// TODO(issue 10): set up the player's screen and minimap marker (icon, team colour) and register it with HUDController.
+		if (!HUDController.hudObjects.Contains(this)) HUDController.AddHUDObject(this);
 	}
 }

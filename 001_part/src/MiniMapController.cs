@@ -6,4 +6,9 @@ using UnityEngine;
 public class MiniMapController : MonoBehaviour
 {
 	public static Camera theCamera;
+
+	public virtual void Awake()
+	{
+		theCamera = (Camera)GetComponent(typeof(Camera));
+	}
 }

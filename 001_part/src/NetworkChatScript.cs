@@ -11,6 +11,9 @@ public class NetworkChatScript : MonoBehaviour
 	public string chatText = string.Empty;
 	[NonSerialized]
 	public int chatMode;
+	// The menus' chat input has the keyboard.
+	[NonSerialized]
+	public bool chatFocus;
 
 	public virtual void Awake()
 	{
@@ -35,11 +38,13 @@ public class NetworkChatScript : MonoBehaviour
 
 	public virtual void setChatFocus(bool focus)
 	{
-		// TODO(issue 10): give or take the focus of the menus' chat input.
+		chatFocus = focus;
 	}
 
+	// The draft is sent, so it is cleared.
 	public virtual void SendChat(int mode, string text)
 	{
-		// TODO(issue 10): send the message on that channel.
+		NetworkFunctions.network.RPC(GameNetworkCommand.CHAT_MESSAGE, RPCMode.Server, new object[] { ClientScript.serverID, mode, text });
+		chatText = string.Empty;
 	}
 }

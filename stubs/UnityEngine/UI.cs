@@ -1,7 +1,10 @@
 // Stand-in for the Unity engine's uGUI (RectTransform, Canvas, UnityEngine.UI components, UnityEvent): state holders.
 // A RectTransform whose size changes sends OnRectTransformDimensionsChange to its object, as the engine does.
+// Each frame the enabled canvases draw their texts and images to the screen list, and a focused InputField takes
+// the host's typed text and ends its edit on Return or Escape.
 using System;
 using System.Collections.Generic;
+using StandIn;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
@@ -83,6 +86,16 @@ namespace UnityEngine.UI
 		public Color color = Color.white;
 		public Material material;
 		public bool raycastTarget = true;
+		/// What a canvas draws of it, a line for the host's screen list; null for nothing.
+		internal virtual string Drawn() { return null; }
+		/// Drawn when it is live under at least one canvas and every canvas above it is enabled.
+		internal bool OnCanvas()
+		{
+			bool any = false;
+			for (Transform t = transform; t != null; t = t.parent)
+				foreach (Canvas c in t.GetComponents<Canvas>()) { if (!c.enabled) return false; any = true; }
+			return any && isActiveAndEnabled;
+		}
 	}
 	public class MaskableGraphic : Graphic { }
 
@@ -93,12 +106,14 @@ namespace UnityEngine.UI
 		public Type type;
 		public float fillAmount = 1f;
 		public bool preserveAspect;
+		internal override string Drawn() { return sprite != null ? "Image " + name + ": " + sprite.name : null; }
 	}
 
 	public class RawImage : MaskableGraphic
 	{
 		public Texture texture;
 		public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
+		internal override string Drawn() { return texture != null ? "RawImage " + name + ": " + texture.name : null; }
 	}
 
 	public class Text : MaskableGraphic
@@ -108,6 +123,7 @@ namespace UnityEngine.UI
 		public int fontSize = 14;
 		public TextAnchor alignment;
 		public bool supportRichText = true;
+		internal override string Drawn() { return string.IsNullOrEmpty(text) ? null : "Text " + name + ": " + text; }
 	}
 
 	public class Selectable : UIBehaviour { public bool interactable = true; }
@@ -125,11 +141,20 @@ namespace UnityEngine.UI
 		public string text = "";
 		public int characterLimit;
 		public bool isFocused;
+		/// The last edit ended with Escape.
+		public bool wasCanceled;
 		public SubmitEvent onEndEdit = new SubmitEvent();
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public void ActivateInputField() { isFocused = true; }
 		public void DeactivateInputField() { isFocused = false; }
 		public void Select() { isFocused = true; }
+		/// Each frame while focused: the host's typed text replaces the text; Return or Escape ends the edit.
+		internal void Process()
+		{
+			if (World.typed != null) { text = World.typed; onValueChanged.Invoke(text); }
+			wasCanceled = Input.GetKeyDown(KeyCode.Escape);
+			if (wasCanceled || Input.GetKeyDown(KeyCode.Return)) { isFocused = false; onEndEdit.Invoke(text); }
+		}
 	}
 
 	public class LayoutGroup : UIBehaviour { public RectOffset padding = new RectOffset(); public TextAnchor childAlignment; }

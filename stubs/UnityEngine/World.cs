@@ -131,12 +131,13 @@ namespace StandIn
 			return true;
 		}
 
-		/// One frame: Start, Update, coroutines, animations, LateUpdate, OnGUI (Layout and Repaint), end-of-frame coroutines, destroys, scene load.
+		/// One frame: input fields, Start, Update, coroutines, animations, LateUpdate, OnGUI (Layout and Repaint), canvases, end-of-frame coroutines, destroys, scene load.
 		public static void Frame()
 		{
 			Time.Advance();
 			Input.BeginFrame();
 			screenNow = new List<string>();
+			foreach (Behaviour b in Live()) if (b is UnityEngine.UI.InputField f && f.isFocused && f.isActiveAndEnabled) f.Process();
 			foreach (Behaviour b in Live()) if (!started.Contains(b) && b.isActiveAndEnabled) { started.Add(b); Call(b, "Start"); }
 			foreach (Behaviour b in Live()) if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "Update");
 			StepCoroutines(false);
@@ -155,6 +156,7 @@ namespace StandIn
 			}
 			Event.current = new Event { type = EventType.Repaint };
 			GUI.EndFrame();
+			foreach (Behaviour b in Live()) if (b is UnityEngine.UI.Graphic g && g.OnCanvas() && g.Drawn() != null) screenNow.Add(g.Drawn());
 			clicks.Clear(); typed = null;
 			StepCoroutines(true);
 			foreach (var d in pendingDestroys.Where(d => d.time <= Time.time).ToArray()) { pendingDestroys.Remove(d); DestroyNow(d.obj); }
