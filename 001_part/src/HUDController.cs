@@ -1197,6 +1197,7 @@ public class HUDController : MonoBehaviour
 	public void SetScale(float scale)
 	{
 		uiScale = scale;
+		actualScale = scale;
 		hud.UpdateUIScale(scale);
 	}
 

@@ -13,87 +13,49 @@ public class HUDCtrl : MonoBehaviour
 
 	public Canvas canvas;
 	public InputField chatInput;
-	public RawImage minimapImage;
-	public RawImage largeMapObject;
+	public RawImage minimapImage, largeMapObject;
 	// Kill medal captions: kill, headshot, then the streak, rampage and unstoppable medals. HUDController localises them in place.
 	public string[] killStrings;
 	// The panels SetVisibleStates shows or hides.
-	public GameObject minimapPanel;
-	public GameObject matchInfoPanel;
-	public GameObject messagesPanel;
-	public GameObject consumablesPanel;
-	public GameObject killConsolePanel;
-	public GameObject rewardsPanel;
-	public GameObject playerInfoPanel;
-	public GameObject chatPanel;
-	public GameObject objectivesPanel;
-	public GameObject missionsPanel;
+	public GameObject minimapPanel, matchInfoPanel, messagesPanel, consumablesPanel, killConsolePanel, rewardsPanel, playerInfoPanel, chatPanel, objectivesPanel, missionsPanel;
 	// Player panel; the weapon icons and reload bars are primary then secondary.
-	public Text playerNameText;
+	public Text playerNameText, healthText, armorText, ammoText, ammoRemainText, boostsText, passengersText;
 	public RawImage classIcon;
-	public Text healthText;
-	public Text armorText;
-	public Text ammoText;
-	public Text ammoRemainText;
 	public RectTransform ammoBox;
 	public RawImage[] weaponIcons;
 	public Image[] reloadBars;
-	public Text passengersText;
 	// Match info: the scores and bars are one per team, or the first alone in free-for-all.
-	public Text matchTimerText;
-	public Text roundText;
+	public Text matchTimerText, roundText;
 	public Text[] scoreTexts;
 	public Image[] scoreBars;
-	// Messages, medals, rewards and stats.
-	public Text messageText;
-	public Text medalText;
-	public Text xpText;
-	public Text interactText;
-	public Text statsText;
-	public Text mobileSpawnText;
-	public Text boostsText;
-	// The kill console rows, oldest first.
+	// Messages, medal, XP, prompts, stats and chat; the kill console rows are oldest first.
+	public Text messageText, medalText, xpText, interactText, statsText, mobileSpawnText, chatModeText, chatLogText;
 	public Text[] killFeedRows;
-	public Text chatModeText;
-	public Text chatLogText;
 	public int chatRows = 6;
 	// The item bar slots (keys 4 to 0).
-	public Text[] itemNames;
-	public Text[] itemKeys;
-	public Text[] itemCounts;
+	public Text[] itemNames, itemKeys, itemCounts;
 	public Image[] itemCooldowns;
 	public GameObject progressPanel;
 	public Image progressBar;
 	public RawImage progressIcon;
-	public Text progressLetter;
-	public Text progressCounts;
-	public RectTransform crosshair;
+	public Text progressLetter, progressCounts;
+	public RectTransform crosshair, hitArrow;
 	public GameObject spreadLines;
 	public Image hitMarkerImage;
 	public RawImage scopeImage;
-	public RectTransform hitArrow;
 	// Where nameplates, death markers, damage numbers and health bars are made.
-	public Transform nameplateLayer;
-	public Transform deathLayer;
-	public Transform damageLayer;
-	public Transform healthBarLayer;
+	public Transform nameplateLayer, deathLayer, damageLayer, healthBarLayer;
 	// How long hit arrows, death markers and damage numbers show, and how fast the shown XP counts up.
 	public float indicatorTime = 3f;
 	public float xpPerSecond = 100f;
 	// The HUD is driven this frame (a match is open).
-	[NonSerialized]
-	public bool isActive;
-	[NonSerialized]
-	public Camera theCamera;
-	[NonSerialized]
-	public Transform cameraTransform;
-	[NonSerialized]
-	public Action<int, string> chatMessageCallback;
-	[NonSerialized]
-	public Action chatCancelCallback;
+	[NonSerialized] public bool isActive;
+	[NonSerialized] public Camera theCamera;
+	[NonSerialized] public Transform cameraTransform;
+	[NonSerialized] public Action<int, string> chatMessageCallback;
+	[NonSerialized] public Action chatCancelCallback;
 	// The textures registered by GetSpriteID, by sprite id.
-	[NonSerialized]
-	public List<Texture> spriteTextures = new List<Texture>();
+	[NonSerialized] public List<Texture> spriteTextures = new List<Texture>();
 	private int chatMode;
 	private int chatScroll;
 	private List<string> chatLines = new List<string>();
@@ -116,15 +78,16 @@ public class HUDCtrl : MonoBehaviour
 		chatInput.onEndEdit.AddListener(OnChatEnd);
 	}
 
-	public static void SetVisible(bool visible)
-	{
-		theInstance.canvas.enabled = visible;
-	}
+	public static void SetVisible(bool visible) { theInstance.canvas.enabled = visible; }
 
+	// HUDController starts its objective lists afresh here, so the view's index-aligned lists are emptied too.
 	public static void OnMatchOpened()
 	{
 		theInstance.ResetHUD();
+		while (theInstance.markers.Count > 0) theInstance.RemoveScreenHUDObjectAt(0);
+		while (theInstance.objectiveRows.Count > 0) theInstance.RemoveMinimapObjectiveAt(0);
 		theInstance.chatLines.Clear();
+		theInstance.chatScroll = 0;
 		theInstance.RefreshChat();
 	}
 
@@ -132,8 +95,6 @@ public class HUDCtrl : MonoBehaviour
 	{
 		theInstance.ResetHUD();
 		foreach (int id in new List<int>(theInstance.nameplates.Keys)) theInstance.OnPlayerLeft(id);
-		while (theInstance.markers.Count > 0) theInstance.RemoveScreenHUDObjectAt(0);
-		while (theInstance.objectiveRows.Count > 0) theInstance.RemoveMinimapObjectiveAt(0);
 		theInstance.OnExitVehicle();
 	}
 
@@ -163,15 +124,9 @@ public class HUDCtrl : MonoBehaviour
 		return id;
 	}
 
-	public virtual void SetChatText(string text)
-	{
-		chatInput.text = text;
-	}
+	public virtual void SetChatText(string text) { chatInput.text = text; }
 
-	public virtual float GetScaleFactor()
-	{
-		return canvas.scaleFactor;
-	}
+	public virtual float GetScaleFactor() { return canvas.scaleFactor; }
 
 	// Frame, scale, visibility
 	public virtual void OnUpdate()
@@ -216,20 +171,11 @@ public class HUDCtrl : MonoBehaviour
 		missionsPanel.SetActive(missions);
 	}
 
-	public virtual void UpdateUIScale(float scale)
-	{
-		canvas.scaleFactor = scale;
-	}
+	public virtual void UpdateUIScale(float scale) { canvas.scaleFactor = scale; }
 
-	public virtual void UpdateStats(string text)
-	{
-		statsText.text = text;
-	}
+	public virtual void UpdateStats(string text) { statsText.text = text; }
 
-	public virtual void SetStatsEnabled(bool enabled)
-	{
-		statsText.gameObject.SetActive(enabled);
-	}
+	public virtual void SetStatsEnabled(bool enabled) { statsText.gameObject.SetActive(enabled); }
 
 	public virtual void ResetHUD()
 	{
@@ -278,10 +224,7 @@ public class HUDCtrl : MonoBehaviour
 		else chatMessageCallback(chatMode, text);
 	}
 
-	public virtual void SetChatEnabled(bool enabled)
-	{
-		chatPanel.SetActive(enabled);
-	}
+	public virtual void SetChatEnabled(bool enabled) { chatPanel.SetActive(enabled); }
 
 	public virtual void AddChat(int senderID, string sender, string msg, Color color, ChatMessageType type)
 	{
@@ -377,10 +320,7 @@ public class HUDCtrl : MonoBehaviour
 		largeMapObject.gameObject.SetActive(true);
 	}
 
-	public virtual void HideLargeMap()
-	{
-		largeMapObject.gameObject.SetActive(false);
-	}
+	public virtual void HideLargeMap() { largeMapObject.gameObject.SetActive(false); }
 
 	public virtual void AddMinimapObjective(HUDObject objective, int sortedIndex)
 	{
@@ -441,10 +381,7 @@ public class HUDCtrl : MonoBehaviour
 		markers[index].enabled = state != 2;
 	}
 
-	public virtual void OnScreenObjectChangedActiveState(int index, bool active)
-	{
-		markers[index].gameObject.SetActive(active);
-	}
+	public virtual void OnScreenObjectChangedActiveState(int index, bool active) { markers[index].gameObject.SetActive(active); }
 
 	// Capture progress and interact prompt; team is the controlling team (0 none, 1 and 2 the teams).
 	public virtual void ShowProgress(float progress, int team, int spriteID, string letter)
@@ -462,15 +399,9 @@ public class HUDCtrl : MonoBehaviour
 		progressBar.color = TeamColor(team - 1);
 	}
 
-	public virtual void SetProgressPlayerCount(int team1, int team2)
-	{
-		progressCounts.text = team1 + " : " + team2;
-	}
+	public virtual void SetProgressPlayerCount(int team1, int team2) { progressCounts.text = team1 + " : " + team2; }
 
-	public virtual void HideProgress(bool immediate)
-	{
-		progressPanel.SetActive(false);
-	}
+	public virtual void HideProgress(bool immediate) { progressPanel.SetActive(false); }
 
 	public virtual void ShowInteract(object key, string message)
 	{
@@ -501,10 +432,7 @@ public class HUDCtrl : MonoBehaviour
 		foreach (KeyValuePair<int, Text> plate in nameplates) plate.Value.color = NameColor(nameplateTeams[plate.Key]);
 	}
 
-	private Color NameColor(int team)
-	{
-		return viewerTeam != -1 && team == viewerTeam ? Color.green : Color.red;
-	}
+	private Color NameColor(int team) { return viewerTeam != -1 && team == viewerTeam ? Color.green : Color.red; }
 
 	// An armour reading below zero means no armour (on foot): it is hidden.
 	public virtual void SetPlayerHealth(string hp, string ap)
@@ -563,13 +491,10 @@ public class HUDCtrl : MonoBehaviour
 	// The overlay is the cooldown left over the item's reload time.
 	public virtual void UpdateItemTimers(float[] cooldowns)
 	{
-		for (int i = 0; i < itemCooldowns.Length; i++) itemCooldowns[i].fillAmount = i < cooldowns.Length && i < itemReloadTimes.Length && itemReloadTimes[i] > 0 ? Mathf.Clamp01(cooldowns[i] / itemReloadTimes[i]) : 0f;
+		for (int i = 0; i < itemCooldowns.Length; i++) itemCooldowns[i].fillAmount = i < cooldowns.Length && itemReloadTimes[i] > 0 ? Mathf.Clamp01(cooldowns[i] / itemReloadTimes[i]) : 0f;
 	}
 
-	public virtual void UpdateConsumableCount(int barIndex, int count)
-	{
-		itemCounts[barIndex].text = count.ToString();
-	}
+	public virtual void UpdateConsumableCount(int barIndex, int count) { itemCounts[barIndex].text = count.ToString(); }
 
 	public virtual void SetItemBindings(string[] keys)
 	{
@@ -596,10 +521,7 @@ public class HUDCtrl : MonoBehaviour
 	}
 
 	// Reticle and zoom
-	public virtual void SetReticlePosition(Vector3 screenPos)
-	{
-		crosshair.position = screenPos;
-	}
+	public virtual void SetReticlePosition(Vector3 screenPos) { crosshair.position = screenPos; }
 
 	public virtual void SetWeaponReticle(bool inVehicle, bool zooming, bool hitMarker, bool overTeammate, bool showSpread)
 	{
@@ -620,10 +542,7 @@ public class HUDCtrl : MonoBehaviour
 		scopeImage.gameObject.SetActive(visible && scope != null);
 	}
 
-	public virtual void OnToggleZoom(bool zooming)
-	{
-		scopeImage.gameObject.SetActive(zooming && scopeImage.texture != null);
-	}
+	public virtual void OnToggleZoom(bool zooming) { scopeImage.gameObject.SetActive(zooming && scopeImage.texture != null); }
 
 	// Vehicle: a moving vehicle's own frame shows its ammo, so the infantry ammo box shows only on turrets.
 	public virtual void OnEnterVehicle(bool isStationary)
@@ -676,10 +595,7 @@ public class HUDCtrl : MonoBehaviour
 		Destroy(number.gameObject, indicatorTime);
 	}
 
-	public virtual void ClearDamageDisplay()
-	{
-		Clear(damageLayer);
-	}
+	public virtual void ClearDamageDisplay() { Clear(damageLayer); }
 
 	// The bar floats over the top of the actor's bounds.
 	public virtual void AddHealthBar(HealthBarDisplay bar)
@@ -688,10 +604,7 @@ public class HUDCtrl : MonoBehaviour
 		anchors[image.transform] = () => bar.transform.position + Vector3.up * bar.bounds.extents.y;
 	}
 
-	public virtual void ClearHealthBars()
-	{
-		Clear(healthBarLayer);
-	}
+	public virtual void ClearHealthBars() { Clear(healthBarLayer); }
 
 	// Nameplates: the name (with its clan), a chat bubble and a spawn-protection mark.
 	public virtual void OnPlayerJoined(int id, int role, int team, int playerClass, string playerName, string clan, int level)
@@ -736,10 +649,7 @@ public class HUDCtrl : MonoBehaviour
 		plate.color = color;
 	}
 
-	private Color TeamColor(int team)
-	{
-		return team >= 0 ? HUDController.instance.teamColors[team] : Color.white;
-	}
+	private Color TeamColor(int team) { return team >= 0 ? HUDController.instance.teamColors[team] : Color.white; }
 
 	private void ShowFor(GameObject widget, float seconds)
 	{
@@ -754,8 +664,5 @@ public class HUDCtrl : MonoBehaviour
 		return widget.AddComponent<T>();
 	}
 
-	private static void Clear(Transform layer)
-	{
-		foreach (Transform widget in layer) Destroy(widget.gameObject);
-	}
+	private static void Clear(Transform layer) { foreach (Transform widget in layer) Destroy(widget.gameObject); }
 }

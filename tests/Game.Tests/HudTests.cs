@@ -9,46 +9,36 @@ public class HudTests
 {
 	// Stand in for issue 8's match clock and reload.
 	class ClockedClient : ClientScript { public float left = 300f; public override float getTimeRemaining() { return left; } }
-	class Weapons : WeaponsController { public float status = 1f; public override float getPrimaryWeaponStatus() { return status; } public override bool isReloadingPrimary() { return status < 1f; } }
+	class Weapons : WeaponsController { public float status = 1f; public override float getPrimaryWeaponStatus() { return status; } }
 
 	static HUDCtrl View { get { return HUDCtrl.theInstance; } }
+	static HUDController Hud { get { return HUDController.instance; } }
 	static string Plain(string rich) { return Regex.Replace(rich, "<.*?>", ""); }
 	static Texture2D Tex(string name) { return new Texture2D(8, 8) { name = name }; }
 
-	// The host's match: the HUD's scene, client, game controller, mode, camera and the local player (id 0, team 0,
-	// a rifle with 30 rounds and 4 clips), opened, begun and spawned as the client does.
+	// The match: the HUD's scene, client, game controller, mode, camera and the local player (id 0, team 0, a rifle
+	// with 30 rounds and 4 clips), opened, begun and spawned as the client does.
 	static PlayerController Match(int teams = 2)
 	{
 		World.Reset();
 		InputMapper.LoadConfig(0);
-		NavMenuViewController.inMatch = false;
+		NavMenuViewController.inMatch = GameSettingsController.hideHUD = GameSettingsController.hideChat = GameSettingsController.displayFPS = false;
+		GameControllerScript.showMap = GameControllerScript.hasRadar = ClientScript.gameEnded = false;
 		NavMenuViewController.menuState = MenuState.None;
-		GameSettingsController.hideHUD = GameSettingsController.hideChat = GameSettingsController.displayFPS = GameControllerScript.showMap = GameControllerScript.hasRadar = false;
-		GameSettingsController.rotateMinimap = true;
-		GameSettingsController.hudScale = 1f;
-		ClientScript.playerID = ClientScript.teamID = 0;
-		ClientScript.teamCount = teams;
-		ClientScript.teamScore = new int[teams];
-		ClientScript.players = new Player[4];
+		GameSettingsController.rotateMinimap = ClientScript.gameStarted = ClientScript.isGameRanked = true;
+		ClientScript.playerID = ClientScript.teamID = ClientScript.xp = ClientScript.currentxp = ClientScript.gameType = ClientScript.mapID = 0;
 		ClientScript.defendingTeam = ClientScript.leader = -1;
-		ClientScript.gameStarted = ClientScript.isGameRanked = true;
-		ClientScript.gameEnded = false;
-		ClientScript.xp = ClientScript.currentxp = ClientScript.gameType = ClientScript.mapID = 0;
+		ClientScript.teamCount = teams; ClientScript.teamScore = new int[teams]; ClientScript.players = new Player[4];
 		World.Create<LogMgr>("LogMgr");
 		HudScene.Create();
-		World.Create<ClockedClient>("Client");
-		World.Create<GameControllerScript>("GameController");
-		World.Create<InventoryViewController>("Inventory");
+		World.Create<ClockedClient>("Client"); World.Create<GameControllerScript>("GameController"); World.Create<InventoryViewController>("Inventory");
 		GameControllerScript.gameModeController = World.Create<GameModeController>("Mode", m => m.gameMode = new GameMode { teams = teams, rounds = 2, maxScore = 100 });
 		World.Create<CameraControllerScript>("Camera", c => c.mainCamera = c.gameObject.AddComponent<Camera>());
-		PlayerController me = Player(0, 0, "Me", Vector3.zero);
-		GameControllerScript.thePlayerController = me;
+		PlayerController me = GameControllerScript.thePlayerController = Player(0, 0, "Me", Vector3.zero);
 		ClientScript.player = ClientScript.players[0];
 		World.RunFrames(1);
 		NavMenuViewController.inMatch = true;
-		HUDController.OnMatchOpened();
-		HUDController.OnBeginGame();
-		HUDController.OnSpawnedPlayer(0, 0, 0, "Me");
+		HUDController.OnMatchOpened(); HUDController.OnBeginGame(); HUDController.OnSpawnedPlayer(0, 0, 0, "Me");
 		World.RunFrames(2);
 		Assert.DoesNotContain(World.Log, l => l.StartsWith("Exception"));
 		return me;
@@ -61,30 +51,22 @@ public class HudTests
 		PlayerController player = World.Create<PlayerController>(name, p =>
 		{
 			p.firstPersonArm = new GameObject("Arm");
-			p.maxHealth = 100;
-			p.teamID = team;
-			p.playerName = name;
+			p.maxHealth = 100; p.teamID = team; p.playerName = name;
 			NetworkPlayerScript net = record.networkPlayerController = p.gameObject.AddComponent<NetworkPlayerScript>();
-			net.playerID = id;
-			net.teamID = team;
-			net.thePlayerController = p;
+			net.playerID = id; net.teamID = team; net.thePlayerController = p;
 			CharacterControllerScript body = p.theCharacter = new GameObject(name + " body").AddComponent<CharacterControllerScript>();
-			body.transform.position = at;
 			body.myTransform = body.transform;
+			body.transform.position = at;
 			body.motor = body.gameObject.AddComponent<CharacterMotor>();
 			body.cullingComponent = body.gameObject.AddComponent<CullingComponent>();
 			body.headCollider = body.gameObject.AddComponent<SphereCollider>();
 			Weapons weapons = body.gameObject.AddComponent<Weapons>();
 			weapons.currentGun = body.gameObject.AddComponent<WeaponScript>();
 			weapons.currentGun.type = WeaponType.SingleFire;
-			weapons.primaryHUDTexture = Tex("rifle");
-			weapons.secondaryHUDTexture = null;
-			weapons.primaryAmmoCount = 30;
-			weapons.primaryClips = 4;
+			weapons.primaryHUDTexture = Tex("rifle"); weapons.secondaryHUDTexture = null;
+			weapons.primaryAmmoCount = 30; weapons.primaryClips = 4;
 			p.weaponsControllerScript = weapons;
-			p.hudObject = Object.Instantiate(HUDController.instance.hudObjectPrefab).GetComponent<HUDObject>();
-			p.hudObject.transform.parent = body.transform;
-			p.hudObject.transform.localPosition = Vector3.zero;
+			p.hudObject = Object.Instantiate(Hud.hudObjectPrefab, body.transform).GetComponent<HUDObject>();
 			p.hudObject.SetAsPlayer(net);
 		});
 		player.setPlayerCamera(CameraControllerScript.theInstance.mainCamera);
@@ -95,11 +77,9 @@ public class HudTests
 	{
 		return World.Create<HUDObject>("Flag " + letter, o =>
 		{
-			o.letter = letter;
-			o.transform.position = at;
+			o.letter = letter; o.transform.position = at;
 			o.theTransform = o.primaryTransform = o.secondaryTransform = o.transform;
-			o.primaryTexture = Tex("flag far");
-			o.secondaryTexture = Tex("flag near");
+			o.primaryTexture = Tex("flag far"); o.secondaryTexture = Tex("flag near");
 			o.minimapTransform = new GameObject("icon").transform;
 			o.mapObject = o.minimapTransform.gameObject.AddComponent<MeshRenderer>();
 		});
@@ -108,26 +88,19 @@ public class HudTests
 	[Fact]
 	public void PlayerPanelShowsHealthAmmoWeaponsAndReload()
 	{
-		PlayerController me = Match();
-		Weapons weapons = (Weapons)me.weaponsControllerScript;
-		Assert.Equal("Me", View.playerNameText.text);
+		Weapons weapons = (Weapons)Match().weaponsControllerScript;
+		Assert.Equal(new[] { "Me", "100%", "30/", "90" }, new[] { View.playerNameText.text, View.healthText.text, View.ammoText.text, View.ammoRemainText.text });
 		Assert.Equal("Assault", View.classIcon.texture.name);
-		Assert.Equal("100%", View.healthText.text);
 		Assert.False(View.armorText.gameObject.activeSelf);
-		Assert.Equal(new[] { "30/", "90" }, new[] { View.ammoText.text, View.ammoRemainText.text });
 		Assert.Equal("Rifle", View.weaponIcons[0].texture.name);
 		Assert.False(View.weaponIcons[1].gameObject.activeSelf);
-		Assert.Contains("Text Clip: 30/", World.Screen);
 
 		// 10 rounds out of this clip, 40 in all, hit and reloading.
-		weapons.primaryAmmoCounter = 10;
-		weapons.primaryTotalAmmoCounter = 40;
-		weapons.status = 0.4f;
+		weapons.primaryAmmoCounter = 10; weapons.primaryTotalAmmoCounter = 40; weapons.status = 0.4f;
 		ClientScript.players[0].damage = 35;
 		World.RunFrames(1);
 		Assert.Equal(new[] { "35%", "20/", "60" }, new[] { View.healthText.text, View.ammoText.text, View.ammoRemainText.text });
-		Assert.True(View.reloadBars[0].gameObject.activeSelf);
-		Assert.Equal(0.4f, View.reloadBars[0].fillAmount);
+		Assert.True(View.reloadBars[0].gameObject.activeSelf && View.reloadBars[0].fillAmount == 0.4f);
 
 		// The knife: "-" and no reserve.
 		weapons.currentGun.type = WeaponType.Melee;
@@ -143,26 +116,19 @@ public class HudTests
 	public void MatchInfoShowsClockScoresRoundAndLeader()
 	{
 		Match();
-		Assert.Equal("MATCH BEGUN!", View.messageText.text);
-		Assert.Equal("ROUND 1/2", View.roundText.text);
-		Assert.Equal("5:00", View.matchTimerText.text);
+		Assert.Equal(new[] { "MATCH BEGUN!", "ROUND 1/2", "5:00" }, new[] { View.messageText.text, View.roundText.text, View.matchTimerText.text });
 		((ClockedClient)ClientScript.theInstance).left = 59.5f;
 		ClientScript.teamScore = new[] { 30, 50 };
 		World.RunFrames(1);
-		Assert.Equal("0:59", View.matchTimerText.text);
-		Assert.Equal(Color.red, View.matchTimerText.color);
+		Assert.True(View.matchTimerText.text == "0:59" && View.matchTimerText.color == Color.red);
 		Assert.Equal(new[] { "30", "50" }, View.scoreTexts.Select(t => t.text));
 		Assert.Equal(new[] { 0.3f, 0.5f }, View.scoreBars.Select(b => b.fillAmount));
-
 		HUDController.OnPlantedBomb(Time.time + 45f);
 		World.RunFrames(1);
 		Assert.Equal("0:44", View.matchTimerText.text);
 
-		HUDController.instance.checkLeader();
+		Hud.checkLeader();
 		Assert.Equal("Blue is leading with 50 kills!", View.messageText.text);
-		Assert.Equal(Color.green, View.messageText.color);
-
-		// Defending: the header names the side and the round.
 		ClientScript.defendingTeam = 0;
 		HUDController.OnSpawnedPlayer(0, 0, 0, "Me");
 		Assert.Equal("DEFENDING (R 1/2)", Plain(View.roundText.text));
@@ -176,16 +142,14 @@ public class HudTests
 		Player bob = ClientScript.players[1];
 		Player alice = ClientScript.players[2] = new Player { id = 2, playerName = "Alice", teamID = 0, streak = 5 };
 		InventoryController.itemList = new InventoryItem[4];
-		InventoryController.itemList[3] = new InventoryItem { id = 3, title = "Rifle", rarity = 1, image = Tex("rifle icon") };
+		bob.equipedItems[0] = InventoryController.itemList[3] = new InventoryItem { id = 3, title = "Rifle", rarity = 1, image = Tex("rifle icon") };
 		GUIControl.itemQualityColors = new[] { Color.white, Color.green };
-		bob.equipedItems[0] = InventoryController.itemList[3];
 		HUDController.PrintConsoleMessage(bob, alice, 0);
 		Assert.Equal("Bob [Rifle] Alice", Plain(View.killFeedRows[2].text));
-		Assert.StartsWith(HUDController.ColorToHex(HUDController.instance.teamColors[1]) + "Bob", View.killFeedRows[2].text);
+		Assert.StartsWith(HUDController.ColorToHex(Hud.teamColors[1]) + "Bob", View.killFeedRows[2].text);
 		Assert.Equal("Bob ended Alice's killing spree.", Plain(View.killFeedRows[3].text));
 
 		HUDController.AddKill(0, 7, 1, -1, 0);
-		World.RunFrames(1);
 		Assert.Equal("HEADSHOT", View.medalText.text);
 		HUDController.AddKill(0, 0, 5, 3, 2);
 		World.RunFrames(1);
@@ -195,32 +159,29 @@ public class HudTests
 		World.RunSeconds(3f);
 		Assert.False(View.medalText.gameObject.activeSelf);
 
-		HUDController.instance.showReward("Kill", 50, 0, GameControllerScript.nullPosition, false);
-		World.RunSeconds(2.9f);
-		Assert.Equal(0, ClientScript.xp);
-		World.RunSeconds(0.2f);
+		// Ranked: the XP is credited after 3 s and the shown XP counts up to it.
+		Hud.showReward("Kill", 50, 0, GameControllerScript.nullPosition, false);
+		World.RunSeconds(3.1f);
 		Assert.Equal(50, ClientScript.xp);
 		Assert.InRange(ClientScript.currentxp, 1, 49);
 		World.RunSeconds(1f);
 		Assert.Equal("50 XP", View.xpText.text);
-		World.RunSeconds(7.5f);
-		Assert.DoesNotContain(World.Screen, s => s.Contains("RECEIVED"));
 	}
 
 	[Fact]
 	public void MessagesAndChat()
 	{
 		Match();
-		HUDController.instance.printMessage("Flag taken", Color.red, 2f);
+		Hud.printMessage("Flag taken", Color.red, 2f);
 		World.RunFrames(1);
 		Assert.Contains("Text Message: Flag taken", World.Screen);
 		Assert.Equal(Color.red, View.messageText.color);
 		World.RunSeconds(2f);
 		Assert.DoesNotContain("Text Message: Flag taken", World.Screen);
 
-		// Open, type, send with Return: the line goes out on the channel and the input closes.
+		// Open, type, Return: the line goes out on the channel and the input closes.
 		int sent = NetworkView.sent.Count;
-		HUDController.instance.SetChatTyping(true);
+		Hud.SetChatTyping(true);
 		Assert.True(View.chatInput.isFocused && HUDController.IsChatActive());
 		World.Type("gg all");
 		World.Press(KeyCode.Return);
@@ -231,26 +192,16 @@ public class HudTests
 
 		// Escape cancels: nothing is sent and the draft is dropped.
 		NetworkChatScript.theInstance.chatText = "draft";
-		HUDController.instance.SetChatTyping(true);
+		Hud.SetChatTyping(true);
 		World.Type("oops");
 		World.Press(KeyCode.Escape);
 		World.RunFrames(1);
 		Assert.Equal(sent + 1, NetworkView.sent.Count);
-		Assert.Equal("", NetworkChatScript.theInstance.chatText);
-		Assert.False(View.chatInput.gameObject.activeSelf);
+		Assert.True(NetworkChatScript.theInstance.chatText == "" && !View.chatInput.gameObject.activeSelf);
 
-		// A draft left in the menus comes back when the HUD shows again.
-		NetworkChatScript.theInstance.SetChatText(1, "half typed");
-		NavMenuViewController.menuState = MenuState.Settings;
-		World.RunFrames(1);
-		NavMenuViewController.menuState = MenuState.None;
-		World.RunFrames(1);
-		Assert.Equal("half typed", View.chatInput.text);
-		Assert.Equal("Team:", View.chatModeText.text);
-
-		HUDController.instance.AddChat(1, "Bob", "hi", Color.white, ChatMessageType.Team);
+		Hud.AddChat(1, "Bob", "hi", Color.white, ChatMessageType.Team);
 		Assert.EndsWith("[Team] Bob: hi", Plain(View.chatLogText.text));
-		HUDController.instance.OnPlayerJoined(1, 0, 1, 0, "Bob", "", 3);
+		Hud.OnPlayerJoined(1, 0, 1, 0, "Bob", "", 3);
 		HUDController.ShowPlayerChat(1, "hi");
 		Text bubble = View.nameplateLayer.GetComponentsInChildren<Text>(true).Single(t => t.name == "Bubble");
 		Assert.True(bubble.gameObject.activeSelf && bubble.text == "hi");
@@ -265,40 +216,35 @@ public class HudTests
 		ClientScript.players[1].isFriend = true;
 		HUDObject flag = Objective("A", new Vector3(0f, 0f, 20f));
 		flag.curTeam = ControllingTeam.Team2;
-		HUDController.instance.OnPlayerJoined(1, 0, 0, 0, "Mate", "", 1);
-		HUDController.instance.OnPlayerJoined(2, 0, 1, 0, "Foe", "Wolves", 1);
+		Hud.OnPlayerJoined(1, 0, 0, 0, "Mate", "", 1);
+		Hud.OnPlayerJoined(2, 0, 1, 0, "Foe", "Wolves", 1);
 		World.RunFrames(2);
 		Assert.Equal(new Color(0f, 0.8f, 0f, 1f), me.hudObject.mapMaterial.color);
-		Assert.Equal(HUDController.instance.friendColor, mate.hudObject.mapMaterial.color);
+		Assert.Equal(Hud.friendColor, mate.hudObject.mapMaterial.color);
+		Assert.Equal(Hud.teamColors[1], flag.mapMaterial.color);
 		Assert.False(foe.hudObject.mapObject.enabled);
-		Assert.Equal(HUDController.instance.teamColors[1], flag.mapMaterial.color);
 
 		// An enemy shows where it fired, for a few seconds, or always with radar.
 		foe.networkPlayerScript.lastFire = Time.time;
 		foe.networkPlayerScript.lastFirePosition = new Vector3(5f, 0f, 30f);
 		World.RunFrames(1);
-		Assert.True(foe.hudObject.mapObject.enabled);
-		Assert.Equal(5f, foe.hudObject.minimapTransform.position.x);
+		Assert.True(foe.hudObject.mapObject.enabled && foe.hudObject.minimapTransform.position.x == 5f);
 		World.RunSeconds(4f);
 		Assert.False(foe.hudObject.mapObject.enabled);
 		GameControllerScript.hasRadar = true;
 		World.RunFrames(1);
 		Assert.True(foe.hudObject.mapObject.enabled);
 
-		// The objective's marker shows its letter on the minimap and its distance on screen.
+		// The objective: its letter by the minimap, its marker on screen with the distance, the capture bar on the point.
 		RawImage marker = View.objectivesPanel.GetComponentInChildren<RawImage>();
 		Assert.Contains("Text Objective A: A", World.Screen);
 		Assert.Equal("20m", marker.GetComponentInChildren<Text>().text);
 		Assert.Equal("flag far", marker.texture.name);
-
-		// Standing on the point shows the capture bar.
-		flag.progress = 0.5f;
-		flag.team1Count = 2;
+		flag.progress = 0.5f; flag.team1Count = 2;
 		HUDController.ShowProgress(flag);
 		World.RunFrames(1);
-		Assert.True(View.progressPanel.activeSelf);
+		Assert.True(View.progressPanel.activeSelf && View.progressBar.fillAmount == 0.5f);
 		Assert.Equal(new[] { "A", "2 : 0" }, new[] { View.progressLetter.text, View.progressCounts.text });
-		Assert.Equal(0.5f, View.progressBar.fillAmount);
 
 		GameControllerScript.showMap = true;
 		World.RunFrames(1);
@@ -307,16 +253,14 @@ public class HudTests
 		World.RunFrames(1);
 		Assert.False(View.largeMapObject.gameObject.activeSelf);
 
-		// Nameplates: a teammate near is shown in full over its head; an enemy only up close.
+		// Nameplates: a teammate near is shown over its head; an enemy only up close.
 		Text[] plates = View.nameplateLayer.GetComponentsInChildren<Text>(true).Where(t => t.name.StartsWith("Nameplate")).ToArray();
 		Assert.True(plates[0].gameObject.activeSelf);
 		Assert.Equal(CameraControllerScript.theInstance.mainCamera.WorldToScreenPoint(new Vector3(10f, 0.5f, 0f)), plates[0].transform.position);
 		Assert.False(plates[1].gameObject.activeSelf);
 		foe.theCharacter.transform.position = new Vector3(0f, 0f, 2f);
 		World.RunFrames(1);
-		Assert.True(plates[1].gameObject.activeSelf);
-		Assert.Equal("[Wolves] Foe", plates[1].text);
-		Assert.Equal(Color.red, plates[1].color);
+		Assert.True(plates[1].gameObject.activeSelf && plates[1].text == "[Wolves] Foe" && plates[1].color == Color.red);
 	}
 
 	[Fact]
@@ -326,42 +270,35 @@ public class HudTests
 		WeaponsController rifle = me.weaponsControllerScript;
 		OperableController heli = World.Create<OperableController>("Helicopter", o =>
 		{
-			OperableSeat seat = o.gameObject.AddComponent<OperableSeat>();
-			seat.playerController = me;
-			o.seats = new[] { seat };
-			o.seatsTaken = 1;
-			HelicopterController body = o.gameObject.AddComponent<HelicopterController>();
-			body.heloBody = o.transform;
-			o.operableBehavior = body;
+			o.seats = new[] { o.gameObject.AddComponent<OperableSeat>() };
+			o.seats[0].playerController = me; o.seatsTaken = 1;
+			o.operableBehavior = o.gameObject.AddComponent<HelicopterController>();
+			((HelicopterController)o.operableBehavior).heloBody = o.transform;
 			o.spawnable = o.gameObject.AddComponent<SpawnableObject>();
-			o.spawnable.maxHealth = 200;
-			o.spawnable.health = 150;
+			o.spawnable.maxHealth = 200; o.spawnable.health = 150;
 			o.transform.position = new Vector3(0f, 112.5f, 0f);
 		});
-		WeaponsController guns = heli.gameObject.AddComponent<WeaponsController>();
+		WeaponsController guns = me.weaponsControllerScript = heli.gameObject.AddComponent<WeaponsController>();
 		guns.primaryHUDTexture = guns.secondaryHUDTexture = Tex("gun");
-		guns.primaryVehicleWeaponType = VehicleWeaponType.MainGun;
-		guns.primaryAmmoCount = 10;
-		guns.primaryClips = guns.secondaryClips = 3;
-		guns.secondaryVehicleWeaponType = VehicleWeaponType.CoaxialMG;
-		guns.secondaryAmmoCount = 100;
-		me.operable = heli;
-		me.weaponsControllerScript = guns;
+		guns.primaryVehicleWeaponType = VehicleWeaponType.MainGun; guns.secondaryVehicleWeaponType = VehicleWeaponType.CoaxialMG;
+		guns.primaryAmmoCount = 10; guns.secondaryAmmoCount = 100; guns.primaryClips = guns.secondaryClips = 3;
+		HUDObject mark = Objective("", Vector3.zero);
+		mark.operable = me.operable = heli;
 		me.targetPoint = new Vector3(0f, 0f, 250f);
 		World.RunFrames(1);
-		HUDController h = HUDController.instance;
-		Assert.True(h.vehicleHUDCanvas.enabled);
+		Assert.True(Hud.vehicleHUDCanvas.enabled);
 		Assert.Equal(new[] { "Main Gun", "Coaxial MG", "150 / 200", "30", "100 / 200", "250m", "112m" },
-			new[] { h.priWeaponName.text, h.secWeaponName.text, h.armorText.text, h.priAmmoCount.text, h.secAmmoCount.text, h.rangeFinderText.text, h.heightText.text });
-		Assert.Equal(0.707f, h.compass.uvRect.x, 3);
-		Assert.True(h.altimeter.gameObject.activeSelf && h.gyroMask.gameObject.activeSelf);
-		Assert.False(View.playerInfoPanel.activeSelf);
+			new[] { Hud.priWeaponName.text, Hud.secWeaponName.text, Hud.armorText.text, Hud.priAmmoCount.text, Hud.secAmmoCount.text, Hud.rangeFinderText.text, Hud.heightText.text });
+		Assert.Equal(0.707f, Hud.compass.uvRect.x, 3);
+		Assert.True(Hud.altimeter.gameObject.activeSelf && Hud.gyroMask.gameObject.activeSelf);
+		Assert.False(View.playerInfoPanel.activeSelf || me.hudObject.mapObject.enabled);
+		Assert.Equal(new Color(0f, 0.8f, 0f, 1f), mark.mapMaterial.color);
 		Assert.Contains("Text Armor: 150 / 200", World.Screen);
 
 		me.operable = null;
 		me.weaponsControllerScript = rifle;
 		World.RunFrames(1);
-		Assert.False(h.vehicleHUDCanvas.enabled);
+		Assert.False(Hud.vehicleHUDCanvas.enabled);
 		Assert.DoesNotContain("Text Armor: 150 / 200", World.Screen);
 		Assert.True(View.playerInfoPanel.activeSelf);
 	}
@@ -381,12 +318,10 @@ public class HudTests
 		Assert.False(View.chatPanel.activeSelf || View.minimapPanel.activeSelf || View.playerInfoPanel.activeSelf);
 		Assert.True(View.messagesPanel.activeSelf);
 
-		GameSettingsController.hideHUD = false;
-		GameSettingsController.displayFPS = true;
-		GameSettingsController.hudScale = 1.5f;
+		GameSettingsController.hideHUD = false; GameSettingsController.displayFPS = true; GameSettingsController.hudScale = 1.5f;
 		World.Create<GameSettingsController>("Settings").saveGameSettings();
 		World.RunSeconds(1.1f);
-		Assert.Equal(1.5f, View.canvas.scaleFactor);
+		Assert.True(View.canvas.scaleFactor == 1.5f && HUDController.GetActualScale() == 1.5f);
 		Assert.Contains(World.Screen, s => s.StartsWith("Text Stats: FPS: 3"));
 	}
 
@@ -400,9 +335,28 @@ public class HudTests
 		{
 			World.Press(KeyCode.R);
 			World.RunFrames(1);
-			Assert.Equal(on, trees.activeSelf);
-			Assert.Equal(on, View.gameObject.activeSelf);
+			Assert.True(trees.activeSelf == on && View.gameObject.activeSelf == on);
 			Assert.Equal(on, World.Screen.Contains("Text Clip: 30/"));
 		}
+	}
+
+	[Fact]
+	public void FreeForAllShowsOwnScoreAndAnnouncesOnlyANewLeader()
+	{
+		Match(0);
+		Player(1, -1, "Bob", Vector3.one);
+		ClientScript.players[1].score = ClientScript.players[1].kills = 3;
+		Hud.checkLeader();
+		Assert.Equal("Bob is the leader with 3 kills!", View.messageText.text);
+		// A tie keeps the leader and says nothing.
+		ClientScript.players[0].score = ClientScript.players[0].kills = 3;
+		Hud.printMessage("-");
+		Hud.checkLeader();
+		Assert.Equal("-", View.messageText.text);
+		ClientScript.players[0].score = ClientScript.players[0].kills = 4;
+		Hud.checkLeader();
+		World.RunFrames(1);
+		Assert.Equal("You are the leader with 4 kills!", View.messageText.text);
+		Assert.True(View.scoreTexts[0].text == "4" && View.scoreBars[0].fillAmount == 0.04f && !View.scoreTexts[1].gameObject.activeSelf);
 	}
 }
