@@ -35,6 +35,9 @@ public class RewardGUI : MonoBehaviour
 			shownSince = -1f;
 			return;
 		}
+		// The popups show with the HUD's rewards panel.
+		HUDCtrl view = HUDCtrl.theInstance;
+		if (!view.canvas.enabled || !view.rewardsPanel.activeInHierarchy) return;
 		// The icon sits above the lines, centred in the upper third of the screen.
 		Vector2 size = reward.useAspect ? 64f * reward.aspect : new Vector2(64f, 64f);
 		Rect iconRect = new Rect((Screen.width - size.x) / 2f, Screen.height / 6f, size.x, size.y);
