@@ -9,8 +9,9 @@ public class AnalyticsManager : MonoBehaviour
 	public static bool ammoHack;
 	public static bool nameVisibleHack;
 
+	// The analytics service is not part of the client: the data point goes to the log.
 	public static void submitDataPoint(DataPointType type)
 	{
-		// TODO(issue 8): send the data point to the analytics service.
+		Debug.Log("Data point " + (int)type + " " + type);
 	}
 }

@@ -7,40 +7,57 @@ public class AnimationController : MonoBehaviour
 {
 	[NonSerialized]
 	public bool isCurrentView;
+	// The body's speed, from how far it moved in the last frame.
 	[NonSerialized]
 	public Vector3 velocity;
+	private Vector3 lastPosition;
+	private DeployableObject deployable;
+	private float deployEndTime;
+
+	public virtual void OnEnable()
+	{
+		lastPosition = transform.position;
+	}
+
+	// A deployable still held when its deploy animation ends is released then.
+	public virtual void Update()
+	{
+		if (Time.deltaTime > 0) velocity = (transform.position - lastPosition) / Time.deltaTime;
+		lastPosition = transform.position;
+		if (deployable && !isDeployingObject() && deployable.transform.parent != null) deployable.deploy();
+	}
 
 	public virtual bool allowShooting()
 	{
-		// TODO(issue 8): false during animations that block firing.
-		return true;
+		return !isAttacking() && !isDeployingObject();
 	}
 
 	public virtual bool allowMeleeWeapons()
 	{
-		// TODO(issue 8): whether a melee attack may start now.
-		return true;
+		return !isAttacking();
 	}
 
 	public virtual bool isAttacking()
 	{
-		// TODO(issue 8): true during a melee or attack animation.
-		return false;
+		return ((Animation)GetComponent(typeof(Animation))).IsPlaying("attack");
 	}
 
 	public virtual bool isDeployingObject()
 	{
-		// TODO(issue 8): true during a deploy animation.
-		return false;
+		return Time.time < deployEndTime;
 	}
 
 	public virtual void resetReload()
 	{
-		// TODO(issue 8): cancel the reload animation.
+		((Animation)GetComponent(typeof(Animation))).Stop("reload");
 	}
 
+	// Plays on the first-person arms when the deployable is in first-person mode, else on the body.
 	public virtual void playDeployAnimation(PlayerController player, DeployableObject deployable, string clipName, bool onOtherPlayer)
 	{
-		// TODO(issue 8): play "deploy_"+objectName, or "deployOther_"+objectName on another player.
+		Animation anim = (Animation)(deployable.fpsMode ? FirstPersonScript.theInstance.GetComponent(typeof(Animation)) : GetComponent(typeof(Animation)));
+		anim.CrossFade(clipName);
+		this.deployable = deployable;
+		deployEndTime = Time.time + (anim[clipName] != null ? anim[clipName].length : 1f);
 	}
 }

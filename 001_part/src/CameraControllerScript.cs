@@ -31,9 +31,11 @@ public class CameraControllerScript : MonoBehaviour
 		return rocketCam;
 	}
 
+	// The camera rides on the rocket it follows.
 	public static void updateRocketCam()
 	{
-		// TODO(issue 8): move the camera with the guided rocket.
+		theInstance.transform.position = target.position;
+		theInstance.transform.rotation = target.rotation;
 	}
 
 	public static void setTarget(Transform t)

@@ -29,27 +29,88 @@ public class CharacterControllerScript : MonoBehaviour
 	public PlayerController playerController;
 	private float cameraRotationY;
 	private float cameraRotationX;
+	private float ironSightReadyTime;
 
+	public virtual void Awake()
+	{
+		myTransform = transform;
+	}
+
+	// Binds a body from the pool to its player: the network links, the on-foot weapons, and for the own player the
+	// layers its own rays pass through.
 	public virtual void initialize(PlayerController player)
 	{
 		playerController = player;
-		// TODO(issue 8): bind the pooled body to the player: weapons controller, appearance, layers.
+		NetworkPlayerScript networkPlayer = player.networkPlayerScript;
+		networkPlayer.networkCharacter = (NetworkCharacter)GetComponent(typeof(NetworkCharacter));
+		networkPlayer.networkCharacter.theCharacterController = this;
+		networkPlayer.thePlayerController = player;
+		networkPlayer.theCharacterTransform = transform;
+		player.weaponsControllerScript = weaponsControllerScript;
+		networkPlayer.theWeaponsController = weaponsControllerScript;
+		weaponsControllerScript.initialize(player);
+		bool isMine = networkPlayer.isMine();
+		enabled = isMine;
+		motor.enabled = isMine;
+		networkPlayer.networkCharacter.enabled = !isMine;
+		cameraRotationY = transform.eulerAngles.y;
+		IgnoreCulling(isMine);
+		if (isMine)
+		{
+			RCUtils.setLayerRecursivelyNotRaycast(transform, 9);
+			knifeCollider.layer = 17;
+			runOverCollider.gameObject.layer = 0;
+		}
+		simpleAppearanceController.updateAppearance();
 	}
 
+	// Mounts the weapon in the hand of the current view (the first-person arms or the body) and takes its spread.
 	public virtual void initWeapon(WeaponScript weapon)
 	{
 		weaponsControllerScript.currentGun = weapon;
-		// TODO(issue 8): mount or activate the weapon on the body's right hand.
+		if (!weapon) return;
+		weapon.transform.parent = theAnimationController.isCurrentView ? FirstPersonScript.theInstance.rightGun : rightGun;
+		weapon.transform.localPosition = Vector3.zero;
+		weapon.transform.localRotation = Quaternion.identity;
+		playerController.gunSpread = weapon.gunSpread;
+		playerController.fireSpread = weapon.fireSpread;
+		playerController.spreadSensitivity = weapon.spreadSensitivity;
+		playerController.recoilSensitivity = weapon.recoilSensitivity;
 	}
 
+	// The on-foot camera of the viewed player: the mouse turns the own player's view (pitch within 90 degrees,
+	// inverted when set), the body turns with it, and the camera sits at the eyes (first person) or over a
+	// shoulder behind it (third person, the side camera3rdPersonView picks), kicked up by the recoil.
 	public virtual void updateCamera()
 	{
-		// TODO(issue 8): drive the on-foot camera and aim each LateUpdate for the viewed player.
+		PlayerController player = playerController;
+		if (player.networkPlayerScript.isMine() && GameControllerScript.allowMouseInput)
+		{
+			float sensitivity = GameSettingsController.mouseSensitivity * (player.fieldOfView / 60);
+			float aY = InputMapper.GetAxis("AimV") * sensitivity * 7.5f;
+			if (GameSettingsController.inverseLook) aY = -aY;
+			cameraRotationY += InputMapper.GetAxis("AimH") * sensitivity * 6;
+			cameraRotationX = Mathf.Clamp(cameraRotationX - aY, -90, 90);
+		}
+		myTransform.rotation = Quaternion.Euler(0f, cameraRotationY, 0f);
+		Quaternion look = Quaternion.Euler(cameraRotationX - player.recoilV, cameraRotationY + player.recoilH, 0f);
+		Vector3 eyes = headCollider.transform.TransformPoint(headCollider.center);
+		Transform cameraTransform = player.getPlayerCamera().transform;
+		cameraTransform.rotation = look;
+		if (player.getCameraPrimaryPosition())
+		{
+			cameraTransform.position = eyes;
+			FirstPersonScript.theInstance.updateAnimation(myTransform, cameraTransform);
+		}
+		else
+			cameraTransform.position = eyes + look * new Vector3(PlayerController.camera3rdPersonView == 0 ? 0.6f : -0.6f, 0.3f, -2.5f);
+		if (!player.isIronSight()) ironSightReadyTime = Time.time + 0.25f;
 	}
 
 	public virtual void removeView()
 	{
-		// TODO(issue 8): tear down the current first- or third-person view before GameControllerScript.setView rebuilds it.
+		theAnimationController.isCurrentView = false;
+		FirstPersonScript.theInstance.setVisible(false);
 	}
 
 	public virtual void setCameraRotaton(float yaw, float pitch)
@@ -71,23 +132,32 @@ public class CharacterControllerScript : MonoBehaviour
 
 	public virtual void SetCullingVisible(bool visible, bool force)
 	{
-		// TODO(issue 8): force the culled or visible state (renderers, animation) even when unchanged if force.
+		if (!force && cullingComponent.visible == visible) return;
+		cullingComponent.visible = visible;
+		foreach (Renderer aRenderer in GetComponentsInChildren(typeof(Renderer), true)) aRenderer.enabled = visible;
 	}
 
+	// The collision capsule, standing on the ground, is lower when crouched.
 	public virtual void updateControllerHeight(bool crouched, bool isMine)
 	{
-		// TODO(issue 8): resize the collision capsule (and head hitbox) for the standing or crouched stance.
+		controller.height = crouched ? 1.3f : 2f;
+		controller.center = new Vector3(0f, controller.height * 0.5f, 0f);
 	}
 
+	// Also called when the body comes back from a vehicle: it starts at rest, with its gun in the hand.
 	public virtual void OnEnable()
 	{
-		// TODO(issue 8): re-initialise the body after it is re-activated on vehicle exit (motor, animation, weapon).
+		if (motor) motor.velocity = Vector3.zero;
+		if (playerController) initWeapon(weaponsControllerScript.currentGun);
 	}
 
+	// The body's fire animation (an attack with a melee weapon), then the muzzle flash goes out.
 	public virtual IEnumerator OnFirePrimary()
 	{
-		// TODO(issue 8): play the third-person fire animation and effects.
-		yield break;
+		WeaponScript gun = weaponsControllerScript.currentGun;
+		((Animation)GetComponent(typeof(Animation))).CrossFade(gun && gun.type == WeaponType.Melee ? "attack" : "fire");
+		yield return new WaitForSeconds(0.05f);
+		if (gun) gun.hideMuzzleFlash();
 	}
 
 	public virtual bool isDeployingObject()
@@ -95,9 +165,9 @@ public class CharacterControllerScript : MonoBehaviour
 		return theAnimationController.isDeployingObject();
 	}
 
+	// The iron-sight pose takes a quarter second to raise.
 	public virtual bool isIronSightReady()
 	{
-		// TODO(issue 8): true once the iron-sight pose has finished.
-		return false;
+		return Time.time >= ironSightReadyTime;
 	}
 }

@@ -63,10 +63,10 @@ public class ClientScript : MonoBehaviour
 		return lateJoiner;
 	}
 
+	// The local player has a player object in the match.
 	public static bool playerIsInGame()
 	{
-		// TODO(issue 8): true when the local player is spawned in the match.
-		return false;
+		return player != null && player.networkPlayerController != null;
 	}
 
 	// m:ss
@@ -93,7 +93,7 @@ public class ClientScript : MonoBehaviour
 
 	public virtual void specialMessage(string text)
 	{
-		// TODO(issue 8): show a message in the centre of the screen.
+		HUDController.instance.printMessage(text);
 	}
 
 	public virtual void resetMatchStats()

@@ -1,25 +1,26 @@
 using System;
 using UnityEngine;
 
-// The effect of a consumable item (heal, ammo and the like) on its user or target.
+// The effect of a consumable item (heal, ammo and the like) on its user or target. Health is the server's; on the
+// client an ammo consumable refills the target's clip.
 [Serializable]
 public class ConsumableBehavior : MonoBehaviour
 {
 	// Destroy the object after use.
 	public bool autoDestruct = true;
+	public bool refillAmmo;
 
-	// -1 means the user itself.
+	// A teammate under the reticle is the target; -1 means the user itself.
 	public virtual int getTargetPlayer(int userID, int reticlePlayerID)
 	{
-		// TODO(issue 8): pick the target player of this consumable (the player under the reticle or the user).
-		return -1;
+		if (reticlePlayerID == -1 || ClientScript.teamCount == 0) return -1;
+		return ClientScript.players[reticlePlayerID].teamID == ClientScript.players[userID].teamID ? reticlePlayerID : -1;
 	}
 
-	// "" allows it, " " refuses silently, anything else is a message to show.
+	// "" allows it, " " refuses silently (a dead target), anything else is a message to show.
 	public virtual string allowConsume(Player user, Player target)
 	{
-		// TODO(issue 8): the consumable's rule for this user and target.
-		return string.Empty;
+		return target.isDead ? " " : string.Empty;
 	}
 
 	public virtual void OnNetworkAwake(bool deployed)
@@ -28,6 +29,6 @@ public class ConsumableBehavior : MonoBehaviour
 
 	public virtual void OnConsume(int spawnableID, Player user, Player target)
 	{
-		// TODO(issue 8): apply the effect to target (user when null).
+		if (refillAmmo) (target ?? user).networkPlayerController.thePlayerController.reloadImmediate();
 	}
 }

@@ -26,6 +26,9 @@ public class DeployableObject : SpawnableObject
 	public Vector3 targetPosition;
 	[NonSerialized]
 	public Quaternion targetRotation;
+	// Deployed from the first-person view: its deploy animation plays on the first-person arms.
+	[NonSerialized]
+	public bool fpsMode;
 
 	public virtual void init(Vector3 position, Quaternion rotation)
 	{
@@ -33,18 +36,21 @@ public class DeployableObject : SpawnableObject
 		targetRotation = rotation;
 	}
 
+	// Lets go of it: a thrown object (one with a rigidbody) leaves from the hand, any other is placed at its target;
+	// its scripts get OnDeploy.
 	public virtual void deploy()
 	{
-		// TODO(issue 8): detach from the hand and finalise placement at targetPosition/targetRotation.
-	}
-
-	public override void OnNetworkAwake(bool deployed)
-	{
-		// TODO(issue 8): initialise the deployable after its network spawn.
+		transform.parent = null;
+		if (!GetComponent(typeof(Rigidbody)))
+		{
+			transform.position = targetPosition;
+			transform.rotation = targetRotation;
+		}
+		SendMessage("OnDeploy", SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void setFPSmode(bool fps)
 	{
-		// TODO(issue 8): switch the deploy animation and shaders to the first-person form.
+		fpsMode = fps;
 	}
 }

@@ -5,9 +5,19 @@ using UnityEngine;
 [Serializable]
 public class DynamicObjectPooler : MonoBehaviour
 {
+	public static DynamicObjectPooler theInstance;
+
+	// The character body prefab.
+	public GameObject playerPrefab;
+
+	public virtual void Awake()
+	{
+		theInstance = this;
+	}
+
+	// Nothing gives a body back to the pool yet, so each spawn makes a new one.
 	public static GameObject SpawnPlayer(Vector3 position, Quaternion rotation)
 	{
-		// TODO(issue 8): take a character body from the pool (or instantiate one) at position/rotation.
-		return null;
+		return (GameObject)Instantiate(theInstance.playerPrefab, position, rotation);
 	}
 }

@@ -19,22 +19,28 @@ public class FirstPersonScript : MonoBehaviour
 
 	public virtual void setVisible(bool visible)
 	{
-		// TODO(issue 8): show or hide the first-person arms and gun.
+		foreach (Renderer aRenderer in GetComponentsInChildren(typeof(Renderer), true)) aRenderer.enabled = visible;
 	}
 
+	// Lowers the gun; not while the hand holds an item being deployed.
 	public virtual bool changeGun()
 	{
-		// TODO(issue 8): play the lower-weapon animation; false when the weapon cannot be switched now.
+		if (rightGun.GetComponentInChildren(typeof(DeployableObject))) return false;
+		((Animation)GetComponent(typeof(Animation))).CrossFade("lower");
 		return true;
 	}
 
+	// The arms follow the camera.
 	public virtual void updateAnimation(Transform body, Transform cameraTransform)
 	{
-		// TODO(issue 8): sync the arms to the body's animation and the camera.
+		transform.position = cameraTransform.position;
+		transform.rotation = cameraTransform.rotation;
 	}
 
+	// Animation event: the deployable in the hand is let go.
 	public virtual void deployObjectEvent()
 	{
-		// TODO(issue 8): animation event: place the deployable being held.
+		DeployableObject held = (DeployableObject)rightGun.GetComponentInChildren(typeof(DeployableObject));
+		if (held) held.deploy();
 	}
 }

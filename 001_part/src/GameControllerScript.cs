@@ -42,8 +42,29 @@ public class GameControllerScript : MonoBehaviour
 		theHudController.printMessage(text, color);
 	}
 
+	// Null takes the view down; a player becomes the viewed one: the main camera is its camera, and on foot the
+	// first-person arms (own player in first person) or its body hold its gun and get the throw events.
 	public static void setView(PlayerController player)
 	{
-		// TODO(issue 8): null clears the view; a player becomes thePlayerController and the camera view is rebuilt for it.
+		if (player == null)
+		{
+			if (thePlayerController) thePlayerController.theCharacter.removeView();
+			thePlayerController = null;
+			return;
+		}
+		thePlayerController = player;
+		player.setPlayerCamera(CameraControllerScript.theInstance.mainCamera);
+		CharacterControllerScript body = player.theCharacter;
+		body.IgnoreCulling(true);
+		if (player.operable)
+		{
+			CameraControllerScript.setTarget(player.operable.operatorTrigger.transform);
+			return;
+		}
+		CameraControllerScript.setTarget(body.transform);
+		body.theAnimationController.isCurrentView = player.getCameraPrimaryPosition();
+		body.initWeapon(body.weaponsControllerScript.currentGun);
+		FirstPersonScript.theInstance.setVisible(body.theAnimationController.isCurrentView);
+		FirstPersonScript.gunOwner = player.weaponsControllerScript;
 	}
 }

@@ -1184,6 +1184,7 @@ public class HUDController : MonoBehaviour
 
 	public void OnGUI()
 	{
+		foreach (IUpdateable updateable in updateableHUDs) updateable.OnDrawGUI();
 		if (!NavMenuViewController.IsInMatch()) return;
 		if (CameraControllerScript.isRocketCam()) return;
 		isRepaintEvent = Event.current.type == EventType.Repaint;

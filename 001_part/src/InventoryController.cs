@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 [Serializable]
@@ -43,8 +44,18 @@ public class InventoryController : MonoBehaviour
 		return equipedItems[slot].itemType;
 	}
 
+	// The item's asset bundle, named after its object, comes from the mirror (or the cache); the item is ready once
+	// it is in.
 	public virtual void downloadItem(InventoryItem item)
 	{
-		// TODO(issue 8): download the item's asset asynchronously and set item.downloadItemCompleted when done.
+		if (!item.downloadItemCompleted) StartCoroutine(download(item));
+	}
+
+	private IEnumerator download(InventoryItem item)
+	{
+		WWW www = WWW.LoadFromCacheOrDownload(DynamicAssetController.s_baseURL + DynamicAssetController.platformPath + masterItemList[item.id].objectName + ".unity3d", 1);
+		yield return www;
+		if (www.error == null) item.downloadItemCompleted = true;
+		else Debug.LogWarning("Item " + item.id + " not downloaded: " + www.error);
 	}
 }

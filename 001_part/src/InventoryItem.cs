@@ -12,13 +12,14 @@ public class InventoryItem
 	// The use range and the cooldown in seconds.
 	public float stats_range;
 	public float stats_reload;
+	// A grenade: thrown from the item bar with the Throw key.
+	public bool throwable;
 	// Whether the item's asset download has finished.
 	[NonSerialized]
 	public bool downloadItemCompleted;
 
 	public virtual bool isThrowable()
 	{
-		// TODO(issue 8): whether this is a grenade-type (thrown) item.
-		return false;
+		return throwable;
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 // The inventory screen: the owned and equipped item references.
@@ -13,21 +14,30 @@ public class InventoryViewController : MonoBehaviour
 		instance = this;
 	}
 
+	// The item bar's slots (19-25) for consumables, the equipped boosts for boosts; itemID -1 for an empty slot.
 	public virtual ItemReference[] GetEquippedItems(EquipmentType type)
 	{
-		// TODO(issue 8): the items equipped in that group (item-bar slots or boosts); itemID -1 for an empty slot.
-		return new ItemReference[0];
+		List<ItemReference> items = new List<ItemReference>();
+		for (int slot = 0; slot < InventoryController.equipedItems.Length; slot++)
+		{
+			InventoryItem item = InventoryController.equipedItems[slot];
+			if (type == EquipmentType.Consumable ? slot >= 19 && slot <= 25 : item != null && item.itemType == ItemType.Boost)
+				items.Add(item == null ? new ItemReference() : GetItemReference(item.id, InventoryState.Equipped));
+		}
+		return items.ToArray();
 	}
 
 	public virtual ItemReference GetItemReference(int itemID, InventoryState state)
 	{
-		// TODO(issue 8): the owned item reference of that item in that state, or null.
+		foreach (InventoryItem item in InventoryController.equipedItems)
+			if (item != null && item.id == itemID) return new ItemReference { itemID = itemID, itemName = item.title };
 		return null;
 	}
 
+	// The item's info comes with the item list.
 	public virtual IEnumerator LoadItemInfo(int itemID, ItemReference reference)
 	{
-		// TODO(issue 8): load the item's info (name, icon) from the server.
+		if (reference != null) reference.itemName = InventoryController.itemList[itemID].title;
 		yield break;
 	}
 }

@@ -12,12 +12,24 @@ public class ItemScript : MonoBehaviour
 	// The suffix of the deploy animation names.
 	public string objectName;
 	public SpawnableObject spawnable;
+	// The weapon's stats as they were when it was made.
+	private string signedStats;
+
+	public virtual void Awake()
+	{
+		signedStats = weaponStats();
+	}
 
 	// False if the weapon's stats were tampered with.
 	public virtual bool validateAntiHack()
 	{
-		// TODO(issue 8): check the protected weapon stats against their signed values.
-		return true;
+		return weaponStats() == signedStats;
+	}
+
+	private string weaponStats()
+	{
+		WeaponScript w = (WeaponScript)GetComponent(typeof(WeaponScript));
+		return w ? w.type + "|" + w.zoom + "|" + w.moveSpeed + "|" + w.primaryRange + "|" + w.gunSpread + "|" + w.fireSpread + "|" + w.spreadSensitivity + "|" + w.recoilSensitivity : string.Empty;
 	}
 
 	public virtual InventoryItem getInventoryItem()

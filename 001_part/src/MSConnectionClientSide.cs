@@ -57,8 +57,10 @@ public class MSConnectionClientSide : MonoBehaviour
 		platformToken = parameters[2];
 	}
 
+	// The cheat is reported as its data point and the client leaves.
 	public virtual void kickAntiHack(DataPointType type)
 	{
-		// TODO(issue 8): report the cheat to the master server and kick the player.
+		AnalyticsManager.submitDataPoint(type);
+		Application.Quit();
 	}
 }

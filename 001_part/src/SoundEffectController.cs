@@ -21,8 +21,9 @@ public class SoundEffectController : MonoBehaviour
 		src.PlayOneShot(teamID == 1 ? speech2[speechID] : speech1[speechID]);
 	}
 
+	// Footsteps and the like play on the body's source.
 	public virtual void stopGeneralSoundsImmediate()
 	{
-		// TODO(issue 8): cut footsteps and similar sounds at once (on entering a vehicle).
+		audioSource.Stop();
 	}
 }

@@ -5,9 +5,14 @@ using UnityEngine;
 [Serializable]
 public class SpawnPoint : MonoBehaviour
 {
+	public int teamID;
+
+	// The team's spawn points are counted in the level's order.
 	public static Transform getSpawnPoint(int index, int teamID)
 	{
-		// TODO(issue 8): the spawn point with that index for that team, or null.
+		int i = 0;
+		foreach (SpawnPoint point in FindObjectsOfType(typeof(SpawnPoint)))
+			if (point.teamID == teamID && i++ == index) return point.transform;
 		return null;
 	}
 }

@@ -27,6 +27,9 @@ public class SpawnableObject : MonoBehaviour
 	// The spawn time in seconds.
 	[NonSerialized]
 	public int timeAlive;
+	// Initialised after its network spawn.
+	[NonSerialized]
+	public bool networkAwake;
 
 	public static void addSpawnable(SpawnableObject spawnable)
 	{
@@ -43,9 +46,11 @@ public class SpawnableObject : MonoBehaviour
 		OnNetworkAwake(false);
 	}
 
+	// A spawn that gave no health starts at full health.
 	public virtual void OnNetworkAwake(bool deployed)
 	{
-		// TODO(issue 8): initialise the object after its network spawn (state, health, effects).
+		if (health <= 0) health = maxHealth;
+		networkAwake = true;
 	}
 
 	public virtual void destroyObject()

@@ -24,6 +24,9 @@ public class WeaponScript : MonoBehaviour
 	public Renderer scopeMaterial;
 	public Renderer reticleMaterial;
 	public bool centerIronSightHit;
+	public GameObject muzzleFlash;
+	// The holder's spread and recoil with this weapon (PlayerController's fields of the same names).
+	public float gunSpread = 14f, fireSpread = 1f, spreadSensitivity = 1f, recoilSensitivity = 1f;
 	[NonSerialized]
 	public int primaryAmmoCounter;
 	[NonSerialized]
@@ -35,11 +38,12 @@ public class WeaponScript : MonoBehaviour
 
 	public virtual void hideMuzzleFlash()
 	{
-		// TODO(issue 8): hide the muzzle flash.
+		if (muzzleFlash) muzzleFlash.SetActive(false);
 	}
 
 	public virtual void disableGunCollider()
 	{
-		// TODO(issue 8): turn off the weapon's collider.
+		Collider gunCollider = (Collider)GetComponent(typeof(Collider));
+		if (gunCollider) gunCollider.enabled = false;
 	}
 }

@@ -43,76 +43,128 @@ public class WeaponsController : MonoBehaviour
 	public bool waitForReload;
 	[NonSerialized]
 	public PlayerController owner;
+	public float primaryReloadTime = 2f;
+	public float secondaryReloadTime = 2f;
+	// The click when reload is pressed with no rounds left.
+	public AudioClip primaryOutSound;
+	public AudioClip secondaryOutSound;
+	private float primaryReloadEnd;
+	private float secondaryReloadEnd;
+	private float lastPrimaryFire = -100f;
+	private float lastSecondaryFire = -100f;
 
 	public virtual void initialize(PlayerController player)
 	{
 		owner = player;
 	}
 
+	// A shot goes out when the gun is ready (forced skips the checks): one round of the clip is used, the holder
+	// recoils and leaves spawn protection, and its fire callback plays.
 	public virtual bool firePrimaryWeapon(bool forced)
 	{
-		// TODO(issue 8): fire the primary weapon if it can fire now (ammo, rate, reload); true if a shot went out.
-		return false;
+		if (!forced && (isReloadingPrimary() || primaryAmmoCount > 0 && primaryAmmoCounter >= primaryAmmoCount || Time.time < lastPrimaryFire + primaryWeaponFireRate)) return false;
+		lastPrimaryFire = Time.time;
+		primaryAmmoCounter++;
+		primaryTotalAmmoCounter++;
+		fired();
+		owner.OnFirePrimary(primaryWeaponTip);
+		return true;
 	}
 
 	public virtual bool fireSecondaryWeapon(bool forced)
 	{
-		// TODO(issue 8): the same for the secondary weapon.
-		return false;
+		if (!forced && (isReloadingSecondary() || secondaryAmmoCount > 0 && secondaryAmmoCounter >= secondaryAmmoCount || Time.time < lastSecondaryFire + secondaryWeaponFireRate)) return false;
+		lastSecondaryFire = Time.time;
+		secondaryAmmoCounter++;
+		secondaryTotalAmmoCounter++;
+		fired();
+		owner.OnFireSecondary(primaryWeaponTip);
+		return true;
+	}
+
+	private void fired()
+	{
+		if (currentGun && currentGun.muzzleFlash) currentGun.muzzleFlash.SetActive(true);
+		owner.lastFireTime = Time.time;
+		owner.networkPlayerScript.localBulletCount++;
+		owner.addGunRecoil();
+		if (owner.isInvincible() && owner.allowExitSpawnProtection()) owner.exitSpawnProtection(0);
+	}
+
+	// The server's answer to ATTEMPT_RELOAD: the used clips refill once their reload time has passed.
+	public virtual void reload()
+	{
+		waitForReload = false;
+		if (primaryUseReload && primaryAmmoCounter > 0) primaryReloadEnd = Time.time + primaryReloadTime;
+		if (secondaryUseReload && secondaryAmmoCounter > 0) secondaryReloadEnd = Time.time + secondaryReloadTime;
+		if (owner.theCharacter) ((Animation)owner.theCharacter.GetComponent(typeof(Animation))).CrossFade("reload");
+	}
+
+	public virtual void Update()
+	{
+		// A clip refills from the rounds left in all clips (no clips means no limit).
+		if (primaryReloadEnd > 0 && Time.time >= primaryReloadEnd)
+		{
+			primaryReloadEnd = 0;
+			primaryAmmoCounter = primaryClips > 0 ? primaryAmmoCount - Mathf.Min(primaryAmmoCount, primaryAmmoCount * primaryClips - primaryTotalAmmoCounter) : 0;
+		}
+		if (secondaryReloadEnd > 0 && Time.time >= secondaryReloadEnd)
+		{
+			secondaryReloadEnd = 0;
+			secondaryAmmoCounter = secondaryClips > 0 ? secondaryAmmoCount - Mathf.Min(secondaryAmmoCount, secondaryAmmoCount * secondaryClips - secondaryTotalAmmoCounter) : 0;
+		}
 	}
 
 	public virtual bool isReloadingPrimary()
 	{
-		// TODO(issue 8): true while the primary weapon reloads.
-		return false;
+		return primaryReloadEnd > 0;
 	}
 
 	public virtual bool isReloadingSecondary()
 	{
-		// TODO(issue 8): true while the secondary weapon reloads.
-		return false;
+		return secondaryReloadEnd > 0;
 	}
 
 	public virtual void resetReloadPrimary()
 	{
-		// TODO(issue 8): cancel a primary reload in progress (weapon switch).
+		primaryReloadEnd = 0;
 	}
 
 	public virtual void resetReloadSecondary()
 	{
-		// TODO(issue 8): cancel a secondary reload in progress.
+		secondaryReloadEnd = 0;
 	}
 
+	// The reload progress, 0..1; 1 when not reloading.
 	public virtual float getPrimaryWeaponStatus()
 	{
-		// TODO(issue 8): reload or readiness progress of the primary weapon, 0..1.
-		return 1f;
+		return isReloadingPrimary() ? 1f - (primaryReloadEnd - Time.time) / primaryReloadTime : 1f;
 	}
 
 	public virtual float getSecondaryWeaponStatus()
 	{
-		// TODO(issue 8): reload or readiness progress of the secondary weapon, 0..1.
-		return 1f;
+		return isReloadingSecondary() ? 1f - (secondaryReloadEnd - Time.time) / secondaryReloadTime : 1f;
 	}
 
 	public virtual void playPrimaryOutSound()
 	{
-		// TODO(issue 8): the empty click when reload is pressed with no reserve ammo.
+		owner.theCharacter.soundEffectController.audioSource.PlayOneShot(primaryOutSound);
 	}
 
 	public virtual void playSecondaryOutSound()
 	{
-		// TODO(issue 8): the same for the secondary weapon.
+		owner.theCharacter.soundEffectController.audioSource.PlayOneShot(secondaryOutSound);
 	}
 
+	// Throw animation events of the first-person arms: the gun leaves the hand for the throw, then comes back.
 	public virtual IEnumerator throwGunEvent()
 	{
-		// TODO(issue 8): throw animation event: release the thrown weapon (grenade) at this frame.
+		owner.setCurrentWeaponVisible(false);
 		yield break;
 	}
 
 	public virtual void showGunEvent()
 	{
-		// TODO(issue 8): throw animation event: show the gun again.
+		owner.setCurrentWeaponVisible(true);
 	}
 }

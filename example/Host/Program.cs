@@ -1,14 +1,14 @@
 // The start: plays the Unity player's part. It registers the scenes, loads the first (Loader, or the one named as the
 // first argument), runs frames until that scene has handed on, then reads input lines from stdin
-// (key P, hold LeftControl, release LeftControl, click SUBMIT, type some text, wait 2, quit) and prints the log and,
-// after each input line, the last frame's screen list.
+// (key P, hold LeftControl, release LeftControl, click SUBMIT, type some text, wait 2, quit) and prints the log, the
+// RPCs sent to the game server and, after each input line, the last frame's screen list.
 using System;
 using StandIn;
 using UnityEngine;
 
 public static class Program
 {
-	static int printed;
+	static int printed, printedRPCs;
 
 	public static int Main(string[] args)
 	{
@@ -46,6 +46,7 @@ public static class Program
 	static void Print(bool screen)
 	{
 		for (; printed < World.Log.Count; printed++) Console.WriteLine(World.Log[printed]);
+		for (; printedRPCs < NetworkView.sent.Count; printedRPCs++) Console.WriteLine("RPC " + NetworkView.sent[printedRPCs].name + " " + string.Join(", ", NetworkView.sent[printedRPCs].args));
 		if (!screen) return;
 		Console.WriteLine("-- screen (" + World.LoadedScene + ", t=" + Time.time.ToString("0.00") + ") --");
 		foreach (string s in World.Screen) Console.WriteLine(s);

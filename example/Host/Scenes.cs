@@ -72,9 +72,121 @@ public static class Scenes
 		});
 		World.Create<DynamicAssetController>("DynamicAssetController");
 		World.Create<StoreManager>("StoreManager");
-		World.Create<GameControllerScript>("GameControllerScript");
+		// The player's rays pass through its own body (layer 9) and what ignores rays.
+		World.Create<GameControllerScript>("GameControllerScript", g => g.targetPointIgnoreMask = g.deployIgnoreMask = g.exitVehicleIgnoreMask = Physics.DefaultRaycastLayers & ~(1 << 9));
 		World.Create<QuitScript>("QuitScript");
 		World.Create<GameInitializer>("GameInitializer");
+		Match();
+	}
+
+	/// A match: settings, client, camera, body pool, inventory (an ammo box in the item bar), the ground, the HUD, and
+	/// the local player with three weapons, whom MatchSpawn spawns as the game server would.
+	static void Match()
+	{
+		GameObject prefabs = new GameObject("MatchPrefabs");
+		prefabs.SetActive(false);
+		World.Create<GameSettingsController>("GameSettingsController");
+		World.Create<ClientScript>("ClientScript", c =>
+		{
+			GameObject zone = Prefab(prefabs, "DeployZone");
+			zone.AddComponent<BoxCollider>().isTrigger = true;
+			c.deployZone = zone.AddComponent<DeployZone>();
+		});
+		World.Create<CameraControllerScript>("Main Camera", c => { c.tag = "MainCamera"; c.mainCamera = c.gameObject.AddComponent<Camera>(); });
+		World.Create<DynamicObjectPooler>("DynamicObjectPooler", d => d.playerPrefab = Body(prefabs));
+		World.Create<InventoryController>("InventoryController", i =>
+		{
+			GameObject box = Prefab(prefabs, "AmmoBox");
+			DeployableObject deployable = box.AddComponent<DeployableObject>();
+			deployable.alwaysDeploy = true;
+			(deployable.consumableBehavior = box.AddComponent<ConsumableBehavior>()).refillAmmo = true;
+			ItemScript item = box.AddComponent<ItemScript>();
+			item.id = 3; item.title = "Ammo Box"; item.objectName = "ammobox"; item.spawnable = deployable;
+			i.masterItemList = new ItemScript[] { null, null, null, item };
+			InventoryController.itemList = new InventoryItem[] { null, null, null, new InventoryItem { id = 3, title = "Ammo Box", stats_range = 3f, stats_reload = 10f } };
+			InventoryController.equipedItems = new InventoryItem[26];
+			InventoryController.equippedItemData = new ItemData[26];
+			InventoryController.equipedItems[19] = InventoryController.itemList[3];
+			InventoryController.equippedItemData[19] = new ItemData { count = 3 };
+		});
+		World.Create<BoxCollider>("Ground", g => { g.size = new Vector3(200f, 1f, 200f); g.transform.position = new Vector3(0f, -0.5f, 0f); });
+		HudScene.Create();
+		PlayerController player = World.Create<PlayerController>("Player", p =>
+		{
+			p.tag = "Player";
+			p.gameObject.AddComponent<NetworkPlayerScript>();
+			GameObject arms = Prefab(prefabs, "FirstPersonArms");
+			Clips(arms.AddComponent<Animation>(), "lower", "deploy_ammobox");
+			arms.AddComponent<AnimationEventReceiver>();
+			arms.AddComponent<FirstPersonScript>().rightGun = Child(arms, "RightGun", Vector3.zero).transform;
+			p.firstPersonArm = arms;
+		});
+		World.Create<MatchSpawn>("MatchSpawn", m =>
+		{
+			m.player = player;
+			m.weapons = new[] { Weapon("Rifle", 0, WeaponType.SingleFire, true), Weapon("Pistol", 1, WeaponType.SingleFire, false), Weapon("Knife", 2, WeaponType.Melee, false) };
+		});
+	}
+
+	/// The character body: motor, animations, sounds (ten quick-comm lines a team), hitboxes and the on-foot weapons.
+	static GameObject Body(GameObject holder)
+	{
+		GameObject body = Prefab(holder, "Character");
+		CharacterControllerScript c = body.AddComponent<CharacterControllerScript>();
+		c.motor = body.AddComponent<CharacterMotor>();
+		c.theAnimationController = body.AddComponent<AnimationController>();
+		c.soundEffectController = body.AddComponent<SoundEffectController>();
+		c.soundEffectController.audioSource = body.AddComponent<AudioSource>();
+		c.soundEffectController.speech1 = new AudioClip[10];
+		c.soundEffectController.speech2 = new AudioClip[10];
+		for (int i = 0; i < 10; i++)
+		{
+			c.soundEffectController.speech1[i] = new AudioClip { name = "speech1_" + i, length = 1.5f };
+			c.soundEffectController.speech2[i] = new AudioClip { name = "speech2_" + i, length = 1.5f };
+		}
+		c.simpleAppearanceController = body.AddComponent<SimpleAppearanceController>();
+		c.cullingComponent = body.AddComponent<CullingComponent>();
+		c.controller = body.AddComponent<CharacterController>();
+		c.weaponsControllerScript = body.AddComponent<WeaponsController>();
+		c.weaponsControllerScript.primaryAmmoCount = 30;
+		c.weaponsControllerScript.primaryClips = 4;
+		c.weaponsControllerScript.primaryWeaponFireRate = 0.1f;
+		body.AddComponent<NetworkCharacter>();
+		Clips(body.AddComponent<Animation>(), "fire", "attack", "reload", "deploy_ammobox");
+		c.headCollider = Child(body, "Head", new Vector3(0f, 1.6f, 0f)).AddComponent<SphereCollider>();
+		c.headCollider.radius = 0.25f;
+		c.rightGun = Child(body, "RightGun", new Vector3(0.3f, 1.2f, 0.3f)).transform;
+		c.knifeCollider = Child(body, "Knife", new Vector3(0.3f, 1.2f, 0.5f));
+		c.runOverCollider = Child(body, "RunOver", Vector3.zero).AddComponent<BoxCollider>();
+		c.runOverCollider.isTrigger = true;
+		Child(body, "SecondaryCameraPosition", new Vector3(0.6f, 1.9f, -2.5f));
+		return body;
+	}
+
+	static WeaponScript Weapon(string name, int id, WeaponType type, bool ironSight)
+	{
+		return World.Create<WeaponScript>(name, w =>
+		{
+			w.type = type;
+			w.allowZoom = ironSight;
+			if (ironSight) w.ironSight = w.gameObject;
+			w.ironSightTip = Child(w.gameObject, "SightTip", new Vector3(0f, 0.05f, 0.5f)).transform;
+			w.renderers = new Renderer[] { Child(w.gameObject, "Model", Vector3.zero).AddComponent<MeshRenderer>() };
+			w.gameObject.AddComponent<ItemScript>().id = id;
+		});
+	}
+
+	static GameObject Child(GameObject parent, string name, Vector3 position)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		child.transform.localPosition = position;
+		return child;
+	}
+
+	static void Clips(Animation animation, params string[] names)
+	{
+		foreach (string name in names) animation.AddClip(new AnimationClip { name = name, length = 0.5f }, name);
 	}
 
 	static Language Language(Transform parent, string name, string loading)
@@ -93,5 +205,29 @@ public static class Scenes
 			u.winDownload = Setting("GAME_DOWNLOAD_WIN", "http://127.0.0.1/download/win");
 			u.macDownload = Setting("GAME_DOWNLOAD_MAC", "http://127.0.0.1/download/mac");
 		});
+	}
+}
+
+/// Plays the game server's part when the match scene has woken: connected as a client, the local player (id 0, team 0
+/// of two) is spawned as the server's spawn messages would (name, body, weapons) and its item downloads.
+public class MatchSpawn : MonoBehaviour
+{
+	public PlayerController player;
+	public WeaponScript[] weapons;
+
+	void Awake()
+	{
+		NetworkFunctions.network.isClient = true;
+		ClientScript.playerID = ClientScript.serverID = ClientScript.teamID = 0;
+		ClientScript.teamCount = 2;
+		ClientScript.player = new Player { id = 0, teamID = 0, level = 1, networkPlayerController = player.networkPlayerScript };
+		ClientScript.players = new[] { ClientScript.player };
+		player.networkPlayerScript.playerID = player.networkPlayerScript.teamID = player.teamID = 0;
+		player.setPlayerName("Player");
+		player.setClanName("RC");
+		player.instantiateCharacter(0);
+		weapons.CopyTo(player.weaponSlot, 0);
+		player.setWeapon(0);
+		InventoryController.theInstance.downloadItem(InventoryController.equipedItems[19]);
 	}
 }

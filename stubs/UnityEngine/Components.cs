@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's assets and built-in components: textures, sprites, clips, fonts, materials,
 // cameras, renderers, audio, legacy animation, physics and legacy networking. Plain state holders; the camera
 // projects for real, Texture2D keeps pixels and encodes JPEG through StbImageWriteSharp, AudioSource records what it
-// played, Animation keeps its AnimationStates by name; raycasts hit nothing and collisions are sent by the host.
+// played, Animation keeps its AnimationStates by name; rays hit box and sphere colliders, collisions are sent by the host.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -240,6 +240,8 @@ namespace UnityEngine
 			states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode };
 		}
 		public void RemoveClip(string clipName) { states.Remove(clipName); }
+		/// A copy of an object has the original's clips, as they are serialized with it.
+		internal void CopyClips(Animation from) { foreach (AnimationState s in from.states.Values) AddClip(s.clip, s.name); }
 		public int GetClipCount() { return states.Count; }
 		public bool isPlaying { get { return states.Values.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
@@ -279,7 +281,7 @@ namespace UnityEngine
 		}
 	}
 
-	// ---- physics: state holders; raycasts hit nothing, collisions and triggers are sent by the host ----
+	// ---- physics: state holders; rays hit box and sphere colliders, collisions and triggers are sent by the host ----
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
 	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
@@ -357,20 +359,66 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		public const int DefaultRaycastLayers = -5;
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = default; return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, Mathf.Infinity); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return Raycast(origin, direction, maxDistance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out RaycastHit _, maxDistance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
+		/// The nearest hit of the enabled, non-trigger box and sphere colliders of live objects on the mask's layers;
+		/// as in the engine, a ray that starts inside a collider does not hit it. Other colliders are not hit.
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = default;
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+				if (c.enabled && !c.isTrigger && (layerMask & (1 << c.gameObject.layer)) != 0 && Hit(c, ray, out RaycastHit h) && h.distance <= maxDistance && (hitInfo.collider == null || h.distance < hitInfo.distance))
+					hitInfo = h;
+			return hitInfo.collider != null;
+		}
+		static bool Hit(Collider c, Ray ray, out RaycastHit hit)
+		{
+			hit = new RaycastHit { collider = c };
+			Transform t = c.transform;
+			Vector3 o = t.InverseTransformPoint(ray.origin), d = t.InverseTransformPoint(ray.origin + ray.direction) - o;
+			float near = 0f, far = float.MaxValue; int axis = -1;
+			if (c is SphereCollider s)
+			{
+				Vector3 scale = t.lossyScale;
+				float r = s.radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
+				Vector3 center = t.TransformPoint(s.center), oc = ray.origin - center;
+				float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r;
+				if (q <= 0f || b * b - q < 0f || b > 0f) return false;
+				hit.distance = -b - Mathf.Sqrt(b * b - q);
+				hit.point = ray.GetPoint(hit.distance);
+				hit.normal = (hit.point - center).normalized;
+				return true;
+			}
+			if (!(c is BoxCollider box)) return false;
+			for (int i = 0; i < 3; i++)
+			{
+				float lo = box.center[i] - box.size[i] * 0.5f, hi = box.center[i] + box.size[i] * 0.5f;
+				if (Mathf.Abs(d[i]) < 1e-9f) { if (o[i] < lo || o[i] > hi) return false; continue; }
+				float t1 = (lo - o[i]) / d[i], t2 = (hi - o[i]) / d[i];
+				if (t1 > t2) { float x = t1; t1 = t2; t2 = x; }
+				if (t1 > near) { near = t1; axis = i; }
+				far = Mathf.Min(far, t2);
+				if (near > far) return false;
+			}
+			if (axis < 0) return false;
+			Vector3 n = Vector3.zero;
+			n[axis] = d[axis] > 0f ? -1f : 1f;
+			hit.distance = near;
+			hit.point = ray.GetPoint(near);
+			hit.normal = t.rotation * n;
+			return true;
+		}
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
-		public static bool Linecast(Vector3 start, Vector3 end) { return false; }
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return false; }
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { hitInfo = default; return false; }
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { hitInfo = default; return false; }
+		public static bool Linecast(Vector3 start, Vector3 end) { return Linecast(start, end, DefaultRaycastLayers); }
+		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return Linecast(start, end, out RaycastHit _, layerMask); }
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Linecast(start, end, out hitInfo, DefaultRaycastLayers); }
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { return Raycast(new Ray(start, end - start), out hitInfo, (end - start).magnitude, layerMask); }
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
 		public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }

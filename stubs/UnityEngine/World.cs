@@ -365,6 +365,7 @@ namespace StandIn
 				: Serialization.SerializedFields(source.GetType());
 			foreach (FieldInfo f in fields) if (!f.IsInitOnly) f.SetValue(target, Repoint(f.GetValue(source), map));
 			if (source is Behaviour sb) ((Behaviour)target).SetEnabledQuiet(sb.enabled);
+			if (source is Animation sa) ((Animation)target).CopyClips(sa);
 		}
 
 		static object Repoint(object value, Dictionary<object, object> map)
