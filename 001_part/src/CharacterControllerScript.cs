@@ -64,14 +64,19 @@ public class CharacterControllerScript : MonoBehaviour
 		simpleAppearanceController.updateAppearance();
 	}
 
-	// Mounts the weapon in the hand of the current view (the first-person arms or the body) and takes its spread.
+	// Mounts the weapon in the hand of the current view (the first-person arms or the body); the weapons take up the
+	// rounds it kept and the player its spread.
 	public virtual void initWeapon(WeaponScript weapon)
 	{
 		weaponsControllerScript.currentGun = weapon;
 		if (!weapon) return;
-		weapon.transform.parent = theAnimationController.isCurrentView ? FirstPersonScript.theInstance.rightGun : rightGun;
+		weapon.transform.SetParent(theAnimationController.isCurrentView ? FirstPersonScript.theInstance.rightGun : rightGun, false);
 		weapon.transform.localPosition = Vector3.zero;
 		weapon.transform.localRotation = Quaternion.identity;
+		weaponsControllerScript.primaryAmmoCounter = weapon.primaryAmmoCounter;
+		weaponsControllerScript.primaryTotalAmmoCounter = weapon.primaryTotalAmmoCounter;
+		weaponsControllerScript.secondaryAmmoCounter = weapon.secondaryAmmoCounter;
+		weaponsControllerScript.secondaryTotalAmmoCounter = weapon.secondaryTotalAmmoCounter;
 		playerController.gunSpread = weapon.gunSpread;
 		playerController.fireSpread = weapon.fireSpread;
 		playerController.spreadSensitivity = weapon.spreadSensitivity;
@@ -79,8 +84,9 @@ public class CharacterControllerScript : MonoBehaviour
 	}
 
 	// The on-foot camera of the viewed player: the mouse turns the own player's view (pitch within 90 degrees,
-	// inverted when set), the body turns with it, and the camera sits at the eyes (first person) or over a
-	// shoulder behind it (third person, the side camera3rdPersonView picks), kicked up by the recoil.
+	// inverted when set) and its body with it (another player's view follows its body), and the camera sits at the
+	// eyes (first person) or over a shoulder behind them (third person, the side camera3rdPersonView picks), kicked
+	// up by the recoil.
 	public virtual void updateCamera()
 	{
 		PlayerController player = playerController;
@@ -92,7 +98,8 @@ public class CharacterControllerScript : MonoBehaviour
 			cameraRotationY += InputMapper.GetAxis("AimH") * sensitivity * 6;
 			cameraRotationX = Mathf.Clamp(cameraRotationX - aY, -90, 90);
 		}
-		myTransform.rotation = Quaternion.Euler(0f, cameraRotationY, 0f);
+		if (player.networkPlayerScript.isMine()) myTransform.rotation = Quaternion.Euler(0f, cameraRotationY, 0f);
+		else cameraRotationY = myTransform.eulerAngles.y;
 		Quaternion look = Quaternion.Euler(cameraRotationX - player.recoilV, cameraRotationY + player.recoilH, 0f);
 		Vector3 eyes = headCollider.transform.TransformPoint(headCollider.center);
 		Transform cameraTransform = player.getPlayerCamera().transform;
@@ -144,11 +151,11 @@ public class CharacterControllerScript : MonoBehaviour
 		controller.center = new Vector3(0f, controller.height * 0.5f, 0f);
 	}
 
-	// Also called when the body comes back from a vehicle: it starts at rest, with its gun in the hand.
+	// Also called when the body comes back from a vehicle: it starts at rest.
 	public virtual void OnEnable()
 	{
 		if (motor) motor.velocity = Vector3.zero;
-		if (playerController) initWeapon(weaponsControllerScript.currentGun);
+		if (theAnimationController) theAnimationController.velocity = Vector3.zero;
 	}
 
 	// The body's fire animation (an attack with a melee weapon), then the muzzle flash goes out.

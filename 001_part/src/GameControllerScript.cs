@@ -63,7 +63,8 @@ public class GameControllerScript : MonoBehaviour
 		}
 		CameraControllerScript.setTarget(body.transform);
 		body.theAnimationController.isCurrentView = player.getCameraPrimaryPosition();
-		body.initWeapon(body.weaponsControllerScript.currentGun);
+		WeaponScript gun = body.weaponsControllerScript.currentGun;
+		if (gun) gun.transform.SetParent(body.theAnimationController.isCurrentView ? FirstPersonScript.theInstance.rightGun : body.rightGun, false);
 		FirstPersonScript.theInstance.setVisible(body.theAnimationController.isCurrentView);
 		FirstPersonScript.gunOwner = player.weaponsControllerScript;
 	}

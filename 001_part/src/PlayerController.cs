@@ -2188,6 +2188,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     aDamage *= 3;
                     if (method != 8) method = 7;
                 }
+                if (attacker.networkPlayerController) aDamage = (int)(aDamage * attacker.networkPlayerController.thePlayerController.gunStength / armorStength);
                 if (aDamage < 1) aDamage = 1;
                 if (attackerID == ClientScript.playerID && attackerID != networkPlayerScript.playerID && GameControllerScript.thePlayerController)
                     if (method != -2 || method == 3 || method == 4 || method == 5)

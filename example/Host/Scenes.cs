@@ -151,6 +151,7 @@ public static class Scenes
 		c.weaponsControllerScript.primaryAmmoCount = 30;
 		c.weaponsControllerScript.primaryClips = 4;
 		c.weaponsControllerScript.primaryWeaponFireRate = 0.1f;
+		c.weaponsControllerScript.scopeTexture = null;
 		body.AddComponent<NetworkCharacter>();
 		Clips(body.AddComponent<Animation>(), "fire", "attack", "reload", "deploy_ammobox");
 		c.headCollider = Child(body, "Head", new Vector3(0f, 1.6f, 0f)).AddComponent<SphereCollider>();
