@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 [Serializable]
@@ -12,8 +13,8 @@ public class InventoryController : MonoBehaviour
 	public static InventoryItem[] itemList;
 
 	// The equipped items and their state, by slot; 19-25 are the item bar.
-	public static InventoryItem[] equipedItems;
-	public static ItemData[] equippedItemData;
+	public static InventoryItem[] equipedItems = new InventoryItem[0];
+	public static ItemData[] equippedItemData = new ItemData[0];
 
 	/// <summary>
 	/// The item prefabs, by item id.
@@ -43,8 +44,18 @@ public class InventoryController : MonoBehaviour
 		return equipedItems[slot].itemType;
 	}
 
+	// The item's asset bundle, named after its object, comes from the mirror (or the cache); the item is ready once
+	// it is in.
 	public virtual void downloadItem(InventoryItem item)
 	{
-		// TODO(issue 8): download the item's asset asynchronously and set item.downloadItemCompleted when done.
+		if (!item.downloadItemCompleted) StartCoroutine(download(item));
+	}
+
+	private IEnumerator download(InventoryItem item)
+	{
+		WWW www = WWW.LoadFromCacheOrDownload(DynamicAssetController.s_baseURL + DynamicAssetController.platformPath + masterItemList[item.id].objectName + ".unity3d", 1);
+		yield return www;
+		if (www.error == null) item.downloadItemCompleted = true;
+		else Debug.LogWarning("Item " + item.id + " not downloaded: " + www.error);
 	}
 }

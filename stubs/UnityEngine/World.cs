@@ -72,7 +72,39 @@ namespace StandIn
 			Screen = new List<string>(); screenNow = new List<string>(); Log.Clear(); clicks.Clear(); typed = null;
 			QuitCalled = false; LoadedScene = ""; Platform = RuntimePlatform.LinuxPlayer; building = null;
 			Time.Reset(); Input.Reset(); Application.Reset(); GUI.Reset(); Caching.CleanCache();
+			NetworkView.sent.Clear(); Physics.ignored.Clear();
 			if (!keepPlayerPrefs) PlayerPrefs.DeleteAll();
+			ResetGameStatics();
+		}
+
+		static Dictionary<FieldInfo, object> initialStatics;
+
+		/// As a new player process would, gives the static fields of the game's code (the assemblies built on the
+		/// engine, tests aside) their initial values again: the values they had at the first reset, copied afresh.
+		static void ResetGameStatics()
+		{
+			if (initialStatics == null)
+			{
+				initialStatics = new Dictionary<FieldInfo, object>();
+				string engine = typeof(World).Assembly.GetName().Name;
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					if (a.IsDynamic || a.GetName().Name.EndsWith("Tests") || !a.GetReferencedAssemblies().Any(r => r.Name == engine)) continue;
+					foreach (System.Type t in a.GetTypes())
+						if (!t.IsGenericTypeDefinition)
+							foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+								if (!f.IsInitOnly && !f.IsLiteral) initialStatics[f] = Fresh(f.GetValue(null));
+				}
+			}
+			foreach (var pair in initialStatics) pair.Key.SetValue(null, Fresh(pair.Value));
+		}
+
+		static object Fresh(object value)
+		{
+			if (value == null || value is string || value is Delegate || value is Object || value.GetType().IsValueType) return value;
+			if (value is Array a) return a.Clone();
+			if (value is IEnumerable && value.GetType().IsGenericType) return Activator.CreateInstance(value.GetType(), value);
+			return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
 		}
 
 		// ---- host side: scenes, input and frames ----
@@ -367,6 +399,7 @@ namespace StandIn
 				: Serialization.SerializedFields(source.GetType());
 			foreach (FieldInfo f in fields) if (!f.IsInitOnly) f.SetValue(target, Repoint(f.GetValue(source), map));
 			if (source is Behaviour sb) ((Behaviour)target).SetEnabledQuiet(sb.enabled);
+			if (source is Animation sa) ((Animation)target).CopyClips(sa);
 		}
 
 		static object Repoint(object value, Dictionary<object, object> map)

@@ -13,10 +13,7 @@ public class ClientServicesTests
 	static void Start()
 	{
 		World.Reset();
-		// General and GUI on, as LoggingTests has them: each LogMgr that wakes keeps the states of the one before.
-		ActiveLog general = new ActiveLog("General") { enabled = true };
-		World.Create<LogMgr>("LogMgr", m => m.activeLogs = new[] { general, new ActiveLog("GUI") { enabled = true } });
-		general.enabled = true;
+		World.Create<LogMgr>("LogMgr", m => m.activeLogs = new[] { new ActiveLog("General") { enabled = true } });
 	}
 
 	static bool Logged(string prefix) { return World.Log.Any(l => l.StartsWith("Log: " + prefix)); }

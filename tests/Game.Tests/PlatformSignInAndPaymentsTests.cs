@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using Facebook.Unity;
 using StandIn;
@@ -12,13 +11,10 @@ using Xunit;
 
 public class PlatformSignInAndPaymentsTests : IDisposable
 {
-	/// Leaves the settings and the game's statics as a fresh run has them (LogMgr's categories too).
+	/// Leaves the settings as a fresh run has them.
 	public void Dispose()
 	{
 		foreach (string setting in new[] { "STANDIN_STEAM", "STANDIN_FACEBOOK_USER", "STANDIN_HOSTS" }) Environment.SetEnvironmentVariable(setting, null);
-		FeatureManager.appID = 0;
-		LobbyController.loginMode = LoginMode.Website;
-		typeof(LogMgr).GetField("_activeLogs", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	/// The backend on this machine: answers "ok <path>"; the host name the code fixes is mapped to it.
@@ -157,9 +153,9 @@ public class PlatformSignInAndPaymentsTests : IDisposable
 	public void BackendRequestsUseTheAppsPathAndKeepTheTicketOutOfTheLog()
 	{
 		Environment.SetEnvironmentVariable("STANDIN_STEAM", SteamID);
-		FeatureManager.appID = 1;
 		using TestServer backend = Backend();
 		var (client, steam, stats) = SteamScene();
+		FeatureManager.appID = 1;
 		steam.StartCoroutine(steam.validate("t+k"));
 		steam.StartCoroutine(steam.initPurchase(new[] { "100", "en" }));
 		Assert.True(World.RunUntil(() => World.Log.Count(l => l.StartsWith("Log: ok /wt2/")) == 2, 60f));

@@ -202,7 +202,9 @@ public class SettingsTests
 		{
 			PlayerPrefs2.SetInt("curkeyconfig", 1);
 			Assert.False(PlayerPrefs.HasKey("curkeyconfig"));
+			// A restart: the build target sets the store again.
 			World.Reset(keepPlayerPrefs: true);
+			PlayerPrefs2.useCustom = true;
 			Assert.Equal(1, PlayerPrefs2.GetInt("curkeyconfig", 0));
 			PlayerPrefs2.DeleteKey("curkeyconfig");
 			Assert.Equal(0, PlayerPrefs2.GetInt("curkeyconfig", 0));
