@@ -43,6 +43,15 @@ public class CameraControllerScript : MonoBehaviour
 		theInstance.transform.rotation = target.rotation;
 	}
 
+	// In a vehicle the camera rides on its target (the operator's place), turned by the viewed player's view.
+	public virtual void LateUpdate()
+	{
+		PlayerController viewer = GameControllerScript.thePlayerController;
+		if (!viewer || !viewer.operable || !target) return;
+		transform.position = target.position;
+		transform.rotation = Quaternion.Euler(viewer.getCameraRotationX(), viewer.getCameraRotationY(), 0f);
+	}
+
 	public static void setTarget(Transform t)
 	{
 		target = t;

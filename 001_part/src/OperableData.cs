@@ -4,4 +4,8 @@ using System;
 [Serializable]
 public class OperableData
 {
+	// Metres a second.
+	public float maxSpeed = 10f;
+	// Degrees a second.
+	public float turnSpeed = 60f;
 }

@@ -1520,6 +1520,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
     }
     public virtual void OnOperate(OperableController o, OperableSeat seat)
     {
+        o.OnEnter(this, seat);
         if (NetworkFunctions.network.isServer)
         {
             operable = o;

@@ -1,11 +1,14 @@
 using System;
 using UnityEngine;
 
-// A ground vehicle. The seat callbacks of IOperable.
+// A ground vehicle: while its driver holds Run Forward it drives forward, turning toward where the driver looks.
+// The seat callbacks of IOperable.
 [Serializable]
 public class VehicleController : MonoBehaviour, IOperable
 {
-	// TODO(issue 9): the per-seat behaviour: driving, camera, network state, exit rules.
+	[NonSerialized]
+	public OperableData stats;
+
 	public virtual void OnInitialize() { }
 	public virtual void OnActivate(OperableController o) { }
 	public virtual void OnDeactivate() { }
@@ -13,12 +16,19 @@ public class VehicleController : MonoBehaviour, IOperable
 	public virtual void OnEnter(OperableSeat seat, bool isMine) { }
 	public virtual void OnExit(OperableSeat seat, bool isMine, bool driverBail) { }
 	public virtual void OnOperatorGUI(OperableSeat seat, bool isCameraPrimaryPosition) { }
-	public virtual void fixedUpdateOperator(OperableSeat seat, bool isPrimaryCamera, Vector3 targetPoint, bool isAutoPilot) { }
+
+	public virtual void fixedUpdateOperator(OperableSeat seat, bool isPrimaryCamera, Vector3 targetPoint, bool isAutoPilot)
+	{
+		if (!InputMapper.GetKey("Run Forward")) return;
+		transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(0f, seat.playerController.getCameraRotationY(), 0f), stats.turnSpeed * Time.deltaTime);
+		transform.position += transform.forward * (stats.maxSpeed * Time.deltaTime);
+	}
+
 	public virtual void updateOperator(OperableSeat seat, bool isPrimaryCamera, Vector3 targetPoint, bool isAutoPilot) { }
 	public virtual void updateNetworkOperator(OperableSeat seat, Vector3 targetPosition, Quaternion targetRotation, Vector3 velocity, bool isCameraPrimaryPosition, Vector3 targetPoint) { }
 	public virtual bool OnSerializeOperable(OperableController o, OperableSeat seat, BitSerializer stream, GameNetworkMessageInfo info, bool slowSync, int deltaID) { return false; }
 	public virtual bool allowExit(OperableSeat seat) { return true; }
-	public virtual void updateStats(OperableData data) { }
+	public virtual void updateStats(OperableData data) { stats = data; }
 	public virtual void OnVisibleChanged(bool visible) { }
 	public virtual void OnVisibleUpdate() { }
 }

@@ -7,6 +7,6 @@ public class VehicleSpawnGUI : MonoBehaviour
 {
 	public static void DoReset()
 	{
-		// TODO(issue 9): close and reset the vehicle-spawn menu (the player entered a vehicle).
+		// Nothing in this code opens the menu: there is nothing to close.
 	}
 }

@@ -86,6 +86,7 @@ public class WeaponsController : MonoBehaviour
 	{
 		if (currentGun && currentGun.muzzleFlash) currentGun.muzzleFlash.SetActive(true);
 		owner.lastFireTime = Time.time;
+		if (owner.operable) { owner.operable.lastFireTime = Time.time; owner.operable.lastFirePosition = owner.operable.transform.position; }
 		owner.networkPlayerScript.localBulletCount++;
 		owner.addGunRecoil();
 		if (owner.isInvincible() && owner.allowExitSpawnProtection()) owner.exitSpawnProtection(0);

@@ -124,6 +124,7 @@ public static class Scenes
 		World.Create<MatchSpawn>("MatchSpawn", m =>
 		{
 			m.player = player;
+			m.jeep = Jeep();
 			m.weapons = new[] { Weapon("Rifle", 0, WeaponType.SingleFire, true), Weapon("Pistol", 1, WeaponType.SingleFire, false), Weapon("Knife", 2, WeaponType.Melee, false) };
 		});
 	}
@@ -162,6 +163,29 @@ public static class Scenes
 		c.runOverCollider.isTrigger = true;
 		Child(body, "SecondaryCameraPosition", new Vector3(0.6f, 1.9f, -2.5f));
 		return body;
+	}
+
+	/// A jeep 3 m beside the player: the driver's seat hides the body, the gunner's shows it and has a machine gun.
+	static OperableController Jeep()
+	{
+		return World.Create<OperableController>("Jeep", o =>
+		{
+			o.gameObject.AddComponent<VehicleController>();
+			o.gameObject.AddComponent<SpawnableObject>().maxHealth = 400;
+			o.transform.position = new Vector3(3f, 0f, 0f);
+			o.bounds = new Bounds(new Vector3(0f, 1f, 0f), new Vector3(2f, 2f, 4f));
+			(o.operatorTrigger = Child(o.gameObject, "Operator", new Vector3(-0.5f, 1.6f, 0.3f)).AddComponent<BoxCollider>()).isTrigger = true;
+			OperableSeat driver = Child(o.gameObject, "Driver", new Vector3(-0.5f, 1f, 0.3f)).AddComponent<OperableSeat>();
+			OperableSeat gunner = Child(o.gameObject, "Gunner", new Vector3(0f, 1.5f, -1f)).AddComponent<OperableSeat>();
+			driver.type = SeatType.Driver;
+			gunner.type = SeatType.Gunner;
+			gunner.characterVisible = true;
+			gunner.weapon = gunner.gameObject.AddComponent<WeaponsController>();
+			gunner.weapon.primaryWeaponTip = Child(gunner.gameObject, "Muzzle", new Vector3(0f, 0.3f, 1f)).transform;
+			gunner.weapon.primaryAmmoCount = 100;
+			gunner.weapon.primaryWeaponFireRate = 0.1f;
+			o.seats = new[] { driver, gunner };
+		});
 	}
 
 	static WeaponScript Weapon(string name, int id, WeaponType type, bool ironSight)
@@ -210,11 +234,15 @@ public static class Scenes
 }
 
 /// Plays the game server's part when the match scene has woken: connected as a client, the local player (id 0, team 0
-/// of two) is spawned as the server's spawn messages would (name, body, weapons) and its item downloads.
+/// of two) is spawned as the server's spawn messages would (name, body, weapons) and its item downloads, and the jeep
+/// at full health. Then, for the jeep: Perform Action on foot within 4 m of it (the client's request to get in, which is
+/// not in this code) seats the player in the first free seat, and each exit request is confirmed as asked.
 public class MatchSpawn : MonoBehaviour
 {
 	public PlayerController player;
 	public WeaponScript[] weapons;
+	public OperableController jeep;
+	int answered;
 
 	void Awake()
 	{
@@ -230,5 +258,18 @@ public class MatchSpawn : MonoBehaviour
 		weapons.CopyTo(player.weaponSlot, 0);
 		player.setWeapon(0);
 		InventoryController.theInstance.downloadItem(InventoryController.equipedItems[19]);
+		jeep.spawnable.OnNetworkAwake();
+	}
+
+	void Update()
+	{
+		if (!player.operable && InputMapper.GetKeyDown("Perform Action") && (player.theCharacter.transform.position - jeep.transform.position).magnitude < 4f)
+			player.OnOperate(jeep, Array.Find(jeep.seats, s => !s.playerController));
+		for (answered = Math.Min(answered, NetworkView.sent.Count); answered < NetworkView.sent.Count; answered++)
+			if (NetworkView.sent[answered].name == "ATTEMPT_EXIT")
+			{
+				object[] exit = NetworkView.sent[answered].args;
+				player.OnExit((Vector3)exit[2], (Quaternion)exit[3], (bool)exit[4]);
+			}
 	}
 }
