@@ -19,12 +19,17 @@ public class AnimationController : MonoBehaviour
 		lastPosition = transform.position;
 	}
 
-	// A deployable still held when its deploy animation ends is released then.
+	// A deployable still held when its deploy animation ends is released then, and forgotten: one stuck to something
+	// later stays.
 	public virtual void Update()
 	{
 		if (Time.deltaTime > 0) velocity = (transform.position - lastPosition) / Time.deltaTime;
 		lastPosition = transform.position;
-		if (deployable && !isDeployingObject() && deployable.transform.parent != null) deployable.deploy();
+		if (deployable && !isDeployingObject())
+		{
+			if (deployable.transform.parent != null) deployable.deploy();
+			deployable = null;
+		}
 	}
 
 	public virtual bool allowShooting()

@@ -16,6 +16,7 @@ public class CharacterControllerScript : MonoBehaviour
 	[NonSerialized]
 	public Parachute parachute;
 	public SphereCollider headCollider;
+	public Collider chestCollider;
 	public CharacterController controller;
 	public GameObject knifeCollider;
 	public Collider runOverCollider;
@@ -165,6 +166,12 @@ public class CharacterControllerScript : MonoBehaviour
 		((Animation)GetComponent(typeof(Animation))).CrossFade(gun && gun.type == WeaponType.Melee ? "attack" : "fire");
 		yield return new WaitForSeconds(0.05f);
 		if (gun) gun.hideMuzzleFlash();
+	}
+
+	// The body's speed, from how far it moved in the last frame.
+	public virtual Vector3 getVelocity()
+	{
+		return theAnimationController.velocity;
 	}
 
 	public virtual bool isDeployingObject()

@@ -22,6 +22,13 @@ public class FirstPersonScript : MonoBehaviour
 		foreach (Renderer aRenderer in GetComponentsInChildren(typeof(Renderer), true)) aRenderer.enabled = visible;
 	}
 
+	// A model in the hand is drawn with the first-person (view-model) shader, over the world; otherwise with the world's.
+	public static void setFPSshader(Transform root, bool fps)
+	{
+		foreach (Renderer aRenderer in root.GetComponentsInChildren(typeof(Renderer), true))
+			foreach (Material aMaterial in aRenderer.materials) aMaterial.shader = Shader.Find(fps ? "FPS/Diffuse" : "Diffuse");
+	}
+
 	// Lowers the gun; not while the hand holds an item being deployed.
 	public virtual bool changeGun()
 	{

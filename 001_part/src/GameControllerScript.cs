@@ -27,6 +27,9 @@ public class GameControllerScript : MonoBehaviour
 	public LayerMask exitVehicleIgnoreMask;
 	public LayerMask deployIgnoreMask;
 	public LayerMask targetPointIgnoreMask;
+	// The layers a projectile or grenade hits, without and with the own player's body.
+	public LayerMask projectileIgnoreMask;
+	public LayerMask projectileIgnoreMaskIncludeSelf;
 
 	public virtual void Awake()
 	{

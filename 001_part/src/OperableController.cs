@@ -17,6 +17,8 @@ public class OperableController : MonoBehaviour
 	[NonSerialized]
 	public IOperable operableBehavior;
 	[NonSerialized]
+	public Transform theTransform;
+	[NonSerialized]
 	public SpawnableObject spawnable;
 	[NonSerialized]
 	public int seatsTaken;
@@ -31,6 +33,17 @@ public class OperableController : MonoBehaviour
 	public float lastFireTime = -100f;
 	[NonSerialized]
 	public Vector3 lastFirePosition;
+
+	public virtual void Awake()
+	{
+		theTransform = transform;
+	}
+
+	// Damage to the vehicle lowers its spawnable's health.
+	public virtual void applyDamage(int damage, string hitZone, int attackerID, int method, Vector3 hitPosition)
+	{
+		spawnable.applyDamage(damage, method);
+	}
 
 	public virtual OperableSeat getPlayerSeat(PlayerController player)
 	{

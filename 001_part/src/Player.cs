@@ -7,6 +7,8 @@ public class Player
 	public int id = -1;
 	public string playerName = string.Empty;
 	public int teamID = -1;
+	// The character type; type 8 always shows the blue team's grenade model.
+	public int typeID;
 	public int level;
 	// 1 is an admin.
 	public int adminRole;

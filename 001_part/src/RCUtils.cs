@@ -9,6 +9,17 @@ public class RCUtils
 		return System.Convert.ToHexString(hash).ToLowerInvariant();
 	}
 
+	// The PlayerController on the transform or its nearest parent that has one, or null.
+	public static PlayerController findPlayerControllerParent(Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			PlayerController player = (PlayerController)t.GetComponent(typeof(PlayerController));
+			if (player) return player;
+		}
+		return null;
+	}
+
 	public static void SetChildrenActive(Transform parent, bool active)
 	{
 		for (int i = 0; i < parent.childCount; i++)

@@ -134,9 +134,10 @@ public class SmokeGrenades : UnityEngine.MonoBehaviour
 			TimedObjectDestructor destructor = smokePS.gameObject.AddComponent(typeof(TimedObjectDestructor)) as TimedObjectDestructor;
 			destructor.timeOut = 10;
 		}
+		// Destroyed a second later; a wait here would never end, as deactivating stops this coroutine.
+		UnityEngine.Object.Destroy(gameObject, 1);
 		gameObject.SetActive(false);
-		yield return new UnityEngine.WaitForSeconds(1);
-		UnityEngine.Object.Destroy(gameObject);
+		yield break;
 	}
 
 	public virtual  void OnCollisionEnter(UnityEngine.Collision collision)

@@ -53,6 +53,12 @@ public class SpawnableObject : MonoBehaviour
 		networkAwake = true;
 	}
 
+	// method is the gadget type of the damage, such as 9 for a grenade.
+	public virtual void applyDamage(int damage, int method)
+	{
+		health -= damage;
+	}
+
 	public virtual void destroyObject()
 	{
 		Destroy(gameObject);

@@ -43,8 +43,8 @@ public class SplashDamageScript : MonoBehaviour
 		splash(id, hitTarget, theType, true);
 	}
 	/// <summary>
-	/// With dontDestroySelf the object is reused: it deactivates after 0.5 s, but targets is never
-	/// cleared here, so earlier targets stay excluded.
+	/// With dontDestroySelf the object is reused: it deactivates after 0.5 s with its targets cleared,
+	/// so each activation hits a target once.
 	/// </summary>
 	public virtual void splash(int id, Transform hitTarget, int theType, bool dontMoveUp)
 	{
@@ -154,7 +154,7 @@ public class SplashDamageScript : MonoBehaviour
 	public virtual IEnumerator delayedDeactivate()
 	{
 		yield return new WaitForSeconds(0.5f);
-		gameObject.SetActive(false);
+		init();
 	}
 
 	/// <summary>

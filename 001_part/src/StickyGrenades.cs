@@ -214,12 +214,12 @@ public class StickyGrenades : MonoBehaviour
 		// Type 9 tells the splash which gadget caused the damage.
 		if (splashDamage) splashDamage.splash(playerID, null, 9, true);
 		if (QualitySettings.GetQualityLevel() > 0)
-			if (impactType == ExplosiveParticleType.NONE || overrideParticles)
+			if (impactType == ExplosiveParticleType.None || overrideParticles)
 				ImpactParticlePooler.CreateCustomParticle(explosionPrefabHigh, transform.position, Quaternion.identity);
 			else
 				ImpactParticlePooler.CreateExplosionParticle(impactType, true, transform.position, Quaternion.identity);
 		else
-			if (impactType == ExplosiveParticleType.NONE || overrideParticles)
+			if (impactType == ExplosiveParticleType.None || overrideParticles)
 				ImpactParticlePooler.CreateCustomParticle(explosionPrefab, transform.position, Quaternion.identity);
 			else
 				ImpactParticlePooler.CreateExplosionParticle(impactType, false, transform.position, Quaternion.identity);

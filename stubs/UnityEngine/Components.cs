@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's assets and built-in components: textures, sprites, clips, fonts, materials,
 // cameras, renderers, audio, legacy animation, physics and legacy networking. Plain state holders; the camera
 // projects for real, Texture2D keeps pixels and encodes JPEG through StbImageWriteSharp, AudioSource records what it
-// played, Animation keeps its AnimationStates by name; rays hit box and sphere colliders, collisions are sent by the host.
+// played, Animation keeps its AnimationStates by name; rays hit box and sphere colliders, bodies move by their velocity,
+// collisions are sent by the host.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -281,7 +282,8 @@ namespace UnityEngine
 		}
 	}
 
-	// ---- physics: state holders; rays hit box and sphere colliders, collisions and triggers are sent by the host ----
+	// ---- physics: state holders; rays hit box and sphere colliders, bodies that are not kinematic fall and move by their
+	// velocity each frame (World.Frame), collisions and triggers are sent by the host ----
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
 	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }

@@ -163,7 +163,7 @@ namespace StandIn
 			return true;
 		}
 
-		/// One frame: input fields, Start, Update, coroutines, animations, LateUpdate, OnGUI (Layout and Repaint), canvases, end-of-frame coroutines, destroys, scene load.
+		/// One frame: input fields, Start, bodies moved, Update, coroutines, animations, LateUpdate, OnGUI (Layout and Repaint), canvases, end-of-frame coroutines, destroys, scene load.
 		public static void Frame()
 		{
 			Time.Advance();
@@ -171,6 +171,9 @@ namespace StandIn
 			screenNow = new List<string>();
 			foreach (Behaviour b in Live()) if (b is UnityEngine.UI.InputField f && f.isFocused && f.isActiveAndEnabled) f.Process();
 			foreach (Behaviour b in Live()) if (!started.Contains(b) && b.isActiveAndEnabled) { started.Add(b); Call(b, "Start"); }
+			// Physics: a body that is not kinematic falls under gravity and moves by its velocity (nothing stops it).
+			foreach (Rigidbody r in objects.ToArray().Where(g => g && g.activeInHierarchy).SelectMany(g => g.components.ToArray()).OfType<Rigidbody>())
+				if (!r.isKinematic) { if (r.useGravity) r.velocity += Physics.gravity * Time.deltaTime; r.position += r.velocity * Time.deltaTime; }
 			foreach (Behaviour b in Live()) if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "Update");
 			StepCoroutines(false);
 			foreach (Behaviour b in Live()) if (b is Animation a && a.isActiveAndEnabled) a.Advance();
