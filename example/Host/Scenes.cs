@@ -73,14 +73,18 @@ public static class Scenes
 		World.Create<DynamicAssetController>("DynamicAssetController");
 		World.Create<StoreManager>("StoreManager");
 		// The player's rays pass through its own body (layer 9) and what ignores rays.
-		World.Create<GameControllerScript>("GameControllerScript", g => g.targetPointIgnoreMask = g.deployIgnoreMask = g.exitVehicleIgnoreMask = Physics.DefaultRaycastLayers & ~(1 << 9));
+		World.Create<GameControllerScript>("GameControllerScript", g =>
+		{
+			g.targetPointIgnoreMask = g.deployIgnoreMask = g.exitVehicleIgnoreMask = g.projectileIgnoreMask = Physics.DefaultRaycastLayers & ~(1 << 9);
+			g.projectileIgnoreMaskIncludeSelf = Physics.DefaultRaycastLayers;
+		});
 		World.Create<QuitScript>("QuitScript");
 		World.Create<GameInitializer>("GameInitializer");
 		Match();
 	}
 
-	/// A match: settings, client, camera, body pool, inventory (an ammo box in the item bar), the ground, the HUD, and
-	/// the local player with three weapons, whom MatchSpawn spawns as the game server would.
+	/// A match: settings, client, camera, body pool, effects pool, inventory (an ammo box and a grenade in the item bar),
+	/// the ground, the HUD, and the local player with three weapons, whom MatchSpawn spawns as the game server would.
 	static void Match()
 	{
 		GameObject prefabs = new GameObject("MatchPrefabs");
@@ -94,6 +98,7 @@ public static class Scenes
 		});
 		World.Create<CameraControllerScript>("Main Camera", c => { c.tag = "MainCamera"; c.mainCamera = c.gameObject.AddComponent<Camera>(); });
 		World.Create<DynamicObjectPooler>("DynamicObjectPooler", d => d.playerPrefab = Body(prefabs));
+		World.Create<ImpactParticlePooler>("ImpactParticlePooler");
 		World.Create<InventoryController>("InventoryController", i =>
 		{
 			GameObject box = Prefab(prefabs, "AmmoBox");
@@ -102,12 +107,15 @@ public static class Scenes
 			(deployable.consumableBehavior = box.AddComponent<ConsumableBehavior>()).refillAmmo = true;
 			ItemScript item = box.AddComponent<ItemScript>();
 			item.id = 3; item.title = "Ammo Box"; item.objectName = "ammobox"; item.spawnable = deployable;
-			i.masterItemList = new ItemScript[] { null, null, null, item };
-			InventoryController.itemList = new InventoryItem[] { null, null, null, new InventoryItem { id = 3, title = "Ammo Box", stats_range = 3f, stats_reload = 10f } };
+			i.masterItemList = new ItemScript[] { null, null, null, item, Grenade(prefabs) };
+			InventoryController.itemList = new InventoryItem[] { null, null, null, new InventoryItem { id = 3, title = "Ammo Box", stats_range = 3f, stats_reload = 10f },
+				new InventoryItem { id = 4, title = "Grenade", throwable = true, stats_range = 30f, stats_reload = 1f } };
 			InventoryController.equipedItems = new InventoryItem[26];
 			InventoryController.equippedItemData = new ItemData[26];
 			InventoryController.equipedItems[19] = InventoryController.itemList[3];
 			InventoryController.equippedItemData[19] = new ItemData { count = 3 };
+			InventoryController.equipedItems[20] = InventoryController.itemList[4];
+			InventoryController.equippedItemData[20] = new ItemData { count = 3 };
 		});
 		World.Create<BoxCollider>("Ground", g => { g.size = new Vector3(200f, 1f, 200f); g.transform.position = new Vector3(0f, -0.5f, 0f); });
 		HudScene.Create();
@@ -117,6 +125,7 @@ public static class Scenes
 			p.gameObject.AddComponent<NetworkPlayerScript>();
 			GameObject arms = Prefab(prefabs, "FirstPersonArms");
 			Clips(arms.AddComponent<Animation>(), "lower", "deploy_ammobox");
+			arms.GetComponent<Animation>().AddClip(new AnimationClip { name = "deploy_grenade", length = 0.3f }, "deploy_grenade");
 			arms.AddComponent<AnimationEventReceiver>();
 			arms.AddComponent<FirstPersonScript>().rightGun = Child(arms, "RightGun", Vector3.zero).transform;
 			p.firstPersonArm = arms;
@@ -153,7 +162,7 @@ public static class Scenes
 		c.weaponsControllerScript.primaryWeaponFireRate = 0.1f;
 		c.weaponsControllerScript.scopeTexture = null;
 		body.AddComponent<NetworkCharacter>();
-		Clips(body.AddComponent<Animation>(), "fire", "attack", "reload", "deploy_ammobox");
+		Clips(body.AddComponent<Animation>(), "fire", "attack", "reload", "deploy_ammobox", "deploy_grenade");
 		c.headCollider = Child(body, "Head", new Vector3(0f, 1.6f, 0f)).AddComponent<SphereCollider>();
 		c.headCollider.radius = 0.25f;
 		c.rightGun = Child(body, "RightGun", new Vector3(0.3f, 1.2f, 0.3f)).transform;
@@ -162,6 +171,30 @@ public static class Scenes
 		c.runOverCollider.isTrigger = true;
 		Child(body, "SecondaryCameraPosition", new Vector3(0.6f, 1.9f, -2.5f));
 		return body;
+	}
+
+	/// The frag grenade, thrown from the hand: its body, the team models with their trails under the hand offset, the
+	/// splash it leaves and its explosion effect.
+	static ItemScript Grenade(GameObject holder)
+	{
+		GameObject g = Prefab(holder, "Grenade");
+		g.AddComponent<SphereCollider>().radius = 0.1f;
+		g.AddComponent<Rigidbody>().isKinematic = true;
+		g.AddComponent<AudioSource>();
+		DeployableObject deployable = g.AddComponent<DeployableObject>();
+		deployable.alwaysDeploy = deployable.deployAnimation = true;
+		Grenades frag = g.AddComponent<Grenades>();
+		frag.deployable = deployable;
+		frag.grenadeOffset = Child(g, "Offset", Vector3.zero).transform;
+		frag.grenadeTrail_blue = (frag.grenade_blue = Child(frag.grenadeOffset.gameObject, "Blue", Vector3.zero)).AddComponent<TrailRenderer>();
+		frag.grenadeTrail_red = (frag.grenade_red = Child(frag.grenadeOffset.gameObject, "Red", Vector3.zero)).AddComponent<TrailRenderer>();
+		frag.splashDamage = Child(g, "Splash", Vector3.zero).AddComponent<SplashDamageScript>();
+		frag.splashDamage.splashDamage = 100f;
+		frag.splashDamage.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+		(frag.explosionPrefab = frag.explosionPrefabHigh = Prefab(holder, "Explosion")).AddComponent<ParticleSystem>();
+		ItemScript item = g.AddComponent<ItemScript>();
+		item.id = 4; item.title = "Grenade"; item.objectName = "grenade"; item.spawnable = deployable;
+		return item;
 	}
 
 	static WeaponScript Weapon(string name, int id, WeaponType type, bool ironSight)
@@ -210,11 +243,23 @@ public static class Scenes
 }
 
 /// Plays the game server's part when the match scene has woken: connected as a client, the local player (id 0, team 0
-/// of two) is spawned as the server's spawn messages would (name, body, weapons) and its item downloads.
+/// of two) is spawned as the server's spawn messages would (name, body, weapons) and its items download; then each
+/// item use sent to the server is answered: the user deploys it under a new network id.
 public class MatchSpawn : MonoBehaviour
 {
 	public PlayerController player;
 	public WeaponScript[] weapons;
+	int read, nextID = 100;
+
+	void LateUpdate()
+	{
+		for (read = Mathf.Min(read, NetworkView.sent.Count); read < NetworkView.sent.Count; read++)
+		{
+			object[] use = NetworkView.sent[read].args;
+			if (NetworkView.sent[read].name == "UTILITY_ITEM_USE")
+				player.deployObject(nextID++, InventoryController.equipedItems[(int)use[1]].id, (int)use[2], (Vector3)use[3], (Quaternion)use[4], (int)use[8]);
+		}
+	}
 
 	void Awake()
 	{
@@ -230,5 +275,6 @@ public class MatchSpawn : MonoBehaviour
 		weapons.CopyTo(player.weaponSlot, 0);
 		player.setWeapon(0);
 		InventoryController.theInstance.downloadItem(InventoryController.equipedItems[19]);
+		InventoryController.theInstance.downloadItem(InventoryController.equipedItems[20]);
 	}
 }
