@@ -19,9 +19,9 @@ public class OperableController : MonoBehaviour
 	[NonSerialized]
 	public IOperable operableBehavior;
 	[NonSerialized]
-	public SpawnableObject spawnable;
-	[NonSerialized]
 	public Transform theTransform;
+	[NonSerialized]
+	public SpawnableObject spawnable;
 	[NonSerialized]
 	public int seatsTaken;
 	[NonSerialized]

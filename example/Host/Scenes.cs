@@ -73,14 +73,18 @@ public static class Scenes
 		World.Create<DynamicAssetController>("DynamicAssetController");
 		World.Create<StoreManager>("StoreManager");
 		// The player's rays pass through its own body (layer 9) and what ignores rays.
-		World.Create<GameControllerScript>("GameControllerScript", g => g.targetPointIgnoreMask = g.deployIgnoreMask = g.exitVehicleIgnoreMask = Physics.DefaultRaycastLayers & ~(1 << 9));
+		World.Create<GameControllerScript>("GameControllerScript", g =>
+		{
+			g.targetPointIgnoreMask = g.deployIgnoreMask = g.exitVehicleIgnoreMask = g.projectileIgnoreMask = Physics.DefaultRaycastLayers & ~(1 << 9);
+			g.projectileIgnoreMaskIncludeSelf = Physics.DefaultRaycastLayers;
+		});
 		World.Create<QuitScript>("QuitScript");
 		World.Create<GameInitializer>("GameInitializer");
 		Match();
 	}
 
-	/// A match: settings, client, camera, body pool, inventory (an ammo box in the item bar), the ground, the HUD, and
-	/// the local player with three weapons, whom MatchSpawn spawns as the game server would.
+	/// A match: settings, client, camera, body pool, effects pool, inventory (an ammo box and a grenade in the item bar),
+	/// the ground, the HUD, and the local player with three weapons, whom MatchSpawn spawns as the game server would.
 	static void Match()
 	{
 		GameObject prefabs = new GameObject("MatchPrefabs");
@@ -94,6 +98,7 @@ public static class Scenes
 		});
 		World.Create<CameraControllerScript>("Main Camera", c => { c.tag = "MainCamera"; c.mainCamera = c.gameObject.AddComponent<Camera>(); });
 		World.Create<DynamicObjectPooler>("DynamicObjectPooler", d => d.playerPrefab = Body(prefabs));
+		World.Create<ImpactParticlePooler>("ImpactParticlePooler");
 		World.Create<InventoryController>("InventoryController", i =>
 		{
 			GameObject box = Prefab(prefabs, "AmmoBox");
@@ -102,21 +107,27 @@ public static class Scenes
 			(deployable.consumableBehavior = box.AddComponent<ConsumableBehavior>()).refillAmmo = true;
 			ItemScript item = box.AddComponent<ItemScript>();
 			item.id = 3; item.title = "Ammo Box"; item.objectName = "ammobox"; item.spawnable = deployable;
-			i.masterItemList = new ItemScript[] { null, null, null, item };
-			InventoryController.itemList = new InventoryItem[] { null, null, null, new InventoryItem { id = 3, title = "Ammo Box", stats_range = 3f, stats_reload = 10f } };
+			i.masterItemList = new ItemScript[] { null, null, null, item, Grenade(prefabs) };
+			InventoryController.itemList = new InventoryItem[] { null, null, null, new InventoryItem { id = 3, title = "Ammo Box", itemType = ItemType.Consumable, stats_range = 3f, stats_reload = 10f },
+				new InventoryItem { id = 4, title = "Grenade", itemType = ItemType.Consumable, throwable = true, stats_range = 30f, stats_reload = 1f } };
 			InventoryController.equipedItems = new InventoryItem[26];
 			InventoryController.equippedItemData = new ItemData[26];
 			InventoryController.equipedItems[19] = InventoryController.itemList[3];
 			InventoryController.equippedItemData[19] = new ItemData { count = 3 };
+			InventoryController.equipedItems[20] = InventoryController.itemList[4];
+			InventoryController.equippedItemData[20] = new ItemData { count = 3 };
 		});
+		World.Create<InventoryViewController>("InventoryViewController");
 		World.Create<BoxCollider>("Ground", g => { g.size = new Vector3(200f, 1f, 200f); g.transform.position = new Vector3(0f, -0.5f, 0f); });
 		HudScene.Create();
+		GameModeScene.Create();
 		PlayerController player = World.Create<PlayerController>("Player", p =>
 		{
 			p.tag = "Player";
 			p.gameObject.AddComponent<NetworkPlayerScript>();
 			GameObject arms = Prefab(prefabs, "FirstPersonArms");
 			Clips(arms.AddComponent<Animation>(), "lower", "deploy_ammobox");
+			arms.GetComponent<Animation>().AddClip(new AnimationClip { name = "deploy_grenade", length = 0.3f }, "deploy_grenade");
 			arms.AddComponent<AnimationEventReceiver>();
 			arms.AddComponent<FirstPersonScript>().rightGun = Child(arms, "RightGun", Vector3.zero).transform;
 			p.firstPersonArm = arms;
@@ -154,7 +165,7 @@ public static class Scenes
 		c.weaponsControllerScript.primaryWeaponFireRate = 0.1f;
 		c.weaponsControllerScript.scopeTexture = null;
 		body.AddComponent<NetworkCharacter>();
-		Clips(body.AddComponent<Animation>(), "fire", "attack", "reload", "deploy_ammobox");
+		Clips(body.AddComponent<Animation>(), "fire", "attack", "reload", "deploy_ammobox", "deploy_grenade");
 		c.headCollider = Child(body, "Head", new Vector3(0f, 1.6f, 0f)).AddComponent<SphereCollider>();
 		c.headCollider.radius = 0.25f;
 		c.rightGun = Child(body, "RightGun", new Vector3(0.3f, 1.2f, 0.3f)).transform;
@@ -186,6 +197,30 @@ public static class Scenes
 			gunner.weapon.primaryWeaponFireRate = 0.1f;
 			o.seats = new[] { driver, gunner };
 		});
+	}
+
+	/// The frag grenade, thrown from the hand: its body, the team models with their trails under the hand offset, the
+	/// splash it leaves and its explosion effect.
+	static ItemScript Grenade(GameObject holder)
+	{
+		GameObject g = Prefab(holder, "Grenade");
+		g.AddComponent<SphereCollider>().radius = 0.1f;
+		g.AddComponent<Rigidbody>().isKinematic = true;
+		g.AddComponent<AudioSource>();
+		DeployableObject deployable = g.AddComponent<DeployableObject>();
+		deployable.alwaysDeploy = deployable.deployAnimation = true;
+		Grenades frag = g.AddComponent<Grenades>();
+		frag.deployable = deployable;
+		frag.grenadeOffset = Child(g, "Offset", Vector3.zero).transform;
+		frag.grenadeTrail_blue = (frag.grenade_blue = Child(frag.grenadeOffset.gameObject, "Blue", Vector3.zero)).AddComponent<TrailRenderer>();
+		frag.grenadeTrail_red = (frag.grenade_red = Child(frag.grenadeOffset.gameObject, "Red", Vector3.zero)).AddComponent<TrailRenderer>();
+		frag.splashDamage = Child(g, "Splash", Vector3.zero).AddComponent<SplashDamageScript>();
+		frag.splashDamage.splashDamage = 100f;
+		frag.splashDamage.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+		(frag.explosionPrefab = frag.explosionPrefabHigh = Prefab(holder, "Explosion")).AddComponent<ParticleSystem>();
+		ItemScript item = g.AddComponent<ItemScript>();
+		item.id = 4; item.title = "Grenade"; item.objectName = "grenade"; item.spawnable = deployable;
+		return item;
 	}
 
 	static WeaponScript Weapon(string name, int id, WeaponType type, bool ironSight)
@@ -234,22 +269,22 @@ public static class Scenes
 }
 
 /// Plays the game server's part when the match scene has woken: connected as a client, the local player (id 0, team 0
-/// of two) is spawned as the server's spawn messages would (name, body, weapons) and its item downloads, and the jeep
-/// at full health. Then, for the jeep: Perform Action on foot within 4 m of it (the client's request to get in, which is
-/// not in this code) seats the player in the first free seat, and each exit request is confirmed as asked.
+/// of two) is spawned as the server's spawn messages would (name, body, weapons) and its items download, and the jeep
+/// at full health. Then Perform Action on foot within 4 m of the jeep (the client's request to get in, which is not in
+/// this code) seats the player in the first free seat, each exit request is confirmed as asked, and each item use is
+/// answered: the user deploys it under a new network id.
 public class MatchSpawn : MonoBehaviour
 {
 	public PlayerController player;
 	public WeaponScript[] weapons;
 	public OperableController jeep;
-	int answered;
+	int read, nextID = 100;
 
 	void Awake()
 	{
-		NetworkFunctions.network.isClient = true;
 		ClientScript.playerID = ClientScript.serverID = ClientScript.teamID = 0;
 		ClientScript.teamCount = 2;
-		ClientScript.player = new Player { id = 0, teamID = 0, level = 1, networkPlayerController = player.networkPlayerScript };
+		ClientScript.player = new Player { id = 0, teamID = 0, level = 1, damage = player.maxHealth, networkPlayerController = player.networkPlayerScript };
 		ClientScript.players = new[] { ClientScript.player };
 		player.networkPlayerScript.playerID = player.networkPlayerScript.teamID = player.teamID = 0;
 		player.setPlayerName("Player");
@@ -258,18 +293,33 @@ public class MatchSpawn : MonoBehaviour
 		weapons.CopyTo(player.weaponSlot, 0);
 		player.setWeapon(0);
 		InventoryController.theInstance.downloadItem(InventoryController.equipedItems[19]);
+		InventoryController.theInstance.downloadItem(InventoryController.equipedItems[20]);
 		jeep.spawnable.OnNetworkAwake();
+	}
+
+	// The match opens on the client as it does when the server lets it in.
+	void Start()
+	{
+		NavMenuViewController.inMatch = true;
+		HUDController.OnMatchOpened();
+		HUDController.OnBeginGame();
+		HUDController.OnSpawnedPlayer(0, 0, 0, "Player");
 	}
 
 	void Update()
 	{
 		if (!player.operable && InputMapper.GetKeyDown("Perform Action") && (player.theCharacter.transform.position - jeep.transform.position).magnitude < 4f)
 			player.OnOperate(jeep, Array.Find(jeep.seats, s => !s.playerController));
-		for (answered = Math.Min(answered, NetworkView.sent.Count); answered < NetworkView.sent.Count; answered++)
-			if (NetworkView.sent[answered].name == "ATTEMPT_EXIT")
-			{
-				object[] exit = NetworkView.sent[answered].args;
-				player.OnExit((Vector3)exit[2], (Quaternion)exit[3], (bool)exit[4]);
-			}
+	}
+
+	void LateUpdate()
+	{
+		for (read = Math.Min(read, NetworkView.sent.Count); read < NetworkView.sent.Count; read++)
+		{
+			object[] args = NetworkView.sent[read].args;
+			if (NetworkView.sent[read].name == "ATTEMPT_EXIT") player.OnExit((Vector3)args[2], (Quaternion)args[3], (bool)args[4]);
+			if (NetworkView.sent[read].name == "UTILITY_ITEM_USE")
+				player.deployObject(nextID++, InventoryController.equipedItems[(int)args[1]].id, (int)args[2], (Vector3)args[3], (Quaternion)args[4], (int)args[8]);
+		}
 	}
 }
