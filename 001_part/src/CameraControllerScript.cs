@@ -59,6 +59,6 @@ public class CameraControllerScript : MonoBehaviour
 
 	public static void stopShake(float duration)
 	{
-		// TODO(issue 8): stop the camera shake (over duration).
+		// Nothing in this client shakes the camera, so there is no shake to stop.
 	}
 }

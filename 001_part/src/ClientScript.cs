@@ -76,20 +76,24 @@ public class ClientScript : MonoBehaviour
 		return seconds / 60 + ":" + (seconds % 60).ToString("D2");
 	}
 
+	// After a clan name changed: each player in the match is marked as in the local player's clan or not.
 	public static void updateInGamePlayers()
 	{
-		// TODO(issue 8): refresh the in-game player list (after a clan-name change).
+		foreach (Player p in players)
+			if (p != null && p.networkPlayerController)
+				p.isClan = clanName != string.Empty && p.networkPlayerController.GetComponent<PlayerController>().clanName == clanName;
 	}
 
+	// The seconds left of the game mode's time limit.
 	public virtual float getTimeRemaining()
 	{
-		// TODO(issue 8): the seconds left in the match.
-		return 0f;
+		GameModeController c = GameControllerScript.gameModeController;
+		return c && c.mode ? Mathf.Max(0f, c.gameMode.timeLimit - (Time.time - c.mode.beginTime)) : 0f;
 	}
 
 	public virtual void updateAntiHack()
 	{
-		// TODO(issue 8): re-sign the protected values after XP changed.
+		// Nothing in this client keeps a signed copy of the XP, so there is nothing to sign again.
 	}
 
 	public virtual void specialMessage(string text)

@@ -8,9 +8,16 @@ public class ControlPoint : ObjectiveObject
 	// The localisation key of the point's name.
 	public string captureName;
 
+	// After the player entered or left a vehicle: the player counts for the zones whose area holds the body, on foot.
 	public static void evaluateAll(PlayerController player)
 	{
-		// TODO(issue 8): recheck which capture zones the player is in (after entering or leaving a vehicle).
+		int id = player.networkPlayerScript.playerID;
+		foreach (ControlPoint point in FindObjectsOfType(typeof(ControlPoint)))
+		{
+			point.unregisterPlayer(id);
+			Collider area = point.GetComponent<Collider>();
+			if (!player.operable && area && area.bounds.Contains(player.theCharacter.transform.position)) point.registrations[player.teamID].Add(id);
+		}
 	}
 
 	// A client: a player in the zone died, so the zone no longer counts that player.

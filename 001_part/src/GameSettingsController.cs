@@ -169,6 +169,7 @@ public class GameSettingsController : MonoBehaviour
 
 	public static void updateObjectQuality(GameObject obj)
 	{
-		// TODO(issue 8): apply the quality settings (shadows, effects, distances) to a spawned object.
+		// The quality settings act through the engine's quality settings and the camera (setQuality); a spawned
+		// object carries none of its own.
 	}
 }

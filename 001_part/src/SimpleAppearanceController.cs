@@ -7,6 +7,6 @@ public class SimpleAppearanceController : MonoBehaviour
 {
 	public virtual void updateAppearance()
 	{
-		// TODO(issue 8): re-apply the outfit (after vehicle exit).
+		// The body has one look: there is no outfit data to apply again.
 	}
 }

@@ -2,6 +2,7 @@
 // two control points. GAME_NETWORK (server, client or both; default client) says which sides this process plays.
 using System;
 using StandIn;
+using UnityEngine;
 
 public static class GameModeScene
 {
@@ -12,12 +13,21 @@ public static class GameModeScene
 		NetworkFunctions.network.isClient = network == "client" || network == "both";
 		ClientScript.teamCount = 2;
 		ClientScript.teamScore = new int[2];
-		World.Create<ControlPoint>("ControlPoint A", p => { p.tagName = "CapturePoint"; p.id = 0; p.captureName = "Alpha"; });
-		World.Create<ControlPoint>("ControlPoint B", p => { p.tagName = "CapturePoint"; p.id = 1; p.captureName = "Bravo"; });
+		World.Create<ControlPoint>("ControlPoint A", p => { p.tagName = "CapturePoint"; p.id = 0; p.captureName = "Alpha"; Area(p, Vector3.zero); });
+		World.Create<ControlPoint>("ControlPoint B", p => { p.tagName = "CapturePoint"; p.id = 1; p.captureName = "Bravo"; Area(p, new Vector3(40f, 0f, 40f)); });
 		World.Create<GameModeController>("GameModeController", c =>
 		{
 			c.gameMode = new GameMode { teams = 2, maxScore = 500, timeLimit = 900 };
 			c.mode = c.gameObject.AddComponent<Territories_GameMode>();
 		});
+	}
+
+	// The zone's area, 10 m across.
+	static void Area(ControlPoint point, Vector3 position)
+	{
+		point.transform.position = position;
+		BoxCollider area = point.gameObject.AddComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.size = new Vector3(10f, 4f, 10f);
 	}
 }

@@ -288,7 +288,8 @@ public class MatchSpawn : MonoBehaviour
 		ClientScript.players = new[] { ClientScript.player };
 		player.networkPlayerScript.playerID = player.networkPlayerScript.teamID = player.teamID = 0;
 		player.setPlayerName("Player");
-		player.setClanName("RC");
+		ClientScript.clanName = "RC";
+		player.setClanName(ClientScript.clanName);
 		player.instantiateCharacter(0);
 		weapons.CopyTo(player.weaponSlot, 0);
 		player.setWeapon(0);

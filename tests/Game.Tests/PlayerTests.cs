@@ -260,6 +260,8 @@ public class PlayerTests
 		Ready();
 		Assert.Equal(4, World.Screen.Count(s => s.StartsWith("Texture") && s.EndsWith(" placeholder")));
 		Other(0, new Vector3(0f, 0f, -10f));
+		// Its clan is the local player's: the player list marks it so.
+		Assert.True(ClientScript.players[1].isClan);
 		player.hitMarker.name = "hit";
 		player.noShootReticle.name = "noshoot";
 		World.RunFrames(2);

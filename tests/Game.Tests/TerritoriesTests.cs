@@ -146,9 +146,12 @@ public class TerritoriesTests
 		foreach (int[] scores in new[] { new[] { 3, 7 }, new[] { 7, 7 } })
 		{
 			Match("server").gameMode.timeLimit = 2;
+			ClientScript client = World.Create<ClientScript>("Client");
 			ClientScript.teamScore = scores;
 			World.RunSeconds(1.9f);
 			Assert.False(ClientScript.gameEnded);
+			// The HUD's clock counts the mode's time down.
+			Assert.InRange(client.getTimeRemaining(), 0.05f, 0.2f);
 			World.RunSeconds(0.2f);
 			Assert.True(ClientScript.gameEnded);
 			Assert.Equal(scores[0] == scores[1] ? -1 : 1, ClientScript.leader);

@@ -100,6 +100,8 @@ public class VehicleTests
 	public void PerformActionLeavesBesideTheSeatAndRestoresThePlayer()
 	{
 		Drive();
+		// In the jeep the player counts for no capture zone; out of it, for Alpha's, in which the body stands.
+		Assert.Empty(GameModeController.objectives[0].getRegistrationList(0));
 		World.Press(KeyCode.E);
 		World.RunFrames(1);
 		object[] exit = Sent("ATTEMPT_EXIT").Single();
@@ -108,6 +110,8 @@ public class VehicleTests
 		Assert.Equal(new[] { "enter Driver True", "exit Driver True False" }, behaviour.calls);
 		Assert.True(player.theCharacter.gameObject.activeSelf && player.theCharacter.motor.enabled);
 		Assert.Equal(new Vector3(0.5f, 0f, 0.3f), player.theCharacter.transform.position);
+		Assert.Equal(new[] { 0 }, GameModeController.objectives[0].getRegistrationList(0));
+		Assert.Empty(GameModeController.objectives[1].getRegistrationList(0));
 		Assert.Equal(player.theCharacter.weaponsControllerScript, player.weaponsControllerScript);
 		Assert.Equal((player, player.theCharacter.transform), (GameControllerScript.thePlayerController, CameraControllerScript.target));
 		World.RunSeconds(1.9f);
