@@ -79,6 +79,7 @@ public static class Scenes
 			g.projectileIgnoreMaskIncludeSelf = Physics.DefaultRaycastLayers;
 		});
 		World.Create<QuitScript>("QuitScript");
+		World.Create<ScreenshotSubmitter>("ScreenshotSubmitter");
 		World.Create<GameInitializer>("GameInitializer");
 		Match();
 	}
