@@ -11,17 +11,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredShading = 3 }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode;
-		public TextureWrapMode wrapMode;
 	}
 
 	public class Texture2D : Texture
@@ -35,20 +31,14 @@ namespace UnityEngine
 			pixels = new Color[width * height];
 		}
 		internal Texture2D() : this(2, 2) { }
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
 		/// Reads the screen into the texture: the stand-in renders nothing, so the screen is black.
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
 			for (int y = 0; y < (int)source.height; y++)
 				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
 		}
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
 		public byte[] EncodeToJPG() { return EncodeToJPG(75); }
 		public byte[] EncodeToJPG(int quality)
 		{
@@ -73,8 +63,6 @@ namespace UnityEngine
 		public int depth;
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
 		public bool Create() { return true; }
-		public void Release() { }
-		public static RenderTexture active;
 	}
 
 	public class Sprite : Object
@@ -90,10 +78,10 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioClip : Object { public float length; public int samples, channels = 1, frequency = 44100; }
-	public class Font : Object { public int fontSize; }
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public class AnimationClip : Object { public float length = 1f; public float frameRate = 30f; public WrapMode wrapMode; public bool legacy = true; }
+	public class AudioClip : Object { public float length; }
+	public class Font : Object { }
+	public enum WrapMode { Default = 0, Loop = 2, ClampForever = 8 }
+	public class AnimationClip : Object { public float length = 1f; public WrapMode wrapMode; }
 
 	public class Shader : Object
 	{
@@ -107,11 +95,8 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
 		internal Material() { }
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out float v) ? v : 0f; }
-		public void SetColor(string propertyName, Color value) { if (propertyName == "_Color") color = value; }
 	}
 
 	// ---- rendering ----
@@ -120,33 +105,24 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material sharedMaterial;
 		public Material[] sharedMaterials = new Material[0];
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Material material { get { return sharedMaterial ?? (sharedMaterial = new Material()); } set { sharedMaterial = value; } }
 		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
 	public class TrailRenderer : Renderer { public float time = 5f; }
 	public class LineRenderer : Renderer
 	{
 		public Vector3[] positions = new Vector3[2];
 		public void SetPosition(int index, Vector3 position) { if (index >= positions.Length) Array.Resize(ref positions, index + 1); positions[index] = position; }
-		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
 	}
-
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f;
 		public bool orthographic, hdr;
 		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
 		public RenderTexture targetTexture;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); } }
 		public int pixelWidth { get { return (int)(rect.width * (targetTexture != null ? targetTexture.width : Screen.width)); } }
 		public int pixelHeight { get { return (int)(rect.height * (targetTexture != null ? targetTexture.height : Screen.height)); } }
@@ -173,14 +149,10 @@ namespace UnityEngine
 			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z)); }
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
 		public Ray ViewportPointToRay(Vector3 v) { Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f)); return new Ray(transform.position, far - transform.position); }
-		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
-		public void Render() { }
 	}
 
-	public enum LightType { Spot, Directional, Point }
-	public class Light : Behaviour { public float intensity = 1f, range = 10f; public Color color = Color.white; public LightType type = LightType.Point; }
+	public class Light : Behaviour { }
 
 	// ---- audio ----
 	public class AudioListener : Behaviour { public static float volume = 1f; }
@@ -190,18 +162,14 @@ namespace UnityEngine
 		/// Every clip this source played, in order (PlayOneShot and Play).
 		public readonly List<AudioClip> played = new List<AudioClip>();
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, dopplerLevel = 1f, minDistance = 1f, maxDistance = 500f, spatialBlend, time;
-		public bool loop, playOnAwake = true, mute;
+		public float volume = 1f, dopplerLevel = 1f, minDistance = 1f, maxDistance = 500f, spatialBlend;
+		public bool loop;
 		bool playing;
 		public bool isPlaying { get { return playing; } }
 		public void Play() { if (clip != null) played.Add(clip); playing = clip != null; }
-		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) played.Add(clip); }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 	}
 
 	// ---- legacy animation ----
@@ -222,7 +190,6 @@ namespace UnityEngine
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 		public float normalizedSpeed { get { return length > 0f ? speed / length : speed; } set { speed = value * length; } }
-		public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
 		public void AddMixingTransform(Transform mix, bool recursive) { mixingTransforms.Add(mix); }
 	}
 
@@ -240,13 +207,11 @@ namespace UnityEngine
 			if (clip == null) { Debug.LogError("AddClip: the clip is null"); return; }
 			states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode };
 		}
-		public void RemoveClip(string clipName) { states.Remove(clipName); }
 		/// A copy of an object has the original's clips, as they are serialized with it.
 		internal void CopyClips(Animation from) { foreach (AnimationState s in from.states.Values) AddClip(s.clip, s.name); }
 		public int GetClipCount() { return states.Count; }
 		public bool isPlaying { get { return states.Values.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 		public bool Play(string animation, PlayMode mode)
 		{
@@ -258,14 +223,9 @@ namespace UnityEngine
 			return true;
 		}
 		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { if (queue == QueueMode.PlayNow || !isPlaying) Play(animation); return this[animation]; }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return CrossFadeQueued(animation, 0f, queue); }
-		public void Blend(string animation, float targetWeight) { AnimationState s = this[animation]; if (s != null) { s.enabled = true; s.weight = targetWeight; } }
 		public void Stop() { foreach (AnimationState s in states.Values) { s.enabled = false; s.time = 0f; } }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
-		public void Sample() { }
 		public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
 
 		void Awake() { if (playAutomatically && clip != null) { AddClip(clip, clip.name); Play(clip.name); } }
@@ -286,54 +246,39 @@ namespace UnityEngine
 	// velocity each frame (World.Frame), collisions and triggers are sent by the host ----
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
 
 	public class Collider : Component
 	{
 		public bool enabled = true, isTrigger;
-		public PhysicMaterial material;
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
 	}
-	public class PhysicMaterial : Object { }
 	public class BoxCollider : Collider
 	{
 		public Vector3 center, size = Vector3.one;
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
 	}
 	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
-	public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f, height = 2f; }
-	public class MeshCollider : Collider { }
 	public class CharacterController : Collider
 	{
-		public float height = 2f, radius = 0.5f, slopeLimit = 45f, stepOffset = 0.3f;
-		public Vector3 center, velocity;
-		public bool detectCollisions = true, isGrounded;
+		public float height = 2f;
+		public Vector3 center;
+		public bool detectCollisions = true;
 	}
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity, centerOfMass;
-		public float mass = 1f, drag, angularDrag = 0.05f;
+		public Vector3 velocity, centerOfMass;
+		public float mass = 1f;
 		public bool isKinematic, useGravity = true, detectCollisions = true;
 		public CollisionDetectionMode collisionDetectionMode;
-		public RigidbodyConstraints constraints;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (isKinematic) return;
 			float m = mode == ForceMode.Acceleration || mode == ForceMode.VelocityChange ? 1f : mass;
 			velocity += force / m * (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? 1f : Time.fixedDeltaTime);
 		}
-		public void AddTorque(Vector3 torque) { }
 		public void AddTorque(float x, float y, float z) { }
-		public void AddTorque(Vector3 torque, ForceMode mode) { }
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-		public void Sleep() { }
-		public void WakeUp() { }
 	}
 
 	public struct RaycastHit
@@ -342,13 +287,11 @@ namespace UnityEngine
 		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
+		public Collider otherCollider;
 	}
 
 	public class Collision
@@ -357,22 +300,14 @@ namespace UnityEngine
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts = new ContactPoint[0];
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		public const int DefaultRaycastLayers = -5;
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, Mathf.Infinity); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return Raycast(origin, direction, maxDistance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out RaycastHit _, maxDistance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
 		/// The nearest hit of the enabled, non-trigger box and sphere colliders of live objects on the mask's layers;
 		/// as in the engine, a ray that starts inside a collider does not hit it. Other colliders are not hit.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -420,58 +355,35 @@ namespace UnityEngine
 			hit.normal = t.rotation * n;
 			return true;
 		}
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
-		public static bool Linecast(Vector3 start, Vector3 end) { return Linecast(start, end, DefaultRaycastLayers); }
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return Linecast(start, end, out RaycastHit _, layerMask); }
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Linecast(start, end, out hitInfo, DefaultRaycastLayers); }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { return Raycast(new Ray(start, end - start), out hitInfo, (end - start).magnitude, layerMask); }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
 		/// The pairs of colliders told to ignore each other.
 		public static readonly List<(Collider, Collider)> ignored = new List<(Collider, Collider)>();
-		public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
 		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { if (ignore) ignored.Add((a, b)); else ignored.Remove((a, b)); }
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
 	}
 
 	// ---- particles ----
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public bool loop = true;
-		public float duration = 5f, startLifetime = 5f, startSize = 1f;
+		public float duration = 5f, startLifetime = 5f;
 		public int emitted;
-		public void Play() { Play(true); }
 		public void Play(bool withChildren) { isPlaying = true; }
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { isPlaying = false; }
-		public void Clear() { emitted = 0; }
 		public void Emit(int count) { emitted += count; }
-		public bool enableEmission { get { return isPlaying; } set { isPlaying = value; } }
 	}
-	public class ParticleEmitter : Component { public bool emit = true; public float minSize, maxSize; public void Emit(int count) { } public void ClearParticles() { } }
+	public class ParticleEmitter : Component { public bool emit = true; }
 
 	// ---- legacy networking ----
-	public enum RPCMode { Server = 0, Others = 1, OthersBuffered = 5, All = 2, AllBuffered = 6 }
-	public enum NetworkStateSynchronization { Off, ReliableDeltaCompressed, Unreliable }
+	public enum RPCMode { Server = 0 }
 
 	public struct NetworkViewID
 	{
 		internal int id;
-		public static NetworkViewID unassigned { get { return new NetworkViewID(); } }
-		public bool isMine { get { return true; } }
-		public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
-		public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
 		public override bool Equals(object o) { return o is NetworkViewID v && v.id == id; }
 		public override int GetHashCode() { return id; }
 		public override string ToString() { return "ViewID " + id; }
-	}
-
-	public struct NetworkPlayer
-	{
-		internal int index;
-		public override string ToString() { return index.ToString(); }
 	}
 
 	/// The game's server is not rebuilt: RPCs are kept in sent, in order, with their arguments.
@@ -479,12 +391,9 @@ namespace UnityEngine
 	{
 		static int lastID;
 		public NetworkViewID viewID;
-		public NetworkStateSynchronization stateSynchronization;
-		public Component observed;
 		public static readonly List<(NetworkView view, string name, object target, object[] args)> sent = new List<(NetworkView, string, object, object[])>();
 		public static NetworkViewID AllocateViewID() { return new NetworkViewID { id = ++lastID }; }
 		public void RPC(string name, RPCMode mode, params object[] args) { sent.Add((this, name, mode, args)); }
-		public void RPC(string name, NetworkPlayer target, params object[] args) { sent.Add((this, name, target, args)); }
 	}
 }
 

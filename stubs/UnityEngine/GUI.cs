@@ -9,23 +9,16 @@ namespace UnityEngine
 {
 	public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Used = 12 }
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight }
 	public enum TextClipping { Overflow, Clip }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
+	public enum FontStyle { Normal }
+	public enum ImagePosition { ImageLeft }
 
 	public class Event
 	{
 		public static Event current { get; set; } = new Event { type = EventType.Repaint };
 		public EventType type;
 		public KeyCode keyCode;
-		public char character;
-		public Vector2 mousePosition;
-		public int button;
-		public bool shift, control, alt;
-		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool isMouse { get { return type <= EventType.MouseDrag; } }
-		public void Use() { type = EventType.Used; }
 	}
 
 	public class GUIStyleState
@@ -64,8 +57,6 @@ namespace UnityEngine
 		}
 		static GUIStyleState Copy(GUIStyleState s) { return new GUIStyleState { background = s.background, textColor = s.textColor }; }
 		static RectOffset Copy(RectOffset r) { return new RectOffset(r.left, r.right, r.top, r.bottom); }
-		public static implicit operator GUIStyle(string name) { return new GUIStyle { name = name }; }
-		public static GUIStyle none { get { return new GUIStyle(); } }
 
 		/// A fixed width per character (half the font size, 7 at the default size) and one line's height.
 		public Vector2 CalcSize(GUIContent content)
@@ -74,33 +65,18 @@ namespace UnityEngine
 			float size = fontSize > 0 ? fontSize : 14;
 			return new Vector2(text.Length * size / 2f + padding.horizontal, size + 4 + padding.vertical);
 		}
-		public float CalcHeight(GUIContent content, float width) { return CalcSize(content).y; }
 	}
 
 	public class GUIContent
 	{
-		public string text = "", tooltip = "";
-		public Texture image;
-		public GUIContent() { }
+		public string text = "";
 		public GUIContent(string text) { this.text = text ?? ""; }
-		public GUIContent(Texture image) { this.image = image; }
-		public GUIContent(string text, Texture image) { this.text = text ?? ""; this.image = image; }
-		public GUIContent(string text, string tooltip) { this.text = text ?? ""; this.tooltip = tooltip ?? ""; }
-		public static GUIContent none { get { return new GUIContent(); } }
 	}
 
 	public class GUISkin : ScriptableObject
 	{
-		public Font font;
-		public GUIStyle box = new GUIStyle { name = "box" }, label = new GUIStyle { name = "label" }, button = new GUIStyle { name = "button" };
-		public GUIStyle textField = new GUIStyle { name = "textfield" }, textArea = new GUIStyle { name = "textarea" }, window = new GUIStyle { name = "window" };
-		public GUIStyle toggle = new GUIStyle { name = "toggle" }, horizontalSlider = new GUIStyle(), horizontalSliderThumb = new GUIStyle();
+		public GUIStyle box = new GUIStyle { name = "box" }, label = new GUIStyle { name = "label" };
 		public GUIStyle[] customStyles = new GUIStyle[0];
-		public GUIStyle GetStyle(string styleName)
-		{
-			foreach (GUIStyle s in customStyles) if (s != null && s.name == styleName) return s;
-			return label;
-		}
 	}
 
 	public class ScriptableObject : Object
@@ -116,10 +92,9 @@ namespace UnityEngine
 		static Vector2 offset;
 		static bool repaint;
 		public static Color color = Color.white, contentColor = Color.white, backgroundColor = Color.white;
-		public static bool enabled = true, changed;
+		public static bool enabled = true;
 		public static int depth;
 		public static GUISkin skin = new GUISkin();
-		public static string tooltip = "";
 
 		internal static void Reset() { color = contentColor = backgroundColor = Color.white; depth = 0; skin = new GUISkin(); enabled = true; }
 		internal static void BeginFrame(bool isRepaint) { repaint = isRepaint; groups.Clear(); offset = Vector2.zero; GUILayout.BeginFrame(); }
@@ -139,33 +114,14 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { Write("Label", position, text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Write("Label", position, text); }
-		public static void Label(Rect position, GUIContent content) { Write("Label", position, content?.text); }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { Write("Label", position, content?.text); }
 		public static void Label(Rect position, Texture image) { Write("Label", position, "[" + Name(image) + "]"); }
-		public static void Label(Rect position, Texture image, GUIStyle style) { Write("Label", position, "[" + Name(image) + "]"); }
 		public static void Box(Rect position, string text) { Write("Box", position, text); }
 		public static void Box(Rect position, string text, GUIStyle style) { Write("Box", position, text); }
-		public static void Box(Rect position, GUIContent content) { Write("Box", position, content?.text); }
-		public static void Box(Rect position, GUIContent content, GUIStyle style) { Write("Box", position, content?.text); }
-		public static void Box(Rect position, Texture image) { Write("Box", position, "[" + Name(image) + "]"); }
 		public static void DrawTexture(Rect position, Texture image) { Write("Texture", position, Name(image)); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { Write("Texture", position, Name(image)); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { Write("Texture", position, Name(image)); }
 		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { Write("Texture", position, Name(image)); }
 		public static bool Button(Rect position, string text) { Write("Button", position, text); return Clicked(text); }
-		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
-		public static bool Button(Rect position, GUIContent content) { return Button(position, content?.text); }
-		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Button(position, content?.text); }
-		public static bool Button(Rect position, Texture image) { Write("Button", position, "[" + Name(image) + "]"); return Clicked(Name(image)); }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, image); }
-		public static bool Toggle(Rect position, bool value, string text) { Write("Toggle", position, text + (value ? " [x]" : " [ ]")); return Clicked(text) ? !value : value; }
 		public static string TextField(Rect position, string text) { return TextArea(position, text, -1); }
-		public static string TextField(Rect position, string text, int maxLength) { return TextArea(position, text, maxLength); }
-		public static string TextField(Rect position, string text, GUIStyle style) { return TextArea(position, text, -1); }
-		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return TextArea(position, text, maxLength); }
-		public static string TextArea(Rect position, string text) { return TextArea(position, text, -1); }
-		public static string TextArea(Rect position, string text, GUIStyle style) { return TextArea(position, text, -1); }
-		public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { return TextArea(position, text, maxLength); }
 		public static string TextArea(Rect position, string text, int maxLength)
 		{
 			string value = Typed(text) ?? "";
@@ -173,24 +129,13 @@ namespace UnityEngine
 			Write("TextField", position, value);
 			return value;
 		}
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { Write("Slider", position, F(value)); return value; }
 		public static void BeginGroup(Rect position) { groups.Push(offset); offset += new Vector2(position.x, position.y); }
-		public static void BeginGroup(Rect position, GUIStyle style) { BeginGroup(position); }
-		public static void BeginGroup(Rect position, string text) { Write("Box", position, text); BeginGroup(position); }
 		public static void EndGroup() { if (groups.Count > 0) offset = groups.Pop(); }
-		public static void FocusControl(string name) { }
-		public static void SetNextControlName(string name) { }
-		public static string GetNameOfFocusedControl() { return ""; }
-		public static void DragWindow() { }
 	}
 
 	public static class GUIUtility
 	{
-		public static int hotControl, keyboardControl;
 		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) { }
-		public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
-		public static Vector2 GUIToScreenPoint(Vector2 guiPoint) { return guiPoint; }
-		public static Vector2 ScreenToGUIPoint(Vector2 screenPoint) { return screenPoint; }
 	}
 
 	/// Automatic layout: each control takes the next line of the current area, one line's height each.
@@ -207,30 +152,13 @@ namespace UnityEngine
 			y += height;
 			return r;
 		}
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
-		public static GUILayoutOption MinWidth(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption MaxWidth(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(); }
 
 		public static void BeginArea(Rect screenRect) { areas.Push((area, y)); area = screenRect; y = 0; }
 		public static void EndArea() { if (areas.Count > 0) (area, y) = areas.Pop(); }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
-		public static void FlexibleSpace() { }
 		public static void Space(float pixels) { y += pixels; }
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(Next(text), text); }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(Next(text), text); }
-		public static void Label(Texture image, params GUILayoutOption[] options) { GUI.Label(Next(""), image); }
 		public static void Box(string text, params GUILayoutOption[] options) { GUI.Box(Next(text), text); }
-		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Box(Next(text), text); }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(Next(text), text); }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(Next(text), text); }
 		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.TextField(Next(text), text); }
-		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.TextField(Next(text), text); }
-		public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.TextArea(Next(text), text); }
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Toggle(Next(text), value, text); }
 	}
 }

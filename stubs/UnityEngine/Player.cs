@@ -9,7 +9,7 @@ using StandIn;
 namespace UnityEngine
 {
 	public enum LogType { Error, Assert, Warning, Log, Exception }
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { Low = 0, Normal = 2, High = 4 }
 
 	public static class Time
 	{
@@ -17,9 +17,6 @@ namespace UnityEngine
 		public const float Step = 1f / 30f;
 		public static float time { get; private set; }
 		public static float deltaTime { get { return frameCount == 0 ? 0f : Step; } }
-		public static float unscaledTime { get { return time; } }
-		public static float unscaledDeltaTime { get { return deltaTime; } }
-		public static float realtimeSinceStartup { get { return time; } }
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
@@ -34,7 +31,6 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static string[] joysticks = new string[0];
 		public static Vector3 mousePosition;
-		public static string inputString { get; private set; } = "";
 
 		internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); pressNext.Clear(); holdNext.Clear(); releaseNext.Clear(); axes.Clear(); joysticks = new string[0]; mousePosition = Vector3.zero; }
 		internal static void Press(KeyCode k) { pressNext.Add(k); }
@@ -55,18 +51,8 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetKey(string name) { return TryKey(name, out KeyCode k) && GetKey(k); }
-		public static bool GetKeyDown(string name) { return TryKey(name, out KeyCode k) && GetKeyDown(k); }
-		public static bool GetKeyUp(string name) { return TryKey(name, out KeyCode k) && GetKeyUp(k); }
-		static bool TryKey(string name, out KeyCode k) { return Enum.TryParse(name.Replace(" ", ""), true, out k); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-		public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
 		public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
 	}
 
@@ -81,23 +67,11 @@ namespace UnityEngine
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
 		public static bool fullScreen = true;
-		public static bool showCursor = true;
-		public static bool lockCursor;
-		public static float dpi = 96f;
 		public static Resolution[] resolutions = {
 			new Resolution { width = 800, height = 600, refreshRate = 60 }, new Resolution { width = 1024, height = 768, refreshRate = 60 },
 			new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-		public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { SetResolution(w, h, full); }
 	}
-
-	public static class Cursor
-	{
-		public static bool visible = true;
-		public static CursorLockMode lockState;
-	}
-	public enum CursorLockMode { None, Locked, Confined }
 
 	public static class Application
 	{
@@ -105,16 +79,7 @@ namespace UnityEngine
 		static LogCallback registered;
 		public static event LogCallback logMessageReceived;
 		public static RuntimePlatform platform { get { return World.Platform; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isWebPlayer { get { return false; } }
-		public static bool runInBackground;
-		public static int targetFrameRate = -1;
-		public static string version = "1.0";
-		public static string unityVersion { get { return "5.6.0f3"; } }
-		public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
 		public static string persistentDataPath { get { return Path.Combine(Path.GetTempPath(), "standin-persistent"); } }
-		public static string absoluteURL { get { return "file://" + dataPath; } }
 		/// The URLs that OpenURL was given, in order.
 		public static readonly List<string> openedURLs = new List<string>();
 
@@ -128,29 +93,15 @@ namespace UnityEngine
 			logMessageReceived?.Invoke(condition, stackTrace, type);
 		}
 		public static int loadedLevel { get { return World.SceneIndex(World.LoadedScene); } }
-		public static string loadedLevelName { get { return World.LoadedScene; } }
-		public static int levelCount { get { return SceneManagement.SceneManager.sceneCountInBuildSettings; } }
 		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
-		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-		public static AsyncOperation LoadLevelAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name); }
-		public static bool CanStreamedLevelBeLoaded(string name) { return World.HasScene(name); }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Write(LogType.Log, "Log", message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Write(LogType.Warning, "Warning", message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write(LogType.Error, "Error", message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, "Exception", exception); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static bool isDebugBuild { get { return true; } }
 
 		static void Write(LogType type, string kind, object message)
 		{
@@ -187,15 +138,10 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return Store.ContainsKey(key); }
 		public static void DeleteKey(string key) { Store.Remove(key); }
 		public static void DeleteAll() { store = new Dictionary<string, string>(); if (!string.IsNullOrEmpty(File) && System.IO.File.Exists(File)) System.IO.File.Delete(File); }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Store.TryGetValue(key, out string v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { Store[key] = value ?? ""; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Store.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
 		public static void SetInt(string key, int value) { Store[key] = value.ToString(); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Store.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue; }
-		public static void SetFloat(string key, float value) { Store[key] = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture); }
 		public static void Save()
 		{
 			if (string.IsNullOrEmpty(File)) return;
@@ -203,34 +149,21 @@ namespace UnityEngine
 		}
 	}
 
-	public enum QualityLevel { Fastest, Fast, Simple, Good, Beautiful, Fantastic }
-	public enum ShadowProjection { CloseFit, StableFit }
-	public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
+	public enum QualityLevel { Fastest, Fast, Simple, Good }
 
 	public static class QualitySettings
 	{
-		public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		static int level = 3;
 		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int index) { level = index; }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
-		public static QualityLevel currentLevel { get { return (QualityLevel)level; } set { level = (int)value; } }
 		public static int antiAliasing;
-		public static int vSyncCount;
-		public static int pixelLightCount = 4;
 		public static float shadowDistance = 150f;
 		public static int masterTextureLimit;
-		public static float lodBias = 1f;
-		public static AnisotropicFiltering anisotropicFiltering;
-		public static ShadowProjection shadowProjection;
-		public static bool softVegetation;
 	}
 
 	public static class Caching
 	{
 		internal static readonly Dictionary<string, (int version, byte[] bytes)> cache = new Dictionary<string, (int, byte[])>();
 		public static bool ready { get { return true; } }
-		public static bool enabled = true;
 		public static bool IsVersionCached(string url, int version) { lock (cache) return cache.TryGetValue(url, out var e) && e.version == version; }
 		public static bool CleanCache() { cache.Clear(); return true; }
 	}
@@ -239,8 +172,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; private set; }
 		public float progress { get; private set; }
-		public bool allowSceneActivation = true;
-		public int priority;
 		internal void Finish() { isDone = true; progress = 1f; }
 		internal void Progress(float p) { progress = p; }
 	}
@@ -248,21 +179,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public string name;
-		public int buildIndex;
-		public bool IsValid() { return name != null; }
-	}
-	public enum LoadSceneMode { Single, Additive }
-
 	public static class SceneManager
 	{
-		public static int sceneCountInBuildSettings { get { int i = 0; while (World.SceneName(i) != null) i++; return i; } }
-		public static Scene GetActiveScene() { return new Scene { name = World.LoadedScene, buildIndex = World.SceneIndex(World.LoadedScene) }; }
 		public static void LoadScene(int index) { LoadScene(World.SceneName(index) ?? "#" + index); }
 		public static void LoadScene(string name) { LoadSceneAsync(name); }
-		public static AsyncOperation LoadSceneAsync(int index) { return LoadSceneAsync(World.SceneName(index) ?? "#" + index); }
 		/// A scene that was not registered gives null, as one missing from the build does; others load at the frame's end.
 		public static AsyncOperation LoadSceneAsync(string name)
 		{

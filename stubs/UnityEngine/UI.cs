@@ -13,16 +13,12 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
 	public class UnityEvent<T>
 	{
 		readonly List<UnityAction<T>> listeners = new List<UnityAction<T>>();
 		public void AddListener(UnityAction<T> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T> call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke(T arg) { foreach (UnityAction<T> a in listeners.ToArray()) a(arg); }
 	}
 	public delegate void UnityAction();
@@ -31,8 +27,6 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
 	public class RectTransform : Transform
 	{
 		Vector2 _sizeDelta = new Vector2(100f, 100f);
@@ -60,18 +54,13 @@ namespace UnityEngine
 			anchoredPosition = min + Vector2.Scale(max - min, pivot);
 			sizeDelta = max - min;
 		}
-		public void SetSizeWithCurrentAnchors(int axis, float size) { sizeDelta = axis == 0 ? new Vector2(size, _sizeDelta.y) : new Vector2(_sizeDelta.x, size); }
 		void DimensionsChanged() { if (gameObject != null) gameObject.SendMessage("OnRectTransformDimensionsChange", SendMessageOptions.DontRequireReceiver); }
 	}
 
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode;
-		public Camera worldCamera;
 		public float scaleFactor = 1f;
-		public int sortingOrder;
 	}
-	public class CanvasGroup : Component { public float alpha = 1f; public bool interactable = true, blocksRaycasts = true; }
 }
 
 namespace UnityEngine.UI
@@ -85,7 +74,6 @@ namespace UnityEngine.UI
 	{
 		public Color color = Color.white;
 		public Material material;
-		public bool raycastTarget = true;
 		/// What a canvas draws of it, a line for the host's screen list; null for nothing.
 		internal virtual string Drawn() { return null; }
 		/// Drawn when it is live under at least one canvas and every canvas above it is enabled.
@@ -101,11 +89,8 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-		public Sprite sprite, overrideSprite;
-		public Type type;
+		public Sprite sprite;
 		public float fillAmount = 1f;
-		public bool preserveAspect;
 		internal override string Drawn() { return sprite != null ? "Image " + name + ": " + sprite.name : null; }
 	}
 
@@ -119,14 +104,11 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
-		public Font font;
 		public int fontSize = 14;
-		public TextAnchor alignment;
-		public bool supportRichText = true;
 		internal override string Drawn() { return string.IsNullOrEmpty(text) ? null : "Text " + name + ": " + text; }
 	}
 
-	public class Selectable : UIBehaviour { public bool interactable = true; }
+	public class Selectable : UIBehaviour { }
 
 	public class Button : Selectable
 	{
@@ -139,7 +121,6 @@ namespace UnityEngine.UI
 		public class SubmitEvent : UnityEngine.Events.UnityEvent<string> { }
 		public class OnChangeEvent : UnityEngine.Events.UnityEvent<string> { }
 		public string text = "";
-		public int characterLimit;
 		public bool isFocused;
 		/// The last edit ended with Escape.
 		public bool wasCanceled;
@@ -147,7 +128,6 @@ namespace UnityEngine.UI
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public void ActivateInputField() { isFocused = true; }
 		public void DeactivateInputField() { isFocused = false; }
-		public void Select() { isFocused = true; }
 		/// Each frame while focused: the host's typed text replaces the text; Return or Escape ends the edit.
 		internal void Process()
 		{
@@ -157,9 +137,9 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class LayoutGroup : UIBehaviour { public RectOffset padding = new RectOffset(); public TextAnchor childAlignment; }
+	public class LayoutGroup : UIBehaviour { }
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public Vector2 cellSize = new Vector2(100f, 100f), spacing;
+		public Vector2 cellSize = new Vector2(100f, 100f);
 	}
 }

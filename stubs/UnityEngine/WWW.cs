@@ -17,9 +17,6 @@ namespace UnityEngine
 		internal readonly List<(string name, byte[] data, string fileName, string mime)> fields = new List<(string, byte[], string, string)>();
 		public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
 		public void AddField(string fieldName, string value, Encoding e) { fields.Add((fieldName, e.GetBytes(value ?? ""), null, null)); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, "file.dat", "application/octet-stream"); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, "application/octet-stream"); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { fields.Add((fieldName, contents, fileName, mimeType)); }
 
 		internal HttpContent Content()
@@ -41,8 +38,6 @@ namespace UnityEngine
 	{
 		internal byte[] bytes;
 		public Object[] LoadAllAssets() { return new Object[0]; }
-		public Object LoadAsset(string name) { return null; }
-		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
 	public class WWW : CustomYieldInstruction, IDisposable
@@ -70,13 +65,10 @@ namespace UnityEngine
 
 		public bool isDone { get { return task.IsCompleted; } }
 		public float progress { get { return isDone ? 1f : 0.5f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
-		public int bytesDownloaded { get { return isDone ? bytes.Length : 0; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public string error { get { return isDone ? task.Result.error : null; } }
 		public byte[] bytes { get { return isDone && task.Result.bytes != null ? task.Result.bytes : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public Texture2D texture { get { return new Texture2D(2, 2); } }
 		public AssetBundle assetBundle
 		{
 			get
@@ -88,7 +80,6 @@ namespace UnityEngine
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace("+", " ")); }
 
 		/// Maps a host name to this machine when the STANDIN_HOSTS setting names it.
 		internal static string Mapped(string url)

@@ -27,7 +27,6 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal IEnumerator routine;
-		internal string tag;
 		internal object wait;
 		internal float waitUntil;
 		internal bool done;
@@ -289,19 +288,10 @@ namespace StandIn
 			return co;
 		}
 
-		/// Names the running coroutine, so that StopCoroutine(name) and CancelInvoke find it.
-		internal static void Tag(string tag) { if (running != null) running.tag = tag; }
-
 		internal static void StopCoroutine(MonoBehaviour owner, Coroutine co, IEnumerator routine)
 		{
 			foreach (Coroutine c in coroutines.ToArray())
 				if (c.owner == (object)owner && (co == null && routine == null || c == co || c.routine == routine)) { c.done = true; coroutines.Remove(c); }
-		}
-
-		internal static void StopCoroutine(MonoBehaviour owner, string tagPrefix)
-		{
-			foreach (Coroutine c in coroutines.ToArray())
-				if (c.owner == (object)owner && (c.tag ?? c.routine.GetType().Name).Contains(tagPrefix)) { c.done = true; coroutines.Remove(c); }
 		}
 
 		static void StepCoroutines(bool endOfFrame)
