@@ -43,7 +43,6 @@ namespace StandIn
 		static readonly HashSet<Behaviour> awoken = new HashSet<Behaviour>(), started = new HashSet<Behaviour>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<string> sceneOrder = new List<string>();
-		static Coroutine running;
 		static List<Behaviour> building;
 		static string pendingScene;
 		internal static AsyncOperation pendingSceneOperation;
@@ -320,28 +319,22 @@ namespace StandIn
 
 		static void Step(Coroutine co)
 		{
-			Coroutine outer = running;
-			running = co;
-			try
+			while (co.stack.Count > 0)
 			{
-				while (co.stack.Count > 0)
-				{
-					IEnumerator top = co.stack.Peek();
-					bool more;
-					try { more = top.MoveNext(); }
-					catch (Exception e) { Debug.LogException(e); co.stack.Clear(); break; }
-					if (!more) { co.stack.Pop(); continue; }
-					object y = top.Current;
-					if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
-					co.wait = y;
-					if (y is WaitForSeconds w) co.waitUntil = Time.time + w.seconds;
-					if (y is CustomYieldInstruction c && !c.keepWaiting) continue;
-					return;
-				}
-				co.done = true;
-				coroutines.Remove(co);
+				IEnumerator top = co.stack.Peek();
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception e) { Debug.LogException(e); co.stack.Clear(); break; }
+				if (!more) { co.stack.Pop(); continue; }
+				object y = top.Current;
+				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+				co.wait = y;
+				if (y is WaitForSeconds w) co.waitUntil = Time.time + w.seconds;
+				if (y is CustomYieldInstruction c && !c.keepWaiting) continue;
+				return;
 			}
-			finally { running = outer; }
+			co.done = true;
+			coroutines.Remove(co);
 		}
 
 		// ---- Instantiate ----
