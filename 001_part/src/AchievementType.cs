@@ -1,7 +1,6 @@
-// What an Achievement is: an achievement, a mission or a badge.
+// What an Achievement is: an achievement or a mission.
 public enum AchievementType
 {
 	Achievement,
-	Mission,
-	Badge
+	Mission
 }

@@ -1,9 +1,6 @@
-// The channel of a chat line (the chat modes 0-4), passed from HUDController.AddChat to the view.
+// The channel of a chat line (the chat modes 0-1), passed from HUDController.AddChat to the view.
 public enum ChatMessageType
 {
 	Public,
-	Team,
-	Friend,
-	Private,
-	Clan
+	Team
 }
