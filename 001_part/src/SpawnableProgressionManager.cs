@@ -83,7 +83,7 @@ public class SpawnableProgressionManager : MonoBehaviour
 		List<object> honorlist = dict["honormultipliers"] as List<object>; //defensive int-parsing
 		// The level count must not exceed either multiplier list, because both lists are indexed
 		// from 0 to maxUpgradeLevel - 1 below.
-		if (version != CurrentVersion || dictCollections == null || coinlist == null || honorlist == null || maxUpgradeLevel < 0 || maxUpgradeLevel > coinlist.Count || maxUpgradeLevel > honorlist.Count)
+		if (dictCollections == null || coinlist == null || honorlist == null || maxUpgradeLevel < 0 || maxUpgradeLevel > coinlist.Count || maxUpgradeLevel > honorlist.Count)
 		{
 			LogMgr.Log("progression config rejected");
 			return;

@@ -16,7 +16,7 @@ public class PWOneTimeToken
 
 public class PWCharge : MonoBehaviour
 {
-	static bool succeedNext;
+	internal static bool succeedNext;
 	public PWOneTimeToken token;
 	public string email, currency, amount, fingerprint, description, productId;
 	bool successful;

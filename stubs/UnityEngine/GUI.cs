@@ -88,8 +88,10 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		static readonly Stack<Vector2> groups = new Stack<Vector2>();
+		static readonly Stack<(Vector2, Rect)> groups = new Stack<(Vector2, Rect)>();
 		static Vector2 offset;
+		// What is drawn inside a group is clipped to it.
+		static Rect clip = new Rect(-1e6f, -1e6f, 2e6f, 2e6f);
 		static bool repaint;
 		public static Color color = Color.white, contentColor = Color.white, backgroundColor = Color.white;
 		public static bool enabled = true;
@@ -97,14 +99,15 @@ namespace UnityEngine
 		public static GUISkin skin = new GUISkin();
 
 		internal static void Reset() { color = contentColor = backgroundColor = Color.white; depth = 0; skin = new GUISkin(); enabled = true; }
-		internal static void BeginFrame(bool isRepaint) { repaint = isRepaint; groups.Clear(); offset = Vector2.zero; GUILayout.BeginFrame(); }
+		internal static void BeginFrame(bool isRepaint) { repaint = isRepaint; groups.Clear(); offset = Vector2.zero; clip = new Rect(-1e6f, -1e6f, 2e6f, 2e6f); GUILayout.BeginFrame(); }
 		internal static void EndFrame() { repaint = false; }
 
 		static string F(float v) { return v.ToString("0.#", CultureInfo.InvariantCulture); }
 		internal static void Write(string kind, Rect r, string text)
 		{
 			if (!repaint) return;
-			Rect a = new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height);
+			Rect a = Clip(new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height));
+			if (a.width <= 0 || a.height <= 0) return;
 			World.screenNow.Add(kind + " (" + F(a.x) + "," + F(a.y) + "," + F(a.width) + "," + F(a.height) + ") " + (text ?? ""));
 		}
 		/// True in the Repaint pass of a frame in which the host clicked a button with this text.
@@ -129,8 +132,18 @@ namespace UnityEngine
 			Write("TextField", position, value);
 			return value;
 		}
-		public static void BeginGroup(Rect position) { groups.Push(offset); offset += new Vector2(position.x, position.y); }
-		public static void EndGroup() { if (groups.Count > 0) offset = groups.Pop(); }
+		static Rect Clip(Rect r)
+		{
+			float x = Mathf.Max(r.xMin, clip.xMin), y = Mathf.Max(r.yMin, clip.yMin);
+			return new Rect(x, y, Mathf.Min(r.xMax, clip.xMax) - x, Mathf.Min(r.yMax, clip.yMax) - y);
+		}
+		public static void BeginGroup(Rect position)
+		{
+			groups.Push((offset, clip));
+			offset += new Vector2(position.x, position.y);
+			clip = Clip(new Rect(offset.x, offset.y, position.width, position.height));
+		}
+		public static void EndGroup() { if (groups.Count > 0) (offset, clip) = groups.Pop(); }
 	}
 
 	public static class GUIUtility

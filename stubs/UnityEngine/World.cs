@@ -71,6 +71,7 @@ namespace StandIn
 			QuitCalled = false; LoadedScene = ""; Platform = RuntimePlatform.LinuxPlayer; building = null;
 			Time.Reset(); Input.Reset(); Application.Reset(); GUI.Reset(); Caching.CleanCache();
 			NetworkView.sent.Clear(); Physics.ignored.Clear();
+			global::PWCharge.succeedNext = false; // the billing stand-in's flag ends with the world, as the game's statics do
 			if (!keepPlayerPrefs) PlayerPrefs.DeleteAll();
 			ResetGameStatics();
 		}

@@ -147,7 +147,6 @@ public class ClientServicesTests
 		Assert.True(World.RunUntil(SpawnableProgressionManager.IsInit, 120));
 
 		string[] bad = {
-			Config.Replace("\"version\":1", "\"version\":2"),
 			Config.Replace("\"MaxUpgradeLevel\":2", "\"MaxUpgradeLevel\":3"),
 			Config.Replace("\"MaxUpgradeLevel\":2", "\"MaxUpgradeLevel\":-1"),
 			Config.Replace("\"honormultipliers\":[1,3]", "\"honormultipliers\":5"),

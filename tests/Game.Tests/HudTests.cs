@@ -7,16 +7,12 @@ using Xunit;
 
 public class HudTests
 {
-	// Stand in for issue 8's match clock and reload.
-	class ClockedClient : ClientScript { public float left = 300f; public override float getTimeRemaining() { return left; } }
-	class Weapons : WeaponsController { public float status = 1f; public override float getPrimaryWeaponStatus() { return status; } }
-
 	static HUDCtrl View { get { return HUDCtrl.theInstance; } }
 	static HUDController Hud { get { return HUDController.instance; } }
 	static string Plain(string rich) { return Regex.Replace(rich, "<.*?>", ""); }
 	static Texture2D Tex(string name) { return new Texture2D(8, 8) { name = name }; }
 
-	// The match: the HUD's scene, client, game controller, mode, camera and the local player (id 0, team 0, a rifle
+	// The match: the HUD's scene, client, game controller, mode (5 minutes), camera and the local player (id 0, team 0, a rifle
 	// with 30 rounds and 4 clips), opened, begun and spawned as the client does.
 	static PlayerController Match(int teams = 2)
 	{
@@ -31,8 +27,12 @@ public class HudTests
 		ClientScript.teamCount = teams; ClientScript.teamScore = new int[teams]; ClientScript.players = new Player[4];
 		World.Create<LogMgr>("LogMgr");
 		HudScene.Create();
-		World.Create<ClockedClient>("Client"); World.Create<GameControllerScript>("GameController"); World.Create<InventoryViewController>("Inventory");
-		GameControllerScript.gameModeController = World.Create<GameModeController>("Mode", m => m.gameMode = new GameMode { teams = teams, rounds = 2, maxScore = 100 });
+		World.Create<ClientScript>("Client"); World.Create<GameControllerScript>("GameController"); World.Create<InventoryViewController>("Inventory");
+		GameControllerScript.gameModeController = World.Create<GameModeController>("Mode", m =>
+		{
+			m.gameMode = new GameMode { teams = teams, rounds = 2, maxScore = 100, timeLimit = 300 };
+			m.mode = m.gameObject.AddComponent<ObjectiveBased_GameMode>();
+		});
 		World.Create<CameraControllerScript>("Camera", c => c.mainCamera = c.gameObject.AddComponent<Camera>());
 		PlayerController me = GameControllerScript.thePlayerController = Player(0, 0, "Me", Vector3.zero);
 		ClientScript.player = ClientScript.players[0];
@@ -60,7 +60,9 @@ public class HudTests
 			body.motor = body.gameObject.AddComponent<CharacterMotor>();
 			body.cullingComponent = body.gameObject.AddComponent<CullingComponent>();
 			body.headCollider = body.gameObject.AddComponent<SphereCollider>();
-			Weapons weapons = body.gameObject.AddComponent<Weapons>();
+			body.gameObject.AddComponent<Animation>();
+			WeaponsController weapons = body.gameObject.AddComponent<WeaponsController>();
+			weapons.initialize(p);
 			weapons.currentGun = body.gameObject.AddComponent<WeaponScript>();
 			weapons.currentGun.type = WeaponType.SingleFire;
 			weapons.primaryHUDTexture = Tex("rifle"); weapons.secondaryHUDTexture = null;
@@ -88,24 +90,26 @@ public class HudTests
 	[Fact]
 	public void PlayerPanelShowsHealthAmmoWeaponsAndReload()
 	{
-		Weapons weapons = (Weapons)Match().weaponsControllerScript;
+		WeaponsController weapons = Match().weaponsControllerScript;
 		Assert.Equal(new[] { "Me", "100%", "30/", "90" }, new[] { View.playerNameText.text, View.healthText.text, View.ammoText.text, View.ammoRemainText.text });
 		Assert.Equal("Assault", View.classIcon.texture.name);
 		Assert.False(View.armorText.gameObject.activeSelf);
 		Assert.Equal("Rifle", View.weaponIcons[0].texture.name);
 		Assert.False(View.weaponIcons[1].gameObject.activeSelf);
 
-		// 10 rounds out of this clip, 40 in all, hit and reloading.
-		weapons.primaryAmmoCounter = 10; weapons.primaryTotalAmmoCounter = 40; weapons.status = 0.4f;
+		// 10 rounds out of this clip, 40 in all, hit, and 0.8 s into a 2 s reload.
+		weapons.primaryAmmoCounter = 10; weapons.primaryTotalAmmoCounter = 40;
 		ClientScript.players[0].damage = 35;
-		World.RunFrames(1);
+		weapons.reload();
+		World.RunSeconds(0.8f);
 		Assert.Equal(new[] { "35%", "20/", "60" }, new[] { View.healthText.text, View.ammoText.text, View.ammoRemainText.text });
-		Assert.True(View.reloadBars[0].gameObject.activeSelf && View.reloadBars[0].fillAmount == 0.4f);
+		Assert.True(View.reloadBars[0].gameObject.activeSelf);
+		Assert.Equal(0.4f, View.reloadBars[0].fillAmount, 0.05f);
+		World.RunSeconds(1.3f);
 
 		// The knife: "-" and no reserve.
 		weapons.currentGun.type = WeaponType.Melee;
 		weapons.primaryAmmoCount = weapons.primaryAmmoCounter = weapons.primaryTotalAmmoCounter = 0;
-		weapons.status = 1f;
 		World.RunFrames(1);
 		Assert.Equal(new[] { "-", "" }, new[] { View.ammoText.text, View.ammoRemainText.text });
 		Assert.Equal("Knife", View.weaponIcons[0].texture.name);
@@ -116,8 +120,8 @@ public class HudTests
 	public void MatchInfoShowsClockScoresRoundAndLeader()
 	{
 		Match();
-		Assert.Equal(new[] { "MATCH BEGUN!", "ROUND 1/2", "5:00" }, new[] { View.messageText.text, View.roundText.text, View.matchTimerText.text });
-		((ClockedClient)ClientScript.theInstance).left = 59.5f;
+		Assert.Equal(new[] { "MATCH BEGUN!", "ROUND 1/2", "4:59" }, new[] { View.messageText.text, View.roundText.text, View.matchTimerText.text });
+		GameControllerScript.gameModeController.mode.beginTime -= 240.5f;
 		ClientScript.teamScore = new[] { 30, 50 };
 		World.RunFrames(1);
 		Assert.True(View.matchTimerText.text == "0:59" && View.matchTimerText.color == Color.red);

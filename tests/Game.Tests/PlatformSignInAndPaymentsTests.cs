@@ -36,6 +36,7 @@ public class PlatformSignInAndPaymentsTests : IDisposable
 	[Fact]
 	public void CardPurchaseChecksEachFieldInOrderThenChargesThePriceInUsd()
 	{
+		PWCharge.SucceedNext();   // a paid charge that no charge follows ends with the world
 		World.Reset();
 		StoreManager store = World.Create<StoreManager>("Store", s => s.gameObject.AddComponent<CreditCardPayment>());
 		Func<Hashtable, int> buy = data => { store.creditCardStatus = 0; store.SendMessage("BuyWithCreditCard", data); World.RunFrames(2); return store.creditCardStatus; };

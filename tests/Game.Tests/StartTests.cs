@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using StandIn;
 using UnityEngine;
@@ -21,9 +23,18 @@ public class StartTests
 		try
 		{
 			Load("Loader");
+			Object.FindObjectOfType<LoaderScript>().progressbar.name = "bar";
 			World.RunFrames(2);
 			Assert.Contains(World.Screen, s => s.StartsWith("Texture (0,0,1280,720)"));
-			Assert.True(World.RunUntil(() => World.LoadedScene == "GameClient", 60f));
+			// The progress bar is clipped to the progress: nothing of it before the download, then it grows.
+			Assert.DoesNotContain(World.Screen, s => s.EndsWith(" bar"));
+			List<float> widths = new List<float>();
+			Assert.True(World.RunUntil(() =>
+			{
+				widths.AddRange(World.Screen.Where(s => s.EndsWith(" bar")).Select(s => float.Parse(s.Split(',')[2], CultureInfo.InvariantCulture)));
+				return World.LoadedScene == "GameClient";
+			}, 60f));
+			Assert.True(widths.Distinct().Count() > 1 && widths.SequenceEqual(widths.OrderBy(w => w)));
 			Assert.Equal(3, mirror.Paths.Count(p => p == "/platform/lin/arena_sharedassets_2.unity3d"));
 			Assert.Equal(1, mirror.Paths.Count(p => p == "/platform/lin/gameclient_1.unity3d"));
 			Assert.Contains("Log: Shared Asset loaded successfully: 0", World.Log);

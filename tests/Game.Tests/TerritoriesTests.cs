@@ -6,7 +6,7 @@ using Xunit;
 
 public class TerritoriesTests
 {
-	// The HUD's view, keeping the messages the HUD prints (drawing them is the HUD issue's).
+	// The HUD's view, recording the messages the HUD prints with their colours.
 	class MessageView : HUDCtrl
 	{
 		public readonly List<(string, Color)> messages = new List<(string, Color)>();
