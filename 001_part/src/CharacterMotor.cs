@@ -19,6 +19,13 @@ public class CharacterMotor : MonoBehaviour
 	[NonSerialized]
 	public Vector3 velocity;
 
+	// The own player's body (the motor is enabled for it alone) walks forward while Run Forward is held.
+	public virtual void Update()
+	{
+		velocity = InputMapper.GetKey("Run Forward") ? transform.forward * maxForwardSpeed : Vector3.zero;
+		transform.position += velocity * Time.deltaTime;
+	}
+
 	public virtual bool isFreeFalling()
 	{
 		return !grounded && velocity.y < 0f;

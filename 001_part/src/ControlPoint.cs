@@ -20,6 +20,43 @@ public class ControlPoint : ObjectiveObject
 		}
 	}
 
+	private HUDObject hudObject;
+
+	public virtual void Awake()
+	{
+		hudObject = (HUDObject)GetComponent(typeof(HUDObject));
+	}
+
+	// The point's marker shows the running timer (the capturing or owning team's) against the capture time, and who is in.
+	public virtual void Update()
+	{
+		if (!hudObject) return;
+		int team = values[4] > 0 ? 1 : 0;
+		hudObject.curTeam = values[3 + team] > 0 ? (ControllingTeam)(team + 1) : ControllingTeam.None;
+		hudObject.progress = ObjectiveBased_GameMode.completionTime > 0 ? values[3 + team] / ObjectiveBased_GameMode.completionTime : 0f;
+		hudObject.team1Count = registrations[0].Count;
+		hudObject.team2Count = registrations[1].Count;
+	}
+
+	// A player's body entering the zone: the local player sees its progress; on the server an on-foot player counts.
+	public virtual void OnTriggerEnter(Collider other)
+	{
+		PlayerController player = RCUtils.findPlayerControllerParent(other.transform);
+		if (!player || other != player.theCharacter.controller || player.operable) return;
+		if (player.networkPlayerScript.isMine()) HUDController.ShowProgress(hudObject);
+		if (!NetworkFunctions.network.isServer) return;
+		unregisterPlayer(player.networkPlayerScript.playerID);
+		registrations[player.teamID].Add(player.networkPlayerScript.playerID);
+	}
+
+	public virtual void OnTriggerExit(Collider other)
+	{
+		PlayerController player = RCUtils.findPlayerControllerParent(other.transform);
+		if (!player || other != player.theCharacter.controller) return;
+		if (player.networkPlayerScript.isMine()) HUDController.HideProgress();
+		if (NetworkFunctions.network.isServer) unregisterPlayer(player.networkPlayerScript.playerID);
+	}
+
 	// A client: a player in the zone died, so the zone no longer counts that player.
 	public virtual void playerDied(PlayerController pc)
 	{

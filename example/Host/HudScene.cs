@@ -107,8 +107,8 @@ public static class HudScene
 			h.gameObject.AddComponent<RewardGUI>();
 			h.addPointsAudioLoop = h.gameObject.AddComponent<AudioSource>();
 			h.addPointsAudioLoop.clip = new AudioClip { name = "XP tick" };
-			h.teamNames = new[] { "Red", "Blue" };
-			h.teamColors = new[] { new Color(0.9f, 0.2f, 0.2f, 1f), new Color(0.2f, 0.4f, 1f, 1f) };
+			h.teamNames = new[] { "Blue", "Red" };
+			h.teamColors = new[] { new Color(0.2f, 0.4f, 1f, 1f), new Color(0.9f, 0.2f, 0.2f, 1f) };
 			h.classIcons = Textures("Assault", "Sniper", "Engineer", "Support", "Scout", "Medic");
 			h.weaponIcons = Textures("Knife", "Rifle", "Pistol", "Shotgun", "Sniper rifle", "Launcher", "Grenade", "Tool", "Machine gun", "Cannon");
 			h.genericAchievementTextures = Textures("Achievement", "Mission");

@@ -121,7 +121,6 @@ public static class Scenes
 		World.Create<InventoryViewController>("InventoryViewController");
 		World.Create<BoxCollider>("Ground", g => { g.size = new Vector3(200f, 1f, 200f); g.transform.position = new Vector3(0f, -0.5f, 0f); });
 		HudScene.Create();
-		GameModeScene.Create();
 		PlayerController player = World.Create<PlayerController>("Player", p =>
 		{
 			p.tag = "Player";
@@ -139,6 +138,8 @@ public static class Scenes
 			m.jeep = Jeep();
 			m.weapons = new[] { Weapon("Rifle", 0, WeaponType.SingleFire, true), Weapon("Pistol", 1, WeaponType.SingleFire, false), Weapon("Knife", 2, WeaponType.Melee, false) };
 		});
+		// After the match opens (MatchSpawn.Start), the level's objectives join the HUD.
+		GameModeScene.Create();
 	}
 
 	/// The character body: motor, animations, sounds (ten quick-comm lines a team), hitboxes and the on-foot weapons.
@@ -255,7 +256,9 @@ public static class Scenes
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent;
 		Language language = go.AddComponent<Language>();
-		language.groups = new[] { new ScreenText { name = "General", text = new[] { new TextItem { value = loading } } } };
+		// Every group the code looks up; a key missing from its group comes back as its own text.
+		language.groups = Array.ConvertAll(new[] { "General", "HUD", "Messages", "Game Mode", "Friends", "Achievements", "Mail", "Options" }, g => new ScreenText { name = g, text = new TextItem[0] });
+		language.groups[0].text = new[] { new TextItem { value = loading } };
 		return language;
 	}
 
@@ -294,6 +297,8 @@ public class MatchSpawn : MonoBehaviour
 		player.instantiateCharacter(0);
 		weapons.CopyTo(player.weaponSlot, 0);
 		player.setWeapon(0);
+		// A server's setWeapon gives no view: the player gets its camera here.
+		if (NetworkFunctions.network.isServer) player.setPlayerCamera(CameraControllerScript.theInstance.mainCamera);
 		InventoryController.theInstance.downloadItem(InventoryController.equipedItems[19]);
 		InventoryController.theInstance.downloadItem(InventoryController.equipedItems[20]);
 		jeep.spawnable.OnNetworkAwake();

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's assets and built-in components: textures, sprites, clips, fonts, materials,
 // cameras, renderers, audio, legacy animation, physics and legacy networking. Plain state holders; the camera
 // projects for real, Texture2D keeps pixels and encodes JPEG through StbImageWriteSharp, AudioSource records what it
-// played, Animation keeps its AnimationStates by name; rays hit box and sphere colliders, bodies move by their velocity,
-// collisions are sent by the host.
+// played, Animation keeps its AnimationStates by name; rays hit box and sphere colliders, bodies move by their velocity
+// and collisions and triggers are found by bounds (World.Frame).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -242,8 +242,8 @@ namespace UnityEngine
 		}
 	}
 
-	// ---- physics: state holders; rays hit box and sphere colliders, bodies that are not kinematic fall and move by their
-	// velocity each frame (World.Frame), collisions and triggers are sent by the host ----
+	// ---- physics: state holders; rays hit box and sphere colliders; each frame (World.Frame) bodies that are not kinematic
+	// fall and move by their velocity until they reach a solid collider, and triggers are told what overlaps them, by bounds ----
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
 
@@ -257,12 +257,19 @@ namespace UnityEngine
 		public Vector3 center, size = Vector3.one;
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
 	}
-	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
+	public class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		public override Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)))); } }
+	}
+	/// An upright capsule: radius and height.
 	public class CharacterController : Collider
 	{
-		public float height = 2f;
+		public float height = 2f, radius = 0.5f;
 		public Vector3 center;
 		public bool detectCollisions = true;
+		public override Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(transform.TransformPoint(center), Vector3.Scale(new Vector3(2f * radius, Mathf.Max(height, 2f * radius), 2f * radius), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)))); } }
 	}
 
 	public class Rigidbody : Component

@@ -70,7 +70,7 @@ namespace StandIn
 			Screen = new List<string>(); screenNow = new List<string>(); Log.Clear(); clicks.Clear(); typed = null;
 			QuitCalled = false; LoadedScene = ""; Platform = RuntimePlatform.LinuxPlayer; building = null;
 			Time.Reset(); Input.Reset(); Application.Reset(); GUI.Reset(); Caching.CleanCache();
-			NetworkView.sent.Clear(); Physics.ignored.Clear();
+			NetworkView.sent.Clear(); Physics.ignored.Clear(); touching.Clear(); overlapping.Clear();
 			if (!keepPlayerPrefs) PlayerPrefs.DeleteAll();
 			ResetGameStatics();
 		}
@@ -170,9 +170,11 @@ namespace StandIn
 			foreach (Behaviour b in Live()) if (b is UnityEngine.UI.InputField f && f.isFocused && f.isActiveAndEnabled) f.Process();
 			foreach (Behaviour b in Live()) if (!started.Contains(b) && b.isActiveAndEnabled) { started.Add(b); Call(b, "Start"); }
 			foreach (Behaviour b in Live()) if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "FixedUpdate");
-			// Physics: a body that is not kinematic falls under gravity and moves by its velocity (nothing stops it).
+			// Physics: a body that is not kinematic falls under gravity and moves by its velocity until it reaches a solid
+			// collider; then triggers are told what started and stopped overlapping them.
 			foreach (Rigidbody r in objects.ToArray().Where(g => g && g.activeInHierarchy).SelectMany(g => g.components.ToArray()).OfType<Rigidbody>())
-				if (!r.isKinematic) { if (r.useGravity) r.velocity += Physics.gravity * Time.deltaTime; r.position += r.velocity * Time.deltaTime; }
+				if (!r.isKinematic) { if (r.useGravity) r.velocity += Physics.gravity * Time.deltaTime; Move(r); }
+			Triggers();
 			foreach (Behaviour b in Live()) if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "Update");
 			StepCoroutines(false);
 			foreach (Behaviour b in Live()) if (b is Animation a && a.isActiveAndEnabled) a.Advance();
@@ -211,6 +213,88 @@ namespace StandIn
 		}
 
 		static void Call(Behaviour b, string message) { if (b is MonoBehaviour || b is Animation) Messages.Invoke(b, message, null, false); }
+
+		// ---- physics, by bounds ----
+		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>(), overlapping = new HashSet<(Collider, Collider)>();
+
+		static Collider[] LiveColliders()
+		{
+			return objects.ToArray().Where(g => g && g.activeInHierarchy).SelectMany(g => g.components.ToArray()).OfType<Collider>().Where(c => c && c.enabled).ToArray();
+		}
+
+		// Two colliders of one object tree, or a pair told to ignore each other, never meet.
+		static bool Apart(Collider a, Collider b)
+		{
+			return a.transform.root == b.transform.root || Physics.ignored.Contains((a, b)) || Physics.ignored.Contains((b, a));
+		}
+
+		/// Moves the body by its velocity. Its solid collider stops where it reaches a solid collider (the body's bounds
+		/// swept against the other's); on the first touch both objects get OnCollisionEnter.
+		static void Move(Rigidbody r)
+		{
+			Vector3 move = r.velocity * Time.deltaTime;
+			Collider own = r.detectCollisions ? r.GetComponents<Collider>().FirstOrDefault(c => c.enabled && !c.isTrigger) : null;
+			if (own == null) { r.position += move; return; }
+			Bounds b = own.bounds;
+			float first = 1f;
+			Collider hit = null;
+			foreach (Collider c in LiveColliders())
+			{
+				if (c.isTrigger || Apart(own, c)) continue;
+				Bounds o = c.bounds;
+				float enter = float.MinValue, exit = float.MaxValue;
+				for (int i = 0; i < 3 && enter <= exit; i++)
+				{
+					float lo = o.min[i] - b.extents[i], hi = o.max[i] + b.extents[i], at = b.center[i];
+					if (Mathf.Abs(move[i]) < 1e-9f) { if (at <= lo || at >= hi) enter = float.MaxValue; continue; }
+					float t1 = (lo - at) / move[i], t2 = (hi - at) / move[i];
+					enter = Mathf.Max(enter, Mathf.Min(t1, t2));
+					exit = Mathf.Min(exit, Mathf.Max(t1, t2));
+				}
+				// A touch within a hundredth of this move counts as reached: a body at rest stays on what holds it.
+				if (enter <= exit && exit > 0f && enter >= -0.01f && enter < first) { first = Mathf.Max(enter, 0f); hit = c; }
+			}
+			touching.RemoveWhere(p => !p.Item1 || !p.Item2 || p.Item1 == own && p.Item2 != hit);
+			r.position += move * first;
+			if (hit == null) return;
+			Rigidbody other = hit.GetComponent<Rigidbody>();
+			Vector3 relative = r.velocity - (other != null ? other.velocity : Vector3.zero);
+			r.velocity = Vector3.zero;
+			if (!touching.Add((own, hit))) return;
+			own.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = hit, relativeVelocity = relative, contacts = new[] { new ContactPoint { otherCollider = hit } } }, SendMessageOptions.DontRequireReceiver);
+			hit.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = own, relativeVelocity = relative, contacts = new[] { new ContactPoint { otherCollider = own } } }, SendMessageOptions.DontRequireReceiver);
+		}
+
+		/// Each enabled trigger and each other live collider whose bounds start to overlap get OnTriggerEnter, on both
+		/// objects; when they stop overlapping, OnTriggerExit. A pair one of which is gone or off is forgotten silently.
+		static void Triggers()
+		{
+			Collider[] live = LiveColliders();
+			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			foreach (Collider t in live)
+				if (t.isTrigger)
+					foreach (Collider c in live)
+						if (c != t && !Apart(t, c) && !now.Contains((c, t)) && Overlap(t.bounds, c.bounds)) now.Add((t, c));
+			foreach (var p in overlapping.ToArray())
+				if (!now.Contains(p))
+				{
+					overlapping.Remove(p);
+					if (live.Contains(p.Item1) && live.Contains(p.Item2)) Tell(p.Item1, p.Item2, "OnTriggerExit");
+				}
+			foreach (var p in now) if (overlapping.Add(p)) Tell(p.Item1, p.Item2, "OnTriggerEnter");
+		}
+
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			for (int i = 0; i < 3; i++) if (a.min[i] >= b.max[i] || a.max[i] <= b.min[i]) return false;
+			return true;
+		}
+
+		static void Tell(Collider a, Collider b, string message)
+		{
+			if (a) a.gameObject.SendMessage(message, b, SendMessageOptions.DontRequireReceiver);
+			if (b && a) b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver);
+		}
 
 		// ---- life cycle ----
 		internal static void Added(Component c)

@@ -128,7 +128,7 @@ public class HudTests
 		Assert.Equal("0:44", View.matchTimerText.text);
 
 		Hud.checkLeader();
-		Assert.Equal("Blue is leading with 50 kills!", View.messageText.text);
+		Assert.Equal("Red is leading with 50 kills!", View.messageText.text);
 		ClientScript.defendingTeam = 0;
 		HUDController.OnSpawnedPlayer(0, 0, 0, "Me");
 		Assert.Equal("DEFENDING (R 1/2)", Plain(View.roundText.text));
