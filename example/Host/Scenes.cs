@@ -202,7 +202,7 @@ public static class Scenes
 	}
 
 	/// The frag grenade, thrown from the hand: its body, the team models with their trails under the hand offset, the
-	/// splash it leaves and its explosion effect.
+	/// splash it leaves (4 m reach) and its explosion effect.
 	static ItemScript Grenade(GameObject holder)
 	{
 		GameObject g = Prefab(holder, "Grenade");
@@ -218,7 +218,9 @@ public static class Scenes
 		frag.grenadeTrail_red = (frag.grenade_red = Child(frag.grenadeOffset.gameObject, "Red", Vector3.zero)).AddComponent<TrailRenderer>();
 		frag.splashDamage = Child(g, "Splash", Vector3.zero).AddComponent<SplashDamageScript>();
 		frag.splashDamage.splashDamage = 100f;
-		frag.splashDamage.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+		SphereCollider reach = frag.splashDamage.gameObject.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 4f;
 		(frag.explosionPrefab = frag.explosionPrefabHigh = Prefab(holder, "Explosion")).AddComponent<ParticleSystem>();
 		ItemScript item = g.AddComponent<ItemScript>();
 		item.id = 4; item.title = "Grenade"; item.objectName = "grenade"; item.spawnable = deployable;

@@ -115,6 +115,33 @@ public class GrenadeTests
 		Assert.True(splash == null);
 	}
 
+	// From play: a second throw before the cooldown is refused; the frag lands on the ground with its hit sound and stays;
+	// 3.5 s after the throw its splash (4 m) hurts the jeep beside it, and not an enemy 6 m off nor the thrower.
+	[Fact]
+	public void FragLandsAndItsSplashHitsWhatIsInItsReachOnly()
+	{
+		Grenades frag = Held<Grenades>();
+		float thrown = Released(frag);
+		World.Press(KeyCode.G);
+		World.RunFrames(1);
+		Assert.Equal("Not ready yet!", HUDCtrl.theInstance.messageText.text);
+		Rigidbody body = frag.GetComponent<Rigidbody>();
+		Assert.True(World.RunUntil(() => body.velocity == Vector3.zero, 2f));
+		Assert.Contains(frag.hitSound, frag.GetComponent<AudioSource>().played);
+		World.RunSeconds(0.5f);
+		Vector3 at = frag.transform.position;
+		Assert.Equal(0.1f, at.y, 3);
+		OperableController jeep = UnityEngine.Object.FindObjectOfType<OperableController>();
+		jeep.transform.position = at + new Vector3(3f, -0.1f, 0f);
+		Enemy(at + new Vector3(-6f, -0.1f, 0f));
+
+		Assert.True(World.RunUntil(() => Bursts() == 1, 4f));
+		Assert.InRange(Time.time - thrown, 3.45f, 3.6f);
+		World.RunFrames(2);
+		Assert.Equal(300, jeep.spawnable.health);
+		Assert.Empty(Sent("PLAYER_HEALTH"));
+	}
+
 	[Fact]
 	public void FragModelByTeamOrTypeImpactSoundBySpeedAndAProjectileSetsItOffEarlyOnce()
 	{

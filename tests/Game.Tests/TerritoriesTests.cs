@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -38,6 +39,44 @@ public class TerritoriesTests
 		alpha = (ControlPoint)GameModeController.objectives[0];
 		bravo = (ControlPoint)GameModeController.objectives[1];
 		return (Territories_GameMode)GameControllerScript.gameModeController.mode;
+	}
+
+	// The host's match scene on each side; the player (blue) spawns in Alpha. Both sides: its progress shows, the marker
+	// fills, the point is taken, and walking out (W) hides the progress and unregisters the player.
+	[Fact]
+	public void StandingInAZoneCapturesItFromPlay()
+	{
+		foreach (string network in new[] { "server", "client", "both" })
+		{
+			World.Reset();
+			World.Create<LogMgr>("LogMgr", m => m.activeLogs = Array.ConvertAll(new int[(int)LogCategory.Length], i => new ActiveLog("") { enabled = true }));
+			Scenes.Register();
+			Environment.SetEnvironmentVariable("GAME_NETWORK", network);
+			try { World.LoadScene("GameClient"); }
+			finally { Environment.SetEnvironmentVariable("GAME_NETWORK", null); }
+			World.RunSeconds(1f);
+			Assert.DoesNotContain(World.Log, l => l.StartsWith("Exception"));
+			// Only the server counts who is in.
+			Assert.Equal(network == "client" ? 0 : 1, GameModeController.objectives.Sum(o => o.registrations[0].Count));
+		}
+		HUDCtrl view = HUDCtrl.theInstance;
+		Assert.Equal("MATCH BEGUN!", view.messageText.text);
+		alpha = (ControlPoint)GameModeController.objectives.First(o => o.id == 0);
+		HUDObject marker = alpha.GetComponent<HUDObject>();
+		Assert.True(view.progressPanel.activeSelf);
+		Assert.Equal("A", view.progressLetter.text);
+		World.RunSeconds(4f);
+		Assert.Equal((ControllingTeam.Team1, 1, 0, 0.5f), (marker.curTeam, marker.team1Count, marker.team2Count, marker.progress));
+
+		World.RunSeconds(5f);
+		Assert.Equal(("Alpha Captured by Blue", Color.blue), (view.messageText.text, view.messageText.color));
+		Assert.Equal((4, 1f), (alpha.state, marker.progress));
+		Assert.InRange(ClientScript.teamScore[0], 10, 11);
+		Assert.Equal(1, ((StatItem)ClientScript.matchStats.rewards["Control Points"]).count);
+		World.Hold(KeyCode.W);
+		World.RunSeconds(1f);
+		Assert.False(view.progressPanel.activeSelf);
+		Assert.Empty(alpha.registrations[0]);
 	}
 
 	[Fact]
