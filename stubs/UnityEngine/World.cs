@@ -161,7 +161,7 @@ namespace StandIn
 			return true;
 		}
 
-		/// One frame: input fields, Start, FixedUpdate (one fixed step), bodies moved, Update, coroutines, animations, LateUpdate, OnGUI (Layout and Repaint), canvases, end-of-frame coroutines, destroys, scene load.
+		/// One frame: input fields, Start, FixedUpdate (one fixed step), bodies moved (collisions), triggers, Update, coroutines, animations, LateUpdate, OnGUI (Layout and Repaint), canvases, end-of-frame coroutines, destroys, scene load.
 		public static void Frame()
 		{
 			Time.Advance();
