@@ -56,6 +56,8 @@ public class CharacterControllerScript : MonoBehaviour
 		networkPlayer.networkCharacter.enabled = !isMine;
 		cameraRotationY = transform.eulerAngles.y;
 		IgnoreCulling(isMine);
+		// Another player is seen through the main camera (the local one gets it with the view).
+		if (!isMine) player.setPlayerCamera(CameraControllerScript.theInstance.mainCamera);
 		if (isMine)
 		{
 			RCUtils.setLayerRecursivelyNotRaycast(transform, 9);

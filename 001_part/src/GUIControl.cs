@@ -14,8 +14,8 @@ public class GUIControl
 	public static Vector2 halfScreen;
 	public static Vector2 screenRatio = Vector2.one;
 
-	// The colour of each item rarity.
-	public static Color[] itemQualityColors = new Color[0];
+	// The colour of each item rarity: common, uncommon, rare, epic, legendary.
+	public static Color[] itemQualityColors = new Color[] { Color.white, new Color(0.3f, 0.9f, 0.3f, 1f), new Color(0.3f, 0.5f, 1f, 1f), new Color(0.7f, 0.3f, 0.9f, 1f), new Color(1f, 0.6f, 0.1f, 1f) };
 
 	private static int lastID;
 

@@ -36,6 +36,20 @@ public class GameControllerScript : MonoBehaviour
 		theInstance = this;
 	}
 
+	// Each frame: the screen centre; in a match Return opens the chat and M shows or hides the large map, and game
+	// keys are off while the chat is active.
+	public virtual void Update()
+	{
+		GUIControl.halfScreen = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+		if (!theHudController || !NavMenuViewController.IsInMatch()) return;
+		if (!HUDController.IsChatActive())
+		{
+			if (Input.GetKeyDown(KeyCode.Return) && !GameSettingsController.hideChat) theHudController.SetChatTyping(true);
+			else if (Input.GetKeyDown(KeyCode.M)) showMap = !showMap;
+		}
+		allowKeyInput = !HUDController.IsChatActive();
+	}
+
 	public static bool getGameMenuVisible()
 	{
 		return gameMenuVisible;

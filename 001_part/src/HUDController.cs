@@ -2605,7 +2605,7 @@ public class HUDController : MonoBehaviour
 	{
 		isChatActive = b;
 		hud.SetChatTyping(b);
-		if (b) lastChatTime = Time.time;
+		if (!b) lastChatTime = Time.time;
 	}
 
 	public void OnSendChatMessage(int mode, string text)

@@ -21,7 +21,7 @@ public class InputMapper
 		"Item Slot 1=Alpha4,Item Slot 2=Alpha5,Item Slot 3=Alpha6,Item Slot 4=Alpha7,Item Slot 5=Alpha8,Item Slot 6=Alpha9,Item Slot 7=Alpha0," +
 		"Quick Comm 0=Keypad0,Quick Comm 1=Keypad1,Quick Comm 2=Keypad2,Quick Comm 3=Keypad3,Quick Comm 4=Keypad4," +
 		"Quick Comm 5=Keypad5,Quick Comm 6=Keypad6,Quick Comm 7=Keypad7,Quick Comm 8=Keypad8,Quick Comm 9=Keypad9," +
-		"AimH=Mouse X,AimV=Mouse Y,Change Weapon=Mouse ScrollWheel,Change Camera=Mouse ScrollWheel,Sniper Zoom=Mouse ScrollWheel";
+		"AimH=Mouse X,AimV=Mouse Y,Change Weapon=Mouse ScrollWheel,Change Camera=Camera Wheel,Sniper Zoom=Mouse ScrollWheel";
 
 	// The PlayerPrefs2 key of the loaded preset: "keybindings", then "keybindings1" and so on.
 	public static string currentConfigName = "keybindings";

@@ -46,6 +46,8 @@ public class OperableController : MonoBehaviour
 		lastPosition = transform.position;
 		operableBehavior = (IOperable)GetComponent(typeof(IOperable));
 		spawnable = (SpawnableObject)GetComponent(typeof(SpawnableObject));
+		HUDObject marker = (HUDObject)GetComponentInChildren(typeof(HUDObject));
+		if (marker) marker.operable = this;
 		operableBehavior.OnInitialize();
 		operableBehavior.updateStats(data);
 	}

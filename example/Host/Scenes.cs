@@ -177,7 +177,8 @@ public static class Scenes
 		return body;
 	}
 
-	/// A jeep 3 m beside the player: the driver's seat hides the body, the gunner's shows it and has a machine gun.
+	/// A jeep 3 m beside the player, with its map marker: the driver's seat hides the body, the gunner's shows it and has a
+/// machine gun.
 	static OperableController Jeep()
 	{
 		return World.Create<OperableController>("Jeep", o =>
@@ -195,8 +196,12 @@ public static class Scenes
 			gunner.weapon = gunner.gameObject.AddComponent<WeaponsController>();
 			gunner.weapon.primaryWeaponTip = Child(gunner.gameObject, "Muzzle", new Vector3(0f, 0.3f, 1f)).transform;
 			gunner.weapon.primaryAmmoCount = 100;
+			gunner.weapon.primaryClips = 3;
+			gunner.weapon.primaryVehicleWeaponType = VehicleWeaponType.CoaxialMG;
+			gunner.weapon.secondaryHUDTexture = null;
 			gunner.weapon.primaryWeaponFireRate = 0.1f;
 			o.seats = new[] { driver, gunner };
+			UnityEngine.Object.Instantiate(UnityEngine.Object.FindObjectOfType<HUDController>().hudObjectPrefab, o.transform);
 		});
 	}
 
@@ -210,6 +215,7 @@ public static class Scenes
 		g.AddComponent<AudioSource>();
 		DeployableObject deployable = g.AddComponent<DeployableObject>();
 		deployable.alwaysDeploy = deployable.deployAnimation = true;
+		deployable.stickyAngle = 180f;
 		Grenades frag = g.AddComponent<Grenades>();
 		frag.deployable = deployable;
 		frag.grenadeOffset = Child(g, "Offset", Vector3.zero).transform;
@@ -272,8 +278,8 @@ public static class Scenes
 /// Plays the game server's part when the match scene has woken: connected as a client, the local player (id 0, team 0
 /// of two) is spawned as the server's spawn messages would (name, body, weapons) and its items download, and the jeep
 /// at full health. Then Perform Action on foot within 4 m of the jeep (the client's request to get in, which is not in
-/// this code) seats the player in the first free seat, each exit request is confirmed as asked, and each item use is
-/// answered: the user deploys it under a new network id.
+/// this code) seats the player in the first free seat, each reload request starts the reload, each exit request is
+/// confirmed as asked, and each item use is answered: the user deploys it under a new network id.
 public class MatchSpawn : MonoBehaviour
 {
 	public PlayerController player;
@@ -284,6 +290,8 @@ public class MatchSpawn : MonoBehaviour
 	void Awake()
 	{
 		ClientScript.playerID = ClientScript.serverID = ClientScript.teamID = 0;
+		ClientScript.userID = 1;
+		ClientScript.playerName = "Player";
 		ClientScript.teamCount = 2;
 		ClientScript.player = new Player { id = 0, teamID = 0, level = 1, damage = player.maxHealth, networkPlayerController = player.networkPlayerScript };
 		ClientScript.players = new[] { ClientScript.player };
@@ -304,6 +312,7 @@ public class MatchSpawn : MonoBehaviour
 	{
 		NavMenuViewController.inMatch = true;
 		HUDController.OnMatchOpened();
+		ClientScript.gameStarted = true;
 		HUDController.OnBeginGame();
 		HUDController.OnSpawnedPlayer(0, 0, 0, "Player");
 	}
@@ -319,6 +328,7 @@ public class MatchSpawn : MonoBehaviour
 		for (read = Math.Min(read, NetworkView.sent.Count); read < NetworkView.sent.Count; read++)
 		{
 			object[] args = NetworkView.sent[read].args;
+			if (NetworkView.sent[read].name == "ATTEMPT_RELOAD") player.weaponsControllerScript.reload();
 			if (NetworkView.sent[read].name == "ATTEMPT_EXIT") player.OnExit((Vector3)args[2], (Quaternion)args[3], (bool)args[4]);
 			if (NetworkView.sent[read].name == "UTILITY_ITEM_USE")
 				player.deployObject(nextID++, InventoryController.equipedItems[(int)args[1]].id, (int)args[2], (Vector3)args[3], (Quaternion)args[4], (int)args[8]);

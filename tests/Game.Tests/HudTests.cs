@@ -143,7 +143,6 @@ public class HudTests
 		Player alice = ClientScript.players[2] = new Player { id = 2, playerName = "Alice", teamID = 0, streak = 5 };
 		InventoryController.itemList = new InventoryItem[4];
 		bob.equipedItems[0] = InventoryController.itemList[3] = new InventoryItem { id = 3, title = "Rifle", rarity = 1, image = Tex("rifle icon") };
-		GUIControl.itemQualityColors = new[] { Color.white, Color.green };
 		HUDController.PrintConsoleMessage(bob, alice, 0);
 		Assert.Equal("Bob [Rifle] Alice", Plain(View.killFeedRows[2].text));
 		Assert.StartsWith(HUDController.ColorToHex(Hud.teamColors[1]) + "Bob", View.killFeedRows[2].text);

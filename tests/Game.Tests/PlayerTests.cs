@@ -42,7 +42,6 @@ public class PlayerTests
 		other.networkPlayerScript.teamID = other.teamID = team;
 		other.setPlayerName("Other");
 		other.setClanName("RC");
-		other.setPlayerCamera(Camera.main);
 		other.instantiateCharacter(0);
 		return other;
 	}
@@ -132,27 +131,30 @@ public class PlayerTests
 		World.Press(KeyCode.Mouse0);
 		World.RunFrames(1);
 		Assert.True(((Animation)player.theCharacter.GetComponent(typeof(Animation))).IsPlaying("fire"));
+		// The server's answer starts the reload: the clip refills after its reload time.
 		World.Press(KeyCode.R);
 		World.RunFrames(1);
 		Assert.Equal(new[] { "0" }, Sent("ATTEMPT_RELOAD"));
-		Assert.True(weapons.waitForReload);
+		Assert.True(!weapons.waitForReload && weapons.isReloadingPrimary());
+		World.RunSeconds(2.1f);
+		Assert.Equal(0, weapons.primaryAmmoCounter);
 
+		World.RunSeconds(0.2f);
+		World.Press(KeyCode.Mouse0);
 		World.Press(KeyCode.Alpha2);
 		World.RunSeconds(0.7f);
 		Assert.Equal(new[] { "0,1" }, Sent("CHANGE_WEAPON"));
 		Assert.Equal((1, 0), (player.weaponIndex, player.getPrimaryBulletCount()));
+		// The wheel switches the weapon and leaves the camera.
 		Frame("Mouse ScrollWheel", 1f);
 		World.RunSeconds(0.7f);
 		Assert.Equal("0,2", Sent("CHANGE_WEAPON")[1]);
+		Assert.True(player.getCameraPrimaryPosition());
 		World.Press(KeyCode.Alpha1);
 		World.RunSeconds(0.7f);
 		Assert.Equal((0, 1), (player.weaponIndex, player.getPrimaryBulletCount()));
 
-		// The server's answer starts the reload; out of rounds, Reload clicks instead.
-		weapons.reload();
-		Assert.True(weapons.isReloadingPrimary());
-		World.RunSeconds(2.1f);
-		Assert.Equal(0, weapons.primaryAmmoCounter);
+		// Out of rounds, Reload clicks instead.
 		weapons.primaryAmmoCounter = 30;
 		weapons.primaryTotalAmmoCounter = 120;
 		World.Press(KeyCode.R);
@@ -161,6 +163,42 @@ public class PlayerTests
 		Assert.Contains(weapons.primaryOutSound, player.theCharacter.soundEffectController.audioSource.played);
 		player.reloadImmediate();
 		Assert.Equal(0, weapons.primaryAmmoCounter);
+	}
+
+	[Fact]
+	public void TheMatchBeginShowsTheClockCountingDownAndTheScores()
+	{
+		World.RunSeconds(1f);
+		string before = HUDCtrl.theInstance.matchTimerText.text;
+		World.RunSeconds(1f);
+		Assert.StartsWith("14:5", HUDCtrl.theInstance.matchTimerText.text);
+		Assert.True(string.CompareOrdinal(HUDCtrl.theInstance.matchTimerText.text, before) < 0);
+		Assert.Contains("Text Score 1: 0", World.Screen);
+	}
+
+	[Fact]
+	public void ReturnOpensTheChatWhoseKeysAreNoGameInputAndMShowsAndHidesTheLargeMap()
+	{
+		Ready();
+		World.Press(KeyCode.Return);
+		World.RunFrames(1);
+		World.Type("2g");
+		World.Press(KeyCode.Alpha2);
+		World.Press(KeyCode.G);
+		World.RunSeconds(0.2f);
+		World.Press(KeyCode.Return);
+		World.RunSeconds(0.2f);
+		Assert.Equal(new[] { "0,0,2g" }, Sent("CHAT_MESSAGE"));
+		Assert.Empty(Sent("CHANGE_WEAPON"));
+		Assert.Null(FirstPersonScript.theInstance.rightGun.GetComponentInChildren<Grenades>());
+		Assert.False(HUDCtrl.theInstance.chatInput.gameObject.activeSelf);
+
+		World.Press(KeyCode.M);
+		World.RunFrames(1);
+		Assert.Contains("RawImage Large map: Minimap", World.Screen);
+		World.Press(KeyCode.M);
+		World.RunFrames(1);
+		Assert.DoesNotContain("RawImage Large map: Minimap", World.Screen);
 	}
 
 	[Fact]
@@ -266,6 +304,8 @@ public class PlayerTests
 		player.noShootReticle.name = "noshoot";
 		World.RunFrames(2);
 		foreach (string text in new[] { " Other", " (5)", " [RC]", " [Assault]" }) Assert.Contains(World.Screen, s => s.StartsWith("Label") && s.EndsWith(text));
+		Assert.DoesNotContain(World.Log, l => l.StartsWith("Exception"));
+		Assert.Equal(new Vector3(640f, 360f, 0f), HUDCtrl.theInstance.crosshair.position);
 		Assert.Contains(World.Screen, s => s.StartsWith("Texture") && s.EndsWith(" noshoot"));
 		player.hitMarkerTime = Time.time;
 		World.RunFrames(1);

@@ -68,6 +68,17 @@ public class VehicleTests
 	}
 
 	[Fact]
+	public void TheJeepsMarkerIsAVehicleAndTheGunnersFrameShowsItsOneWeapon()
+	{
+		HUDObject marker = jeep.GetComponentInChildren<HUDObject>();
+		player.OnOperate(jeep, gunner);
+		World.RunFrames(1);
+		Assert.Equal(new Color(0f, 0.8f, 0f, 1f), marker.mapMaterial.color);
+		HUDController hud = HUDController.instance;
+		Assert.Equal((HUDController.vehicleWeaponTypeNames[1], "100 / 200", false), (hud.priWeaponName.text, hud.priAmmoCount.text, hud.secWeaponName.gameObject.activeSelf));
+	}
+
+	[Fact]
 	public void TheDriversInputDrivesTheJeepAndThePlayerMovesAtItsSpeed()
 	{
 		Drive();
