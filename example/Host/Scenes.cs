@@ -133,9 +133,17 @@ public static class Scenes
 			arms.AddComponent<FirstPersonScript>().rightGun = Child(arms, "RightGun", Vector3.zero).transform;
 			p.firstPersonArm = arms;
 		});
+		PlayerController mate = World.Create<PlayerController>("Mate", p =>
+		{
+			p.tag = "Player";
+			p.isNotControllable = true;
+			p.gameObject.AddComponent<NetworkPlayerScript>();
+			p.transform.position = new Vector3(-3f, 0f, -6f);
+		});
 		World.Create<MatchSpawn>("MatchSpawn", m =>
 		{
 			m.player = player;
+			m.mate = mate;
 			m.jeep = Jeep();
 			m.weapons = new[] { Weapon("Rifle", 0, WeaponType.SingleFire, true), Weapon("Pistol", 1, WeaponType.SingleFire, false), Weapon("Knife", 2, WeaponType.Melee, false) };
 		});
@@ -282,7 +290,7 @@ public static class Scenes
 /// confirmed as asked, and each item use is answered: the user deploys it under a new network id.
 public class MatchSpawn : MonoBehaviour
 {
-	public PlayerController player;
+	public PlayerController player, mate;
 	public WeaponScript[] weapons;
 	public OperableController jeep;
 	int read, nextID = 100;
@@ -305,6 +313,17 @@ public class MatchSpawn : MonoBehaviour
 		InventoryController.theInstance.downloadItem(InventoryController.equipedItems[19]);
 		InventoryController.theInstance.downloadItem(InventoryController.equipedItems[20]);
 		jeep.spawnable.OnNetworkAwake();
+		SpawnMate();
+	}
+
+	// A teammate (id 1) 6 m ahead, spawned as the server's spawn of another player would.
+	void SpawnMate()
+	{
+		ClientScript.players = new[] { ClientScript.player, new Player { id = 1, teamID = 0, level = 3, playerName = "Mate", networkPlayerController = mate.networkPlayerScript } };
+		mate.networkPlayerScript.playerID = 1;
+		mate.networkPlayerScript.teamID = mate.teamID = 0;
+		mate.setPlayerName("Mate");
+		mate.instantiateCharacter(0);
 	}
 
 	// The match opens on the client as it does when the server lets it in.
