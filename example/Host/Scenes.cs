@@ -85,7 +85,7 @@ public static class Scenes
 	}
 
 	/// A match: settings, client, camera, body pool, effects pool, inventory (an ammo box and a grenade in the item bar),
-	/// the ground, the HUD, and the local player with three weapons, whom MatchSpawn spawns as the game server would.
+	/// the ground, the HUD, the local player with three weapons and a teammate, whom MatchSpawn spawns as the game server would.
 	static void Match()
 	{
 		GameObject prefabs = new GameObject("MatchPrefabs");
@@ -185,8 +185,8 @@ public static class Scenes
 		return body;
 	}
 
-	/// A jeep 3 m beside the player, with its map marker: the driver's seat hides the body, the gunner's shows it and has a
-/// machine gun.
+	/// A jeep 3 m beside the player, with its map marker: the driver's seat hides the body, the gunner's shows it and has
+	/// a machine gun.
 	static OperableController Jeep()
 	{
 		return World.Create<OperableController>("Jeep", o =>
@@ -284,10 +284,11 @@ public static class Scenes
 }
 
 /// Plays the game server's part when the match scene has woken: connected as a client, the local player (id 0, team 0
-/// of two) is spawned as the server's spawn messages would (name, body, weapons) and its items download, and the jeep
-/// at full health. Then Perform Action on foot within 4 m of the jeep (the client's request to get in, which is not in
-/// this code) seats the player in the first free seat, each reload request starts the reload, each exit request is
-/// confirmed as asked, and each item use is answered: the user deploys it under a new network id.
+/// of two) and a teammate (id 1) are spawned as the server's spawn messages would (name, body, weapons), the local
+/// player's items download, and the jeep is at full health. Then Perform Action on foot within 4 m of the jeep (the
+/// client's request to get in, which is not in this code) seats the player in the first free seat, each reload request
+/// starts the reload, each exit request is confirmed as asked, and each item use is answered: the user deploys it under
+/// a new network id.
 public class MatchSpawn : MonoBehaviour
 {
 	public PlayerController player, mate;
