@@ -22,7 +22,7 @@ public class CharacterMotor : MonoBehaviour
 	// The own player's body (the motor is enabled for it alone) walks forward while Run Forward is held.
 	public virtual void Update()
 	{
-		velocity = InputMapper.GetKey("Run Forward") ? transform.forward * maxForwardSpeed : Vector3.zero;
+		velocity = GameControllerScript.allowKeyInput && InputMapper.GetKey("Run Forward") ? transform.forward * maxForwardSpeed : Vector3.zero;
 		transform.position += velocity * Time.deltaTime;
 	}
 
