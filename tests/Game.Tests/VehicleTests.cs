@@ -75,7 +75,7 @@ public class VehicleTests
 		World.RunFrames(1);
 		Assert.Equal(new Color(0f, 0.8f, 0f, 1f), marker.mapMaterial.color);
 		HUDController hud = HUDController.instance;
-		Assert.Equal((HUDController.vehicleWeaponTypeNames[1], "100 / 200", false), (hud.priWeaponName.text, hud.priAmmoCount.text, hud.secWeaponName.gameObject.activeSelf));
+		Assert.Equal(("Coaxial MG", "100 / 200", false), (hud.priWeaponName.text, hud.priAmmoCount.text, hud.secWeaponName.gameObject.activeSelf));
 	}
 
 	[Fact]
