@@ -822,6 +822,7 @@ public class HUDController : MonoBehaviour
 				if (hasPrimaryWeapon != hadPrimaryWeapon || hadSecondaryWeapon != hasSecondaryWeapon || lastPrimaryWeaponType != primaryWeaponType || lastSecondaryWeaponType != secondaryWeaponType)
 				{
 					hud.SetWeaponsEnabled(hasPrimaryWeapon, hasSecondaryWeapon, primaryWeaponType, secondaryWeaponType);
+					lastCurAmmo = int.MinValue;
 					if (hasPrimaryWeapon)
 					{
 						// The ammo box is sized from the text width of ten full clips and of the

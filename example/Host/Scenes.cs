@@ -342,6 +342,8 @@ public class MatchSpawn : MonoBehaviour
 		ClientScript.gameStarted = true;
 		HUDController.OnBeginGame();
 		HUDController.OnSpawnedPlayer(0, 0, 0, "Player");
+		// The server's join message for the teammate: the HUD takes it once it has started.
+		GameControllerScript.theHudController.OnPlayerJoined(1, 0, 0, 0, "Mate", "", 3);
 	}
 
 	void Update()

@@ -107,13 +107,16 @@ public class HudTests
 		Assert.Equal(0.4f, View.reloadBars[0].fillAmount, 0.05f);
 		World.RunSeconds(1.3f);
 
-		// The knife: "-" and no reserve.
+		// The knife, with the same counts as the rifle: "-" and no reserve. Back to the rifle, its own count.
+		string[] rifle = { View.ammoText.text, View.ammoRemainText.text };
 		weapons.currentGun.type = WeaponType.Melee;
-		weapons.primaryAmmoCount = weapons.primaryAmmoCounter = weapons.primaryTotalAmmoCounter = 0;
-		World.RunFrames(1);
+		World.RunFrames(2);
 		Assert.Equal(new[] { "-", "" }, new[] { View.ammoText.text, View.ammoRemainText.text });
 		Assert.Equal("Knife", View.weaponIcons[0].texture.name);
 		Assert.False(View.reloadBars[0].gameObject.activeSelf);
+		weapons.currentGun.type = WeaponType.SingleFire;
+		World.RunFrames(2);
+		Assert.Equal(rifle, new[] { View.ammoText.text, View.ammoRemainText.text });
 	}
 
 	[Fact]
