@@ -64,8 +64,8 @@ public class LogMgr : MonoBehaviour
 
     public static void Log(LogCategory type, string log)
     {
-        // Throws if called before any LogMgr has run Awake, since the static array is still null.
-        if (!_activeLogs[(int)type].enabled) { return; }
+        // Before any LogMgr has run Awake every category is off, as a new one starts.
+        if (_activeLogs == null || !_activeLogs[(int)type].enabled) { return; }
         Debug.Log(log);
 
     }
@@ -77,7 +77,7 @@ public class LogMgr : MonoBehaviour
 
     public static void LogWarning(LogCategory type, string log)
     {
-        if (!_activeLogs[(int)type].enabled) { return; }
+        if (_activeLogs == null || !_activeLogs[(int)type].enabled) { return; }
         Debug.LogWarning(log);
     }
 
@@ -88,7 +88,7 @@ public class LogMgr : MonoBehaviour
 
     public static void LogError(LogCategory type, string log)
     {
-        if (!_activeLogs[(int)type].enabled) { return; }
+        if (_activeLogs == null || !_activeLogs[(int)type].enabled) { return; }
         Debug.LogError(log);
     }
 }

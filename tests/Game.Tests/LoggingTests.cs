@@ -8,6 +8,11 @@ public class LoggingTests
 	public void CategoryLogPrintsOnlyWhenOnAndKeepsStateAcrossWakes()
 	{
 		World.Reset();
+		// Before a LogMgr wakes, every category is off.
+		LogMgr.Log("early");
+		LogMgr.LogWarning("early");
+		LogMgr.LogError("early");
+		Assert.Empty(World.Log);
 		// The serialized array is shorter than the enum: the missing categories are filled, switched off.
 		World.Create<LogMgr>("LogMgr", m => m.activeLogs = new[] { new ActiveLog("General") { enabled = true }, new ActiveLog("GUI") { enabled = true } });
 		LogMgr.Log("general");
