@@ -17,7 +17,7 @@ public class InputMapperTest : MonoBehaviour
 	private string[] joyAxes = new string[20]
 	{
 		"j0", "j1", "j2", "j3", "j4", "j5", "j6", "j7", "j8", "j9",
-		"j10", "j11", "j12", "j13", "j13", "j15", "j16", "j17", "j18", "j19"
+		"j10", "j11", "j12", "j13", "j14", "j15", "j16", "j17", "j18", "j19"
 	};
 
 	private KeyCode[] joyKeys = new KeyCode[20];
