@@ -163,7 +163,7 @@ public class Grenades : MonoBehaviour
 			{
 				Physics.IgnoreCollision(grenadeCollider, BulletPassBy.theInstance, true);
 			}
-			this.theRigidbody.centerOfMass = grenadeCollider.bounds.center - this.theTransform.position;
+			this.theRigidbody.centerOfMass = this.theTransform.InverseTransformPoint(grenadeCollider.bounds.center);
 			// The impulse is 25 toward the aim point, plus 1 upward, plus 70% of the thrower's
 			// velocity.
 			this.theRigidbody.AddForce((this.playerControllerScript.targetPoint - this.transform.position).normalized * (float)25 + new Vector3((float)0, 1f, (float)0) + this.playerControllerScript.theCharacter.getVelocity() * 0.7f, ForceMode.Impulse);
@@ -244,6 +244,7 @@ public class Grenades : MonoBehaviour
 		if (collision.gameObject.CompareTag("Projectile"))
 		{
 			this.handleDetonation();
+			UnityEngine.Object.Destroy(this.gameObject);
 		}
 		else
 		{

@@ -1391,7 +1391,7 @@ public class HUDController : MonoBehaviour
 			addPointsAudioLoop.Play();
 			addPointsAudioLoop.loop = true;
 		}
-		else if (addPointsAudioLoop.isPlaying) addPointsAudioLoop.loop = false;
+		else if (ClientScript.currentxp >= ClientScript.xp && addPointsAudioLoop.isPlaying) addPointsAudioLoop.loop = false;
 	}
 
 	private void DrawCommRows()
@@ -1488,10 +1488,10 @@ public class HUDController : MonoBehaviour
 		for (int i = 0; i < missionInfo.Length; i++)
 		{
 			info = missionInfo[i];
-			// During a five-second update popup without tracking or the player list, only the
-			// updated mission is listed. The same filter must be used in the measuring pass and
+			// An empty mission slot is not listed. During a five-second update popup without
+			// tracking or the player list, only the updated mission is listed. The same filter must be used in the measuring pass and
 			// the drawing pass, or the background will not match the text.
-			if (missionTrackingUpdated != -1 && info.achievementID != missionTrackingUpdated && !GameSettingsController.missionTracking && !showPlayers) continue;
+			if (info == null || missionTrackingUpdated != -1 && info.achievementID != missionTrackingUpdated && !GameSettingsController.missionTracking && !showPlayers) continue;
 			// Each mission takes one title line plus one line per objective, each line height +
 			// spacing.
 			height = (int)(height + (lineRect.height + spacing) * (info.objectives.Length + 1));
@@ -1507,7 +1507,7 @@ public class HUDController : MonoBehaviour
 		for (int i = 0; i < missionInfo.Length; i++)
 		{
 			info = missionInfo[i];
-			if (missionTrackingUpdated != -1 && info.achievementID != missionTrackingUpdated && !GameSettingsController.missionTracking && !showPlayers) continue;
+			if (info == null || missionTrackingUpdated != -1 && info.achievementID != missionTrackingUpdated && !GameSettingsController.missionTracking && !showPlayers) continue;
 			lineRect.x = 0;
 			Color titleColor = Color.yellow;
 			titleColor.a = missionTrackingOpacity;
@@ -2155,7 +2155,7 @@ public class HUDController : MonoBehaviour
 			reward.text[2] = a.FormatReward();
 			if (a.rewardItemID > -1)
 			{
-				ItemReference itemReference = null;
+				ItemReference itemReference = new ItemReference();
 				yield return StartCoroutine(InventoryViewController.instance.LoadItemInfo(a.rewardItemID, itemReference));
 				if (itemReference != null) reward.text[2] = reward.text[2].Replace("^0", itemReference.itemName);
 			}
@@ -2286,9 +2286,10 @@ public class HUDController : MonoBehaviour
 
 	public static void SetMinimapRTSize(int size)
 	{
-		// The render texture is never smaller than 512. After the old texture is replaced, all
-		// users are repointed and a collection is forced.
+		// The render texture is never smaller than 512. The old one's memory is released, and
+		// after it is replaced, all users are repointed and a collection is forced.
 		if (size < 512) size = 512;
+		if (instance.mapDisplay is RenderTexture) (instance.mapDisplay as RenderTexture).Release();
 		instance.mapDisplay = new RenderTexture(size, size, 16);
 		(instance.mapDisplay as RenderTexture).Create();
 		MiniMapController.theCamera.targetTexture = instance.mapDisplay as RenderTexture;

@@ -72,6 +72,12 @@ public class LoaderScript : MonoBehaviour
 		GUI.EndGroup();
 	}
 
+	// Each try after a failed one goes to the next mirror in the list.
+	private string nextMirror(string baseURL)
+	{
+		return mirrors[(Array.IndexOf(mirrors, baseURL) + 1) % mirrors.Length];
+	}
+
 	public virtual IEnumerator startDownload(string baseURL, string url)
 	{
 		while (!Caching.ready)
@@ -116,6 +122,8 @@ public class LoaderScript : MonoBehaviour
 				}
 			}
 			mirror++;
+			baseURL = nextMirror(baseURL);
+			platformURL = baseURL + "platform/" + platform + "/";
 		}
 		
 		loadingSharedAssetProgress1 = 1;
@@ -141,6 +149,8 @@ public class LoaderScript : MonoBehaviour
 				}
 			}
 			mirror++;
+			baseURL = nextMirror(baseURL);
+			platformURL = baseURL + "platform/" + platform + "/";
 		}
 		
 		loadingSharedAssetProgress2 = 1;
@@ -220,12 +230,18 @@ public class LoaderScript : MonoBehaviour
 				if (string.IsNullOrEmpty(www.error)) break;
 				
 				mirror++;
+				baseURL = nextMirror(baseURL);
 			}
 		}
 
 		loadingProgress = 1;
 
 		async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(BuildTargetController.theInstance.clientSceneName);
+		if (async == null)
+		{
+			LogMgr.LogError("Failed to load Client!");
+			yield break;
+		}
 		while(!async.isDone)
 		{
 			loadingSceneProgress = async.progress;

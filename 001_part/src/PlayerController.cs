@@ -177,7 +177,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
 
         if (hudObject != null)
             Destroy(hudObject.gameObject);
-        if (theCharacter.parachute != null)
+        if (theCharacter != null && theCharacter.parachute != null)
         {
             theCharacter.motor.parachuteDeployed = false;
             Destroy(theCharacter.parachute.gameObject);
@@ -1842,7 +1842,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
             SpawnableObject itemSpawnable = InventoryController.theInstance.masterItemList[anItem.id].spawnable;
             DeployableObject deployableSpawnable = null;
             int targetPlayerID = -1;
-            if (itemSpawnable.GetType() == typeof(DeployableObject))
+            if (itemSpawnable != null && itemSpawnable.GetType() == typeof(DeployableObject))
                 deployableSpawnable = (DeployableObject)(itemSpawnable);
 
             if (deployableSpawnable != null)

@@ -93,12 +93,13 @@ public class ScreenshotSubmitter : UnityEngine.MonoBehaviour
 		this.submitting = false;
 		UnityEngine.WWW www = new UnityEngine.WWW(this.screenshotURL, form);
 		float timeStamp = UnityEngine.Time.time;
-		// Gives up after 30 seconds of game time without cancelling the request; the response is
-		// then never logged.
+		// Gives up after 30 seconds of game time and cancels the request; the response is then
+		// never logged.
 		while (!www.isDone) {
 			yield return null;
 			if (UnityEngine.Time.time - timeStamp > 30) {
 				LogMgr.Log("something is wrong. bailing.");
+				www.Dispose();
 				yield break;
 			}
 		}

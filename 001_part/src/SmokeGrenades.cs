@@ -105,9 +105,9 @@ public class SmokeGrenades : UnityEngine.MonoBehaviour
 			if (null != BulletPassBy.theInstance) {
 				UnityEngine.Physics.IgnoreCollision(myCollider, BulletPassBy.theInstance, true);
 			}
-			// Moves the centre of mass to the collider's world-space centre, relative to the
-			// grenade's position, so it spins around its visible shape.
-			this.theRigidbody.centerOfMass = myCollider.bounds.center - this.theTransform.position;
+			// Moves the centre of mass to the collider's centre, in the grenade's own space, so it
+			// spins around its visible shape.
+			this.theRigidbody.centerOfMass = this.theTransform.InverseTransformPoint(myCollider.bounds.center);
 			// Impulse of 25 toward the aim point, plus 1 upward, plus 70% of the thrower's
 			// velocity.
 			this.theRigidbody.AddForce((this.playerControllerScript.targetPoint - this.transform.position).normalized * 25 + new UnityEngine.Vector3(0, 1f, 0) + this.playerControllerScript.theCharacter.getVelocity() * 0.7f, UnityEngine.ForceMode.Impulse);

@@ -111,7 +111,7 @@ public class StickyGrenades : MonoBehaviour
 			if(playerControllerScript.theCharacter.gameObject.activeInHierarchy)
 				Physics.IgnoreCollision(cc, playerControllerScript.theCharacter.chestCollider, true);
 			if (BulletPassBy.theInstance) Physics.IgnoreCollision(cc, BulletPassBy.theInstance, true);
-			theRigidbody.centerOfMass = cc.bounds.center - theTransform.position;
+			theRigidbody.centerOfMass = theTransform.InverseTransformPoint(cc.bounds.center);
 			// Impulse is 25 toward the aim point, plus 1 upward, plus 70% of the thrower's
 			// velocity.
 			theRigidbody.AddForce((playerControllerScript.targetPoint - transform.position).normalized * 25.0f + (new Vector3(0, 1, 0)) + (playerControllerScript.theCharacter.getVelocity() * 0.7f), ForceMode.Impulse);
@@ -192,6 +192,7 @@ public class StickyGrenades : MonoBehaviour
 		if (collision.gameObject.CompareTag("Projectile"))
 		{
 			handleDetonation();
+			Destroy(gameObject);
 		}
 		else
 		{

@@ -110,6 +110,11 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 			}
 			if (base.isTimeExpired())
 			{
+				if (gameMode.teams == 0)
+				{
+					base.declareWinner(base.getPlayerIDByScore(0), base.getPlayerIDByScore(1), base.getPlayerIDByScore(2));
+					return;
+				}
 				base.declareWinner(base.getTopScoringTeam());
 				return;
 			}

@@ -99,7 +99,7 @@ public class UIAchievement : MonoBehaviour
 		{
 			this.desc.text = "Something went wrong";
 		}
-		this.points.text = a.GetPoints(0).ToString();
+		this.points.text = a.GetPoints(num).ToString();
 		// A reward appears only at the final rank.
 		if (this.itemRank == a.ranks.Length - 1)
 		{

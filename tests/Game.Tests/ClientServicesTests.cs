@@ -118,6 +118,7 @@ public class ClientServicesTests
 		using TestServer server = new TestServer((n, path) => n == 1 ? (500, "") : (200, Config));
 		SpawnableProgressionManager m = World.Create<SpawnableProgressionManager>("SPM", x => x.url = server.Url + "prConfig");
 		Assert.Null(SpawnableProgressionManager.GetItem("rifles", 0));
+		Assert.Null(SpawnableProgressionManager.GetNextItem(20));
 		Assert.True(World.RunUntil(SpawnableProgressionManager.IsInit, 120));
 
 		// The first answer was an error, so the config came with a retry (or more, when a slow machine made one time out).

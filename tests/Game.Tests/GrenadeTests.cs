@@ -153,7 +153,7 @@ public class GrenadeTests
 		ClientScript.player.typeID = 8;
 		Grenades frag = Held<Grenades>();
 		Assert.Equal((true, false), (frag.grenade_blue.activeSelf, frag.grenade_red.activeSelf));
-		float thrown = Released(frag);
+		Released(frag);
 
 		AudioSource source = frag.GetComponent<AudioSource>();
 		Collider ground = GameObject.Find("Ground").GetComponent<BoxCollider>();
@@ -166,8 +166,9 @@ public class GrenadeTests
 		frag.SendMessage("OnCollisionEnter", Hit(bullet, Vector3.zero));
 		Assert.Equal(1, Bursts());
 		frag.SendMessage("OnCollisionEnter", Hit(bullet, Vector3.zero));
-		Assert.True(World.RunUntil(() => !frag, 4f));
-		Assert.InRange(Time.time - thrown, 3.45f, 3.6f);
+		World.RunFrames(1);
+		Assert.True(frag == null);
+		World.RunSeconds(4f);
 		Assert.Equal(1, Bursts());
 	}
 
@@ -214,7 +215,7 @@ public class GrenadeTests
 
 		sticky = Held<StickyGrenades>();
 		Assert.True(sticky.grenade_red.activeSelf);
-		float thrown = Released(sticky);
+		Released(sticky);
 		Collider crate = World.Create<BoxCollider>("Crate", c => c.transform.position = new Vector3(0f, 1f, -4f));
 		sticky.SendMessage("OnCollisionEnter", Hit(crate, Vector3.zero));
 		Assert.Null(sticky.transform.parent);
@@ -228,8 +229,9 @@ public class GrenadeTests
 
 		sticky.SendMessage("OnCollisionEnter", Hit(World.Create<SphereCollider>("Bullet", c => c.tag = "Projectile"), Vector3.zero));
 		Assert.Equal(1, Bursts());
-		Assert.True(World.RunUntil(() => !sticky, 4f));
-		Assert.InRange(Time.time - thrown, 3.45f, 3.6f);
+		World.RunFrames(1);
+		Assert.True(sticky == null);
+		World.RunSeconds(4f);
 		Assert.Equal(1, Bursts());
 	}
 

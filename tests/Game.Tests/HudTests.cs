@@ -175,6 +175,27 @@ public class HudTests
 	}
 
 	[Fact]
+	public void ActiveMissionsListTheirObjectivesAndACompletedOneNamesItsRewardItem()
+	{
+		Match();
+		GameSettingsController.missionTracking = true;
+		Achievement medic = new Achievement { id = 5, type = AchievementType.Mission, achievementName = "Medic", rewardCoins = 50, rewardItemID = 1,
+			objectives = new System.Collections.Generic.List<AchievementObjective> { new AchievementObjective { name = "Heal ^c/^t" } },
+			ranks = new[] { new AchievementRank { objectiveValues = new[] { 5 } } } };
+		// An empty mission slot is left out.
+		AchievementController.activeMissions.AddRange(new[] { null, new PlayerAchievement { achievement = medic, objectiveProgress = new[] { 2 } } });
+		HUDController.UpdateActiveMissions(null, true);
+		World.RunFrames(1);
+		Assert.Contains(World.Screen, s => s.EndsWith(") Heal 2/5"));
+
+		InventoryController.itemList = new[] { new InventoryItem(), new InventoryItem { title = "Medkit" } };
+		HUDController.DisplayEarnedAchievement(medic, new PlayerAchievement { achievement = medic, IsCompleted = true });
+		World.RunFrames(1);
+		Assert.Equal("50 Coins, Medkit", RewardGUI.rewards.Last().text[2]);
+		Assert.DoesNotContain(World.Log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
 	public void MessagesAndChat()
 	{
 		Match();

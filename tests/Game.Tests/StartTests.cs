@@ -50,6 +50,19 @@ public class StartTests
 	}
 
 	[Fact]
+	public void LoaderTriesTheNextMirrorAfterAFailedDownload()
+	{
+		// One mirror lacks the client, the other the shared assets: whichever is chosen first, each download is had.
+		using TestServer shared = new TestServer((n, path) => path.Contains("gameclient") ? (404, "") : (200, "bundle"));
+		using TestServer client = new TestServer((n, path) => path.Contains("gameclient") ? (200, "bundle") : (404, ""));
+		Load("Loader");
+		BuildTargetController.theInstance.downloadPaths = new[] { shared.Url, client.Url };
+		Assert.True(World.RunUntil(() => World.LoadedScene == "GameClient", 60f));
+		Assert.Contains("Log: Arena Shared Asset loaded successfully: 0", World.Log);
+		Assert.Equal(1, client.Paths.Count(p => p == "/platform/lin/gameclient_1.unity3d"));
+	}
+
+	[Fact]
 	public void LocalClientLoadsTheSceneAndAMissingSceneIsLogged()
 	{
 		Load("Loader");

@@ -173,7 +173,7 @@ public class TerritoriesTests
 	}
 
 	[Fact]
-	public void WithoutTeamsTheTopPlayerWinsAndAtTimeOutTheTopTeamOrNoneOnATie()
+	public void WithoutTeamsTheTopPlayerWinsAndAtTimeOutTheTopTeamOrNoneOnATieOrTheTopPlayer()
 	{
 		Match("server").gameMode.teams = 0;
 		ClientScript.players[2].score = 500;
@@ -195,6 +195,14 @@ public class TerritoriesTests
 			Assert.True(ClientScript.gameEnded);
 			Assert.Equal(scores[0] == scores[1] ? -1 : 1, ClientScript.leader);
 		}
+
+		// Without teams, the top player wins at time-out too.
+		GameMode mode = Match("server").gameMode;
+		mode.teams = 0;
+		mode.timeLimit = 2;
+		ClientScript.players[1].score = 5;
+		World.RunSeconds(2.1f);
+		Assert.Equal(1, ClientScript.leader);
 	}
 
 	[Fact]
