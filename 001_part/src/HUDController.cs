@@ -1489,8 +1489,9 @@ public class HUDController : MonoBehaviour
 		{
 			info = missionInfo[i];
 			// An empty mission slot is not listed. During a five-second update popup without
-			// tracking or the player list, only the updated mission is listed. The same filter must be used in the measuring pass and
-			// the drawing pass, or the background will not match the text.
+			// tracking or the player list, only the updated mission is listed. The same filter
+			// must be used in the measuring pass and the drawing pass, or the background will not
+			// match the text.
 			if (info == null || missionTrackingUpdated != -1 && info.achievementID != missionTrackingUpdated && !GameSettingsController.missionTracking && !showPlayers) continue;
 			// Each mission takes one title line plus one line per objective, each line height +
 			// spacing.
