@@ -27,7 +27,7 @@ public class LogMgr : MonoBehaviour
         activeLogs = new ActiveLog[(int)LogCategory.Length];
         for (int i = 0; i < activeLogs.Length; ++i)
         {
-            activeLogs[i] = new ActiveLog(((LogCategory)i).ToString() + "");
+            activeLogs[i] = new ActiveLog(((LogCategory)i).ToString());
         }
     }
 
@@ -45,7 +45,7 @@ public class LogMgr : MonoBehaviour
             }
             else
             {
-                _activeLogs[i] = new ActiveLog(((LogCategory)i).ToString() + "");
+                _activeLogs[i] = new ActiveLog(((LogCategory)i).ToString());
             }
 
             if (tempLogs != null && i < tempLogs.Length)
