@@ -29,12 +29,11 @@ public class InputMapperTest : MonoBehaviour
 			PlayerPrefs2.DeleteKey("keybindings");
 		}
 		InputMapper.LoadConfig(0);
-		lastKey = (tempKeyDown = KeyCode.None);
-		// KeyCode 330 is JoystickButton0, so this caches twenty consecutive joystick button codes.
-		int num = 330;
+		lastKey = tempKeyDown = KeyCode.None;
+		// This caches twenty consecutive joystick button codes, from JoystickButton0 on.
 		for (int i = 0; i < 20; i++)
 		{
-			joyKeys[i] = (KeyCode)(num + i);
+			joyKeys[i] = KeyCode.JoystickButton0 + i;
 		}
 		axisValueName = string.Empty;
 		string[] joystickNames = Input.GetJoystickNames();
@@ -64,26 +63,24 @@ public class InputMapperTest : MonoBehaviour
 			tempKeyDown = KeyCode.None;
 			return;
 		}
-		int num = 0;
-		while (num < joyAxes.Length)
+		for (int i = 0; i < joyAxes.Length; i++)
 		{
-			if (Input.GetAxis(joyAxes[num]) != 0f)
+			if (Input.GetAxis(joyAxes[i]) != 0f)
 			{
-				LogMgr.Log("Joy axis " + num);
+				LogMgr.Log("Joy axis " + i);
 			}
-			num++;
 		}
 	}
 
 	private void OnGUI()
 	{
-		if (GUILayout.Button("Save", new GUILayoutOption[0]))
+		if (GUILayout.Button("Save"))
 		{
 			string value = InputMapper.SaveBindingsToJSON();
 			// Saved under the active configuration name, the same key Load reads back.
 			PlayerPrefs2.SetString(InputMapper.currentConfigName, value);
 		}
-		if (GUILayout.Button("Load", new GUILayoutOption[0]))
+		if (GUILayout.Button("Load"))
 		{
 			string saved = PlayerPrefs2.GetString(InputMapper.currentConfigName, string.Empty);
 			// An empty string means nothing was saved, so the current bindings are kept.
@@ -92,12 +89,12 @@ public class InputMapperTest : MonoBehaviour
 				InputMapper.LoadBindingsFromJSON(saved);
 			}
 		}
-		if (GUILayout.Button("Reset", new GUILayoutOption[0]))
+		if (GUILayout.Button("Reset"))
 		{
 			InputMapper.LoadConfig(0);
 		}
-		GUILayout.Label(lastKeyName, new GUILayoutOption[0]);
-		GUILayout.Box(axisValueName, new GUILayoutOption[0]);
+		GUILayout.Label(lastKeyName);
+		GUILayout.Box(axisValueName);
 		Event current = Event.current;
 		if (current.type == EventType.KeyDown)
 		{

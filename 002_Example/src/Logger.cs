@@ -20,7 +20,7 @@ public class Logger : MonoBehaviour
 		GUILayout.BeginArea(new Rect(0f, Screen.height - 140, Screen.width, 140f));
 		foreach (string item in queue)
 		{
-			GUILayout.Label(item, new GUILayoutOption[0]);
+			GUILayout.Label(item);
 		}
 		GUILayout.EndArea();
 	}
