@@ -17,16 +17,16 @@ public class DetachChildrenAndDestroy : MonoBehaviour
 		{
 			// Children are copied to a list first because re-parenting them while iterating the
 			// transform would change it.
-			List<Transform> list = new List<Transform>();
-			foreach (Transform item in transform)
+			List<Transform> children = new List<Transform>();
+			foreach (Transform child in transform)
 			{
-				list.Add(item);
+				children.Add(child);
 			}
-			foreach (Transform item2 in list)
+			foreach (Transform child in children)
 			{
-				item2.parent = transform.parent;
+				child.parent = transform.parent;
 			}
 		}
-		Object.Destroy(base.gameObject);
+		Object.Destroy(gameObject);
 	}
 }
