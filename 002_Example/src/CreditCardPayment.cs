@@ -58,7 +58,7 @@ public class CreditCardPayment : MonoBehaviour
         PWOneTimeToken token=new PWOneTimeToken();
         token.Create(Paymentwall.PWBase.GetAppKey(), (string)data[@"creditCardNumber"], month, year, (string)data[@"creditCardSecurity"]);
         // A new PWCharge component is added on each purchase.
-        PWCharge charger = gameObject.AddComponent<PWCharge>() as PWCharge;
+        PWCharge charger = gameObject.AddComponent<PWCharge>();
         // The price and fingerprint are sent as strings, and 50 coins gives "50 Coins" and
         // "coins50".
         yield return StartCoroutine(charger.Create(token, (string)data[@"creditCardEmail"],

@@ -42,7 +42,7 @@ public class GameInitializer : MonoBehaviour
         {
             GameObject pref = includedPrefabs[i];
             if (pref == null) continue;
-            var inst = (GameObject) GameObject.Instantiate(pref);
+            var inst = GameObject.Instantiate(pref);
             // The slot is replaced by the live instance, so FindComponent searches scene objects
             // and not prefab assets.
             includedPrefabs[i] = inst;
