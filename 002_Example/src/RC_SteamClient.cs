@@ -156,13 +156,13 @@ internal class RC_SteamClient : MonoBehaviour
 		// Steam ID and the Base64 ticket.
 		if (pCallback.m_eResult == EResult.k_EResultOK)
 		{
-			string[] array = new string[3]
+			string[] loginParams = new string[3]
 			{
 				"steam",
 				string.Empty + SteamUser.GetSteamID(),
 				ByteArrayToString(m_Ticket)
 			};
-			masterServer.SendMessage("doPlatformLoginWithParams", array);
+			masterServer.SendMessage("doPlatformLoginWithParams", loginParams);
 		}
 		LogMgr.Log("[" + 163 + " - GetAuthSessionTicketResponse] - " + pCallback.m_hAuthTicket + " -- " + pCallback.m_eResult);
 	}
