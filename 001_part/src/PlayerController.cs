@@ -205,16 +205,16 @@ public class PlayerController : MonoBehaviour, IUpdateable
         else
         {
             int newState;
-            bool allowPingativeState = (ClientScript.teamCount == 0 || GameControllerScript.thePlayerController.teamID != teamID || (ClientScript.teamID != -1 && ClientScript.teamID != teamID));
+            bool isEnemy = (ClientScript.teamCount == 0 || GameControllerScript.thePlayerController.teamID != teamID || (ClientScript.teamID != -1 && ClientScript.teamID != teamID));
             float sqrDistanceToViewer = (playerCamera.transform.position - theCharacter.transform.position).sqrMagnitude;
-            if (ClientScript.mapID == 14 && !ClientScript.allowKillInBaseCamp) allowPingativeState = false;
+            if (ClientScript.mapID == 14 && !ClientScript.allowKillInBaseCamp) isEnemy = false;
 
-            this.isInView = !allowPingativeState && !operable;
-            if (!allowPingativeState && operable) isInView = true;
+            this.isInView = !isEnemy && !operable;
+            if (!isEnemy && operable) isInView = true;
             Vector3 screenPos = playerCamera.WorldToScreenPoint(centeredPosition);
             bool isInScreenCenter = Mathf.Abs(Screen.width / 2 - screenPos.x) < Screen.width * 0.05f && Mathf.Abs(Screen.height / 2 - screenPos.y) < Screen.height * 0.05f;
             bool isReticleOverTarget = reticleOverTarget != null && (reticleOverTarget == transform || reticleOverTarget == transform.root);
-            if (allowPingativeState)
+            if (isEnemy)
             {
                 if (sqrDistanceToViewer < 9 || ((operable || isReticleOverTarget) && sqrDistanceToViewer < 400))
                     newState = 2;
@@ -389,45 +389,45 @@ public class PlayerController : MonoBehaviour, IUpdateable
     public virtual void OnDrawGUI()
     {
         if (CameraControllerScript.isRocketCam() || GameControllerScript.getGameMenuVisible() || !NetworkFunctions.network.isClient) return;
-        bool allowPingativeState = false;
+        bool isEnemy = false;
         float s = LobbyController.scaleRatio;
         Vector3 characterPosition = Vector3.zero;
         Vector2 textSize = new Vector2();
         Vector2 clanSize = new Vector2();
         Vector2 levelSize = new Vector2();
         bool isMine = networkPlayerScript.isMine();
-        int gClass = 0;
-        string temp = null;
+        int classIconIndex = 0;
+        string shownName = null;
         int nameLength = 15;
         if (!isMine && !(GameControllerScript.thePlayerController && GameControllerScript.thePlayerController.weaponsControllerScript
             && GameControllerScript.thePlayerController.weaponsControllerScript.currentGun && GameControllerScript.thePlayerController.weaponsControllerScript.currentGun.scopeCamera
             && GameControllerScript.thePlayerController.isIronSight()))
         {
-            allowPingativeState = (ClientScript.teamCount == 0 || (GameControllerScript.thePlayerController != null && GameControllerScript.thePlayerController.teamID != teamID) || (ClientScript.teamID != -1 && ClientScript.teamID != teamID));
+            isEnemy = (ClientScript.teamCount == 0 || (GameControllerScript.thePlayerController != null && GameControllerScript.thePlayerController.teamID != teamID) || (ClientScript.teamID != -1 && ClientScript.teamID != teamID));
             float sqrDistanceToViewer = (playerCamera.transform.position - theCharacter.transform.position).sqrMagnitude;
             //BaseCamp
-            if (ClientScript.mapID == 14 && !ClientScript.allowKillInBaseCamp) allowPingativeState = false;
-            this.isInView = !allowPingativeState && !operable;
-            if (!allowPingativeState && operable) isInView = true;
+            if (ClientScript.mapID == 14 && !ClientScript.allowKillInBaseCamp) isEnemy = false;
+            this.isInView = !isEnemy && !operable;
+            if (!isEnemy && operable) isInView = true;
 
             if (isInView || sqrDistanceToViewer < 400 || playerMessages.Count > 0)
             {
                 bool isNotOperable = !operable;
                 if (!GameSettingsController.hideHUD && !(GameControllerScript.thePlayerController == this))
                 {
-                    if (((reticleOverTarget == transform) && GameControllerScript.thePlayerController && GameControllerScript.thePlayerController.networkPlayerScript.isMine() && !GameControllerScript.thePlayerController.isIronSight()) || (allowPingativeState && (sqrDistanceToViewer < 9 || !isNotOperable && sqrDistanceToViewer < 400)) || !allowPingativeState)
+                    if (((reticleOverTarget == transform) && GameControllerScript.thePlayerController && GameControllerScript.thePlayerController.networkPlayerScript.isMine() && !GameControllerScript.thePlayerController.isIronSight()) || (isEnemy && (sqrDistanceToViewer < 9 || !isNotOperable && sqrDistanceToViewer < 400)) || !isEnemy)
                     {
                         characterPosition = playerCamera.WorldToScreenPoint(theCharacter.headCollider.transform.position + theCharacter.headCollider.center + new Vector3(0, theCharacter.headCollider.radius, 0));
                         characterPosition.y += 10 * s;
                         characterPosition.x += 10 * s;
                         if (characterPosition.z > 0)
                         {
-                            if (characterPosition.z < 9 || allowPingativeState || ((!reticleOverTarget && (Mathf.Abs(Screen.height * 0.5f - characterPosition.y) < Screen.height * 0.05f && Mathf.Abs(Screen.width * 0.5f - characterPosition.x) < Screen.width * 0.05f)) || (reticleOverTarget != null && (reticleOverTarget == transform.root))))
+                            if (characterPosition.z < 9 || isEnemy || ((!reticleOverTarget && (Mathf.Abs(Screen.height * 0.5f - characterPosition.y) < Screen.height * 0.05f && Mathf.Abs(Screen.width * 0.5f - characterPosition.x) < Screen.width * 0.05f)) || (reticleOverTarget != null && (reticleOverTarget == transform.root))))
                             {
 
-                                temp = playerName;
-                                if (temp.Length > nameLength) temp = temp.Substring(0, nameLength) + "...";
-                                textSize = GUI.skin.label.CalcSize(new GUIContent(temp));
+                                shownName = playerName;
+                                if (shownName.Length > nameLength) shownName = shownName.Substring(0, nameLength) + "...";
+                                textSize = GUI.skin.label.CalcSize(new GUIContent(shownName));
                                 if (clanName != string.Empty && clanName.Length < 6) clanSize = GUI.skin.label.CalcSize(new GUIContent("[" + clanName + "]"));
                                 Player player = ClientScript.players[networkPlayerScript.playerID];
                                 levelSize = GUI.skin.label.CalcSize(new GUIContent("(" + player.level + ")"));
@@ -435,15 +435,15 @@ public class PlayerController : MonoBehaviour, IUpdateable
                                 if (clanName != string.Empty && clanName.Length >= 6) offset = (int)(20 * s);
 
                                 if (ClientScript.teamCount != 0 && networkPlayerScript.teamID != -1) GUI.color = GameControllerScript.theHudController.teamColors[networkPlayerScript.teamID];
-                                else if (ClientScript.mapID == 14 && !allowPingativeState) GUI.color = GameControllerScript.theHudController.teamColors[currentTypeID];
+                                else if (ClientScript.mapID == 14 && !isEnemy) GUI.color = GameControllerScript.theHudController.teamColors[currentTypeID];
 
-                                gClass = networkPlayerScript.infantryClass;
-                                if (gClass == -1 || gClass == 4 || gClass == 6) gClass = 0;
-                                GUI.Label(new Rect(characterPosition.x - textSize.x / 2 - 22 * s, Screen.height - characterPosition.y - textSize.y - offset - 1.0f * s, 22 * s, 22 * s), GameControllerScript.theHudController.classIcons[gClass]);
+                                classIconIndex = networkPlayerScript.infantryClass;
+                                if (classIconIndex == -1 || classIconIndex == 4 || classIconIndex == 6) classIconIndex = 0;
+                                GUI.Label(new Rect(characterPosition.x - textSize.x / 2 - 22 * s, Screen.height - characterPosition.y - textSize.y - offset - 1.0f * s, 22 * s, 22 * s), GameControllerScript.theHudController.classIcons[classIconIndex]);
                                 GUI.color = new Color(0, 0, 0, 0.55f);
-                                GUI.Label(new Rect(characterPosition.x - textSize.x / 2 + 1, (Screen.height - characterPosition.y - textSize.y - offset) + 1, textSize.x, textSize.y), temp);
+                                GUI.Label(new Rect(characterPosition.x - textSize.x / 2 + 1, (Screen.height - characterPosition.y - textSize.y - offset) + 1, textSize.x, textSize.y), shownName);
                                 GUI.Label(new Rect(characterPosition.x + textSize.x / 2 + 1, (Screen.height - characterPosition.y - textSize.y - offset) + 1, levelSize.x, levelSize.y), "(" + player.level + ")");
-                                if (allowPingativeState)
+                                if (isEnemy)
                                 {
                                     GUI.color = Color.red;
                                     if (Event.current.type == EventType.Repaint && isInView == false && sqrDistanceToViewer >= 400
@@ -462,38 +462,38 @@ public class PlayerController : MonoBehaviour, IUpdateable
                                     GUI.color = Color.green;
                                 else
                                     GUI.color = Color.white;
-                                GUI.Label(new Rect(characterPosition.x - textSize.x / 2, Screen.height - characterPosition.y - textSize.y - offset, textSize.x, textSize.y), temp);
-                                if (!allowPingativeState) GUI.color = Color.green;
+                                GUI.Label(new Rect(characterPosition.x - textSize.x / 2, Screen.height - characterPosition.y - textSize.y - offset, textSize.x, textSize.y), shownName);
+                                if (!isEnemy) GUI.color = Color.green;
                                 GUI.Label(new Rect(characterPosition.x + textSize.x / 2, Screen.height - characterPosition.y - textSize.y - offset, levelSize.x, levelSize.y), "(" + player.level + ")");
                                 if (clanName != string.Empty)
                                 {
-                                    Rect r = new Rect();
-                                    string s1 = null;
+                                    Rect clanRect = new Rect();
+                                    string clanLabel = null;
                                     if (clanName.Length < 6)
                                     {
-                                        r = new Rect(characterPosition.x + textSize.x * 0.5f + levelSize.x, Screen.height - characterPosition.y - textSize.y, clanSize.x, clanSize.y);
-                                        s1 = "[" + clanName + "]";
+                                        clanRect = new Rect(characterPosition.x + textSize.x * 0.5f + levelSize.x, Screen.height - characterPosition.y - textSize.y, clanSize.x, clanSize.y);
+                                        clanLabel = "[" + clanName + "]";
                                     }
                                     else
                                     {
                                         textSize = GUI.skin.label.CalcSize(new GUIContent(clanName));
-                                        r = new Rect(characterPosition.x - textSize.x * 0.5f, Screen.height - characterPosition.y - textSize.y - 1.0f * s, textSize.x, textSize.y);
-                                        s1 = clanName;
+                                        clanRect = new Rect(characterPosition.x - textSize.x * 0.5f, Screen.height - characterPosition.y - textSize.y - 1.0f * s, textSize.x, textSize.y);
+                                        clanLabel = clanName;
                                     }
                                     GUI.color = new Color(0, 0, 0, 0.55f);
-                                    GUI.Label(new Rect(r.x + 1, r.y + 1, r.width, r.height), s1);
+                                    GUI.Label(new Rect(clanRect.x + 1, clanRect.y + 1, clanRect.width, clanRect.height), clanLabel);
                                     GUI.color = Color.yellow;
-                                    GUI.Label(r, s1);
+                                    GUI.Label(clanRect, clanLabel);
                                     GUI.color = Color.white;
                                 }
                             }
                             else if (characterPosition.z > 0 && characterPosition.z > 0)
                             {
                                 if (ClientScript.teamCount != 0 && networkPlayerScript.teamID != -1) GUI.color = GameControllerScript.theHudController.teamColors[networkPlayerScript.teamID];
-                                else if (ClientScript.mapID == 14 && !allowPingativeState) GUI.color = GameControllerScript.theHudController.teamColors[currentTypeID];
-                                gClass = networkPlayerScript.infantryClass;
-                                if (gClass == -1 || gClass == 4 || gClass == 6) gClass = 0;
-                                GUI.Label(new Rect(characterPosition.x - 21 * s, Screen.height - characterPosition.y - 23 * s, 23 * s, 23 * s), GameControllerScript.theHudController.classIcons[gClass]);
+                                else if (ClientScript.mapID == 14 && !isEnemy) GUI.color = GameControllerScript.theHudController.teamColors[currentTypeID];
+                                classIconIndex = networkPlayerScript.infantryClass;
+                                if (classIconIndex == -1 || classIconIndex == 4 || classIconIndex == 6) classIconIndex = 0;
+                                GUI.Label(new Rect(characterPosition.x - 21 * s, Screen.height - characterPosition.y - 23 * s, 23 * s, 23 * s), GameControllerScript.theHudController.classIcons[classIconIndex]);
                             }
                         }
                     }
@@ -527,7 +527,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                 characterPosition.y += 10 * s;
                 characterPosition.x += 10 * s;
             }
-            if (characterPosition.z > 0 && (allowPingativeState && characterPosition.z < 30 || !allowPingativeState && !(characterPosition.z >= 100)))
+            if (characterPosition.z > 0 && (isEnemy && characterPosition.z < 30 || !isEnemy && !(characterPosition.z >= 100)))
             {
                 GUI.color = Color.white;
                 PlayerMessage aMessage = null;
@@ -621,21 +621,21 @@ public class PlayerController : MonoBehaviour, IUpdateable
     public virtual void drawReticle(Texture2D reticle)
     {
         int yPosition = (int)(playerCamera.pixelHeight - reticleVerticalPosition);
-        float d = (Screen.height / 550) * hitMarker.width;
-        if (d < hitMarker.width) d = hitMarker.width;
-        Vector3 v = new Vector3();
-        v.x = Screen.width * 0.5f - d * 0.5f;
-        v.y = yPosition - d * 0.5f;
+        float reticleSize = (Screen.height / 550) * hitMarker.width;
+        if (reticleSize < hitMarker.width) reticleSize = hitMarker.width;
+        Vector3 reticlePosition = new Vector3();
+        reticlePosition.x = Screen.width * 0.5f - reticleSize * 0.5f;
+        reticlePosition.y = yPosition - reticleSize * 0.5f;
         if (isIronSight())
         {
             if (weaponsControllerScript.currentGun.scopeCamera && weaponsControllerScript.currentGun.scopeAimLocator)
-                v = playerCamera.WorldToScreenPoint(weaponsControllerScript.currentGun.scopeAimLocator.position);
+                reticlePosition = playerCamera.WorldToScreenPoint(weaponsControllerScript.currentGun.scopeAimLocator.position);
             else
-                v = playerCamera.WorldToScreenPoint(weaponsControllerScript.currentGun.ironSightTip.position);
-            v.x -= d * 0.5f;
-            v.y = Screen.height - (v.y + d * 0.5f);
+                reticlePosition = playerCamera.WorldToScreenPoint(weaponsControllerScript.currentGun.ironSightTip.position);
+            reticlePosition.x -= reticleSize * 0.5f;
+            reticlePosition.y = Screen.height - (reticlePosition.y + reticleSize * 0.5f);
         }
-        GUI.DrawTexture(new Rect(v.x, v.y, d, d), reticle, ScaleMode.ScaleToFit);
+        GUI.DrawTexture(new Rect(reticlePosition.x, reticlePosition.y, reticleSize, reticleSize), reticle, ScaleMode.ScaleToFit);
     }
     public virtual Vector3 GetAimScreenPosition()
     {
@@ -1074,13 +1074,13 @@ public class PlayerController : MonoBehaviour, IUpdateable
                 }
                 if (hasGround)
                 {
-                    Vector3 operatorPos = operable.transform.position;
-                    Quaternion operatorRot = operable.transform.rotation;
+                    Vector3 originalPos = operable.transform.position;
+                    Quaternion originalRot = operable.transform.rotation;
 
                     Quaternion flatRotation = operable.transform.rotation;
-                    Vector3 asV = flatRotation.eulerAngles;
-                    asV.x = 0;
-                    flatRotation.eulerAngles = asV;
+                    Vector3 flatEuler = flatRotation.eulerAngles;
+                    flatEuler.x = 0;
+                    flatRotation.eulerAngles = flatEuler;
                     operable.transform.rotation = flatRotation;
                     averageNorms /= gPointCount;
                     averageNorms.Normalize();
@@ -1091,26 +1091,26 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     Vector3 asV1 = operable.transform.position;
                     asV1.y = aL;
                     operable.transform.position = asV1;
-                    float heightRatio = 0;
+                    float totalGroundGap = 0;
                     for (int i = 0; i < grpCount; i++)
                     {
                         anItem = operable.groundedPoints.GetChild(i);
                         if (!Physics.Raycast(anItem.position + anItem.up * 0.5f, -anItem.up, out hit, 3f, GameControllerScript.theInstance.exitVehicleIgnoreMask.value))
                         {
-                            exitPosition = operatorPos;
-                            exitRotation = operatorRot;
-                            operable.transform.position = operatorPos;
-                            operable.transform.rotation = operatorRot;
+                            exitPosition = originalPos;
+                            exitRotation = originalRot;
+                            operable.transform.position = originalPos;
+                            operable.transform.rotation = originalRot;
                             driverBail = true;
                             break;
                         }
                         else
                         {
-                            heightRatio += (anItem.position - hit.point).magnitude;
+                            totalGroundGap += (anItem.position - hit.point).magnitude;
                         }
                     }
                     if (!driverBail)
-                        operable.transform.Translate(0, -(heightRatio / gPointCount), 0);
+                        operable.transform.Translate(0, -(totalGroundGap / gPointCount), 0);
 
                     exitPosition = operable.transform.position;
                     exitRotation = operable.transform.rotation;
@@ -1307,21 +1307,21 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     if (!weapon.allowZoom || !weaponsControllerScript.currentGun || !weaponsControllerScript.currentGun.ironSight)
                         zooming = false;
                 float aZoomFOV = 60;
-                float aVar = weapon.zoom;
+                float scopeZoom = weapon.zoom;
                 if (weaponsControllerScript.currentGun && weaponsControllerScript.currentGun.scopeCamera)
                 {
                     if (weapon.variableScope)
-                        aVar = Mathf.Lerp(60 / weapon.minZoom, aVar, Mathf.Round(zoomLevel / 100 * (weapon.zoomSteps - 1)) * 1.0f / (weapon.zoomSteps - 1));
+                        scopeZoom = Mathf.Lerp(60 / weapon.minZoom, scopeZoom, Mathf.Round(zoomLevel / 100 * (weapon.zoomSteps - 1)) * 1.0f / (weapon.zoomSteps - 1));
                     if (weaponsControllerScript.currentGun.scopeEdgeLocator)
                     {
                         Vector2 posA = playerCamera.WorldToScreenPoint(weaponsControllerScript.currentGun.scopeEdgeLocator.position);
                         Vector2 posB = playerCamera.WorldToScreenPoint(weaponsControllerScript.currentGun.scopeAimLocator.position);
-                        aZoomFOV = aVar * ((posA - posB).magnitude * 2 / Screen.width);
+                        aZoomFOV = scopeZoom * ((posA - posB).magnitude * 2 / Screen.width);
                     }
                     else
-                        aZoomFOV = aVar * 0.33f;
+                        aZoomFOV = scopeZoom * 0.33f;
                 }
-                zoomFOV = aVar;
+                zoomFOV = scopeZoom;
 
                 if (weaponsControllerScript.currentGun && weaponsControllerScript.currentGun.scopeCamera && weaponsControllerScript.currentGun.scopeCamera.fieldOfView != zoomFOV)
                     weaponsControllerScript.currentGun.scopeCamera.fieldOfView = aZoomFOV;
@@ -1377,14 +1377,14 @@ public class PlayerController : MonoBehaviour, IUpdateable
 
     public virtual void addLaser(Transform origin)
     {
-        LineRenderer geom = (LineRenderer)origin.GetComponent(typeof(LineRenderer));
-        if (!geom)
+        LineRenderer laser = (LineRenderer)origin.GetComponent(typeof(LineRenderer));
+        if (!laser)
         {
             LogMgr.Log("No LineRenderer Attached");
             return;
         }
-        Vector3 backupPosition1 = origin.InverseTransformPoint(playerCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2, Screen.height / 2, 10.0f)));
-        geom.SetPosition(1, backupPosition1);
+        Vector3 laserEnd = origin.InverseTransformPoint(playerCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2, Screen.height / 2, 10.0f)));
+        laser.SetPosition(1, laserEnd);
     }
     public virtual IEnumerator toggleZoom()
     {
@@ -1806,11 +1806,11 @@ public class PlayerController : MonoBehaviour, IUpdateable
         InventoryItem item = itemScript.getInventoryItem();
         ClientScript.theInstance.specialMessage(itemScript.title);
         InventoryController.theInstance.downloadItem(item);
-        float stv = Time.time;
+        float downloadStartTime = Time.time;
         while (!item.downloadItemCompleted)
         {
             yield return null;
-            if (!(Time.time - stv > 120)) continue;
+            if (!(Time.time - downloadStartTime > 120)) continue;
             yield break;
         }
 
@@ -1868,43 +1868,43 @@ public class PlayerController : MonoBehaviour, IUpdateable
                             ClientScript.theInstance.specialMessage(Language.getText("HUD", "Target out of range!"));
                             return;
                         }
-                    Quaternion someRotation = new Quaternion();
-                    RaycastHit rh = new RaycastHit();
-                    Vector3 aPoint;
+                    Quaternion deployRotation = new Quaternion();
+                    RaycastHit surfaceHit = new RaycastHit();
+                    Vector3 deployPoint;
 
                     if (cameraPrimaryPosition || (maxRange > 1 && !deployableSpawnable.deployZone))
-                        aPoint = playerCamera.transform.position;
+                        deployPoint = playerCamera.transform.position;
                     else
-                        aPoint = theCharacter.transform.position + new Vector3(0, 0.8f, 0);
-                    bool validSport = false;
-                    if (maxRange > 0 && Physics.Raycast(aPoint, (targetPoint - aPoint), out rh, maxRange, GameControllerScript.theInstance.deployIgnoreMask.value))
+                        deployPoint = theCharacter.transform.position + new Vector3(0, 0.8f, 0);
+                    bool validSpot = false;
+                    if (maxRange > 0 && Physics.Raycast(deployPoint, (targetPoint - deployPoint), out surfaceHit, maxRange, GameControllerScript.theInstance.deployIgnoreMask.value))
                     {
-                        validSport = true;
+                        validSpot = true;
                     }
                     else
                     {
-                        aPoint += (targetPoint - aPoint).normalized * maxRange;
-                        if (Physics.Raycast(aPoint, -Vector3.up, out rh, Mathf.Infinity, GameControllerScript.theInstance.deployIgnoreMask.value))
+                        deployPoint += (targetPoint - deployPoint).normalized * maxRange;
+                        if (Physics.Raycast(deployPoint, -Vector3.up, out surfaceHit, Mathf.Infinity, GameControllerScript.theInstance.deployIgnoreMask.value))
                         {
-                            validSport = true;
+                            validSpot = true;
                         }
                         else
-                            aPoint -= Vector3.up * 1000;
+                            deployPoint -= Vector3.up * 1000;
                     }
-                    if (validSport)
+                    if (validSpot)
                     {
-                        float someFloat = 0;
-                        someFloat = Vector3.Angle(Vector3.forward, theCharacter.transform.forward);
+                        float yaw = 0;
+                        yaw = Vector3.Angle(Vector3.forward, theCharacter.transform.forward);
                         if (Vector3.Angle(Vector3.right, theCharacter.transform.forward) > Vector3.Angle(-Vector3.right, theCharacter.transform.forward))
-                            someFloat *= -1;
-                        if (Vector3.Angle(Vector3.up, rh.normal) > 120)
-                            someFloat = -someFloat + 180;
+                            yaw *= -1;
+                        if (Vector3.Angle(Vector3.up, surfaceHit.normal) > 120)
+                            yaw = -yaw + 180;
 
-                        someRotation = Quaternion.FromToRotation(Vector3.up, rh.normal);
-                        someRotation *= Quaternion.Euler(0.0f, someFloat, 0.0f);
-                        aPoint = rh.point;
+                        deployRotation = Quaternion.FromToRotation(Vector3.up, surfaceHit.normal);
+                        deployRotation *= Quaternion.Euler(0.0f, yaw, 0.0f);
+                        deployPoint = surfaceHit.point;
                     }
-                    if (Vector3.Angle(Vector3.up, rh.normal) > deployableSpawnable.stickyAngle)
+                    if (Vector3.Angle(Vector3.up, surfaceHit.normal) > deployableSpawnable.stickyAngle)
                     {
                         ClientScript.theInstance.specialMessage(Language.getText("HUD", "Can't deploy that there!"));
                         return;
@@ -1912,7 +1912,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     if (!ignoreDeployZone && deployableSpawnable.deployZone)
                     {
                         DeployZone dZone = (DeployZone)Instantiate(ClientScript.theInstance.deployZone);
-                        StartCoroutine(dZone.checkCollision(this, slot, aPoint, someRotation, deployableSpawnable.deployZone));
+                        StartCoroutine(dZone.checkCollision(this, slot, deployPoint, deployRotation, deployableSpawnable.deployZone));
                     }
                     else
                     {
@@ -1920,20 +1920,20 @@ public class PlayerController : MonoBehaviour, IUpdateable
                         {
                             if (deployableSpawnable.allowTargetPlayers)
                                 targetPlayerID = deployableSpawnable.consumableBehavior.getTargetPlayer(networkPlayerScript.playerID, reticleOverPlayerID);
-                            string s = null;
+                            string consumeError = null;
                             if (targetPlayerID == -1)
-                                s = deployableSpawnable.consumableBehavior.allowConsume(ClientScript.players[networkPlayerScript.playerID], ClientScript.players[networkPlayerScript.playerID]);
+                                consumeError = deployableSpawnable.consumableBehavior.allowConsume(ClientScript.players[networkPlayerScript.playerID], ClientScript.players[networkPlayerScript.playerID]);
                             else
-                                s = deployableSpawnable.consumableBehavior.allowConsume(ClientScript.players[networkPlayerScript.playerID], ClientScript.players[targetPlayerID]);
-                            if (s != string.Empty)
+                                consumeError = deployableSpawnable.consumableBehavior.allowConsume(ClientScript.players[networkPlayerScript.playerID], ClientScript.players[targetPlayerID]);
+                            if (consumeError != string.Empty)
                             {
-                                if (s != " ") ClientScript.theInstance.specialMessage(s);
+                                if (consumeError != " ") ClientScript.theInstance.specialMessage(consumeError);
                                 return;
                             }
                         }
 
                         InventoryController.equippedItemData[slot].coolDownTimer = Time.time + anItem.stats_reload;
-                        NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.UTILITY_ITEM_USE, RPCMode.Server, new object[] { ClientScript.serverID, slot, itemSpawnable.maxHealth, aPoint, someRotation, itemSpawnable.getOperableScriptName(), deployableSpawnable.consumableScriptName, deployableSpawnable.createInstanceOnServer, targetPlayerID });
+                        NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.UTILITY_ITEM_USE, RPCMode.Server, new object[] { ClientScript.serverID, slot, itemSpawnable.maxHealth, deployPoint, deployRotation, itemSpawnable.getOperableScriptName(), deployableSpawnable.consumableScriptName, deployableSpawnable.createInstanceOnServer, targetPlayerID });
                     }
 
                 }
@@ -2141,10 +2141,10 @@ public class PlayerController : MonoBehaviour, IUpdateable
             if (hitZone != "KillZone" && ClientScript.teamCount != 0 && attacker.teamID == teamID && attackerID != networkPlayerScript.playerID) return;
             if (method == 8 && attacker.networkPlayerController)
             {
-                Vector3 hitPosAimPos = attacker.networkPlayerController.theCharacterTransform.position;
+                Vector3 attackerPos = attacker.networkPlayerController.theCharacterTransform.position;
                 Vector3 myPos = theCharacter.myTransform.position;
-                hitPosAimPos.y = 0; myPos.y = 0;
-                if (((hitPosAimPos - myPos).sqrMagnitude > Mathf.Pow(attacker.networkPlayerController.thePlayerController.weaponsControllerScript.currentGun.primaryRange + 5, 2)))
+                attackerPos.y = 0; myPos.y = 0;
+                if (((attackerPos - myPos).sqrMagnitude > Mathf.Pow(attacker.networkPlayerController.thePlayerController.weaponsControllerScript.currentGun.primaryRange + 5, 2)))
                 {
                     kickAntiHack(DataPointType.KnifeRange);
                     return;
@@ -2321,25 +2321,25 @@ public class PlayerController : MonoBehaviour, IUpdateable
         LogMgr.Log("=====================");
         LogMgr.Log("SETTING PLAYER TYPE TO ID " + typeID);
         Vector3 spawnPosition = new Vector3();
-        Quaternion someRotation = new Quaternion();
+        Quaternion spawnRotation = new Quaternion();
         if (theCharacter != null)
         {
             spawnPosition = theCharacter.transform.position;
-            someRotation = theCharacter.transform.rotation;
+            spawnRotation = theCharacter.transform.rotation;
             theCharacter = null;
         }
         else
         {
             spawnPosition = transform.position;
-            someRotation = transform.rotation;
+            spawnRotation = transform.rotation;
 
-            float aFloat = someRotation.eulerAngles.y + 180;
-            Vector3 anEuler = someRotation.eulerAngles;
+            float aFloat = spawnRotation.eulerAngles.y + 180;
+            Vector3 anEuler = spawnRotation.eulerAngles;
             anEuler.y = aFloat;
-            someRotation.eulerAngles = anEuler;
+            spawnRotation.eulerAngles = anEuler;
         }
         currentTypeID = typeID;
-        theCharacter = (CharacterControllerScript)DynamicObjectPooler.SpawnPlayer(spawnPosition, someRotation).GetComponent(typeof(CharacterControllerScript));
+        theCharacter = (CharacterControllerScript)DynamicObjectPooler.SpawnPlayer(spawnPosition, spawnRotation).GetComponent(typeof(CharacterControllerScript));
         theCharacter.transform.parent = transform;
         theCharacter.initialize(this);
         secondaryCameraPosition = findChild("SecondaryCameraPosition", theCharacter.transform);
@@ -2405,8 +2405,8 @@ public class PlayerController : MonoBehaviour, IUpdateable
     }
     public virtual void updateGunReticle(bool useGunSpread)
     {
-        float xV = 0;
-        float yV = 0;
+        float spreadX = 0;
+        float spreadY = 0;
         if (useGunSpread)
         {
             float bulletSpread = 0;
@@ -2417,8 +2417,8 @@ public class PlayerController : MonoBehaviour, IUpdateable
                 newReticle.x = Random.Range(-bulletSpread, bulletSpread + 1);
                 newReticle.y = Random.Range(-bulletSpread, bulletSpread + 1);
             }
-            xV = newReticle.x;
-            yV = newReticle.y;
+            spreadX = newReticle.x;
+            spreadY = newReticle.y;
         }
         reticleOverTarget = null;
         reticleOverTeammate = false;
@@ -2431,8 +2431,8 @@ public class PlayerController : MonoBehaviour, IUpdateable
         {
             cameraToUse = weaponsControllerScript.currentGun.scopeCamera;
             point.y = cameraToUse.pixelHeight * 0.5f;
-            xV = 0;
-            yV = 0;
+            spreadX = 0;
+            spreadY = 0;
         }
         point.x = cameraToUse.pixelWidth * 0.5f;
         if (operable)
@@ -2442,9 +2442,9 @@ public class PlayerController : MonoBehaviour, IUpdateable
                 aRay = new Ray(seat.weapon.primaryWeaponTip.position, seat.weapon.primaryWeaponTip.forward);
             else
             {
-                xV = 0;
-                yV = 0;
-                aRay = cameraToUse.ViewportPointToRay(new Vector3((1.0f * (point.x + xV)) / cameraToUse.pixelWidth, (1.0f * (point.y + yV)) / cameraToUse.pixelHeight, 0));
+                spreadX = 0;
+                spreadY = 0;
+                aRay = cameraToUse.ViewportPointToRay(new Vector3((1.0f * (point.x + spreadX)) / cameraToUse.pixelWidth, (1.0f * (point.y + spreadY)) / cameraToUse.pixelHeight, 0));
             }
         }
         else
@@ -2457,7 +2457,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     else
                         point = cameraToUse.WorldToScreenPoint(weaponsControllerScript.currentGun.ironSightTip.position);
                 }
-            aRay = cameraToUse.ViewportPointToRay(new Vector3((1.0f * (point.x + xV)) / cameraToUse.pixelWidth, (1.0f * (point.y + yV)) / cameraToUse.pixelHeight, 0));
+            aRay = cameraToUse.ViewportPointToRay(new Vector3((1.0f * (point.x + spreadX)) / cameraToUse.pixelWidth, (1.0f * (point.y + spreadY)) / cameraToUse.pixelHeight, 0));
         }
 
         endPoint = aRay.GetPoint(maxRange);
@@ -2473,19 +2473,19 @@ public class PlayerController : MonoBehaviour, IUpdateable
             else
             {
 
-                Vector3 point2 = hitRay.point - aRay.origin;
+                Vector3 aimPoint = hitRay.point - aRay.origin;
                 lastRange = hitRay.distance;
-                if (point2.sqrMagnitude < 7 * 7)
+                if (aimPoint.sqrMagnitude < 7 * 7)
                 {
-                    point2 = point2.normalized * (float)7;
+                    aimPoint = aimPoint.normalized * (float)7;
                     lastRange = 7;
                 }
-                point2 = aRay.origin + point2;
-                setTargetPoint(point2);
-                Transform tTarget = hitRay.transform.root;
-                if (aDistance < LevelSettingsScript.theFogDistance + 25 && tTarget.CompareTag("Player") && tTarget != gameObject.transform)
+                aimPoint = aRay.origin + aimPoint;
+                setTargetPoint(aimPoint);
+                Transform hitRoot = hitRay.transform.root;
+                if (aDistance < LevelSettingsScript.theFogDistance + 25 && hitRoot.CompareTag("Player") && hitRoot != gameObject.transform)
                 {
-                    reticleOverTarget = tTarget;
+                    reticleOverTarget = hitRoot;
                     PlayerController target = reticleOverTarget.GetComponent<PlayerController>();
                     if (target != null)
                     {
@@ -2517,9 +2517,9 @@ public class PlayerController : MonoBehaviour, IUpdateable
 
 
                 //Vehicle teammate picker
-                if (aDistance < LevelSettingsScript.theFogDistance + 25 && tTarget != gameObject.transform)
+                if (aDistance < LevelSettingsScript.theFogDistance + 25 && hitRoot != gameObject.transform)
                 {
-                    OperableController oHit = tTarget.GetComponent<OperableController>();
+                    OperableController oHit = hitRoot.GetComponent<OperableController>();
                     if (oHit)
                     {
                         if (ClientScript.teamCount != 0 && oHit.teamID == teamID)
@@ -2536,11 +2536,11 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     }
                     else
                     {
-                        SpawnableObject obj = tTarget.GetComponent<SpawnableObject>();
-                        if (obj && obj.ownerID != -1)
+                        SpawnableObject hitSpawnable = hitRoot.GetComponent<SpawnableObject>();
+                        if (hitSpawnable && hitSpawnable.ownerID != -1)
                         {
-                            Player owner = ClientScript.players[obj.ownerID];
-                            if (ClientScript.teamCount != 0 && owner != null && owner.teamID == teamID && obj.ownerID != ClientScript.playerID)
+                            Player owner = ClientScript.players[hitSpawnable.ownerID];
+                            if (ClientScript.teamCount != 0 && owner != null && owner.teamID == teamID && hitSpawnable.ownerID != ClientScript.playerID)
                             {
                                 reticleTarget = 0;
                                 reticleOverTeammate = true;
