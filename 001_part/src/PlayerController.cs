@@ -149,7 +149,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
     {
         enabled = false;
         operable = null;
-        networkPlayerScript = (NetworkPlayerScript)GetComponent(typeof(NetworkPlayerScript));
+        networkPlayerScript = GetComponent<NetworkPlayerScript>();
         if (!NetworkFunctions.network.isServer && firstPersonArmInstance == null)
             firstPersonArmInstance = Object.Instantiate(firstPersonArm);
         weaponSlot = new WeaponScript[3];
@@ -412,10 +412,9 @@ public class PlayerController : MonoBehaviour, IUpdateable
 
             if (isInView || sqrDistanceToViewer < 400 || playerMessages.Count > 0)
             {
-                bool isNotOperable = !operable;
                 if (!GameSettingsController.hideHUD && !(GameControllerScript.thePlayerController == this))
                 {
-                    if (((reticleOverTarget == transform) && GameControllerScript.thePlayerController && GameControllerScript.thePlayerController.networkPlayerScript.isMine() && !GameControllerScript.thePlayerController.isIronSight()) || (isEnemy && (sqrDistanceToViewer < 9 || !isNotOperable && sqrDistanceToViewer < 400)) || !isEnemy)
+                    if (((reticleOverTarget == transform) && GameControllerScript.thePlayerController && GameControllerScript.thePlayerController.networkPlayerScript.isMine() && !GameControllerScript.thePlayerController.isIronSight()) || (isEnemy && (sqrDistanceToViewer < 9 || operable && sqrDistanceToViewer < 400)) || !isEnemy)
                     {
                         characterPosition = playerCamera.WorldToScreenPoint(theCharacter.headCollider.transform.position + theCharacter.headCollider.center + new Vector3(0, theCharacter.headCollider.radius, 0));
                         characterPosition.y += 10 * s;
@@ -439,14 +438,14 @@ public class PlayerController : MonoBehaviour, IUpdateable
 
                                 classIconIndex = networkPlayerScript.infantryClass;
                                 if (classIconIndex == -1 || classIconIndex == 4 || classIconIndex == 6) classIconIndex = 0;
-                                GUI.Label(new Rect(characterPosition.x - textSize.x / 2 - 22 * s, Screen.height - characterPosition.y - textSize.y - offset - 1.0f * s, 22 * s, 22 * s), GameControllerScript.theHudController.classIcons[classIconIndex]);
+                                GUI.Label(new Rect(characterPosition.x - textSize.x / 2 - 22 * s, Screen.height - characterPosition.y - textSize.y - offset - s, 22 * s, 22 * s), GameControllerScript.theHudController.classIcons[classIconIndex]);
                                 GUI.color = new Color(0, 0, 0, 0.55f);
                                 GUI.Label(new Rect(characterPosition.x - textSize.x / 2 + 1, (Screen.height - characterPosition.y - textSize.y - offset) + 1, textSize.x, textSize.y), shownName);
                                 GUI.Label(new Rect(characterPosition.x + textSize.x / 2 + 1, (Screen.height - characterPosition.y - textSize.y - offset) + 1, levelSize.x, levelSize.y), "(" + player.level + ")");
                                 if (isEnemy)
                                 {
                                     GUI.color = Color.red;
-                                    if (Event.current.type == EventType.Repaint && isInView == false && sqrDistanceToViewer >= 400
+                                    if (Event.current.type == EventType.Repaint && !isInView && sqrDistanceToViewer >= 400
                                    && playerMessages.Count <= 0 && (Time.time - nameHackVisibleTime > 1))
                                     {
                                         nameHackVisibleTime = Time.time;
@@ -477,7 +476,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                                     else
                                     {
                                         textSize = GUI.skin.label.CalcSize(new GUIContent(clanName));
-                                        clanRect = new Rect(characterPosition.x - textSize.x * 0.5f, Screen.height - characterPosition.y - textSize.y - 1.0f * s, textSize.x, textSize.y);
+                                        clanRect = new Rect(characterPosition.x - textSize.x * 0.5f, Screen.height - characterPosition.y - textSize.y - s, textSize.x, textSize.y);
                                         clanLabel = clanName;
                                     }
                                     GUI.color = new Color(0, 0, 0, 0.55f);
@@ -535,7 +534,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                 for (int i = 0; i < playerMessages.Count; i++)
                 {
                     aMessage = playerMessages[i];
-                    if (Time.time - aMessage.timer >= 8) { int s1 = i; i = playerMessages.Count - 1; for (; i >= s1; i--) playerMessages.RemoveAt(i);
+                    if (Time.time - aMessage.timer >= 8) { for (int j = playerMessages.Count - 1; j >= i; j--) playerMessages.RemoveAt(j);
                         break;
                     }
                     //Fade after a point
@@ -547,12 +546,11 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     Rect totalBox = new Rect(characterPosition.x - textSize.x / 2, Screen.height - characterPosition.y - (textSize.y + 1.7f) * (i + 3), textSize.x, textSize.y);
                     GUI.color = new Color(0, 0, 0, 0.7f * strength);
                     GUI.Box(new Rect(totalBox.x - 8, totalBox.y - 3, totalBox.width + 16, totalBox.height + 6), string.Empty);
-                    GUI.color = new Color(1.0f * 1.0f, 1.0f * 1.0f, 1.0f * 1.0f, strength);
+                    GUI.color = new Color(1, 1, 1, strength);
                     GUI.Label(totalBox, aMessage.message);
                 }
-                float alpha = 1;
                 Color gColor = GUI.color;
-                gColor.a = alpha;
+                gColor.a = 1;
                 GUI.color = gColor;
             }
         }
@@ -684,7 +682,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                         }
                     }
                     weaponsControllerScript.waitForReload = true;
-                    NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.ATTEMPT_RELOAD, RPCMode.Server, new object[] { ClientScript.serverID });
+                    NetworkFunctions.network.RPC(GameNetworkCommand.ATTEMPT_RELOAD, RPCMode.Server, new object[] { ClientScript.serverID });
                 }
             }
 
@@ -773,21 +771,21 @@ public class PlayerController : MonoBehaviour, IUpdateable
                         if (InputMapper.GetKeyDown("Weapon 1") && weaponIndex != 0)
                         {
                             performedAction = true;
-                            NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.CHANGE_WEAPON, RPCMode.Server, new object[] { ClientScript.serverID, 0 });
+                            NetworkFunctions.network.RPC(GameNetworkCommand.CHANGE_WEAPON, RPCMode.Server, new object[] { ClientScript.serverID, 0 });
                             changeWeapon(0);
                         }
 
                         if (!performedAction && InputMapper.GetKeyDown("Weapon 2") && weaponIndex != 1)
                         {
                             performedAction = true;
-                            NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.CHANGE_WEAPON, RPCMode.Server, new object[] { ClientScript.serverID, 1 });
+                            NetworkFunctions.network.RPC(GameNetworkCommand.CHANGE_WEAPON, RPCMode.Server, new object[] { ClientScript.serverID, 1 });
                             changeWeapon(1);
                         }
 
                         if (!performedAction && InputMapper.GetKeyDown("Weapon 3") && weaponIndex != 2)
                         {
                             performedAction = true;
-                            NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.CHANGE_WEAPON, RPCMode.Server, new object[] { ClientScript.serverID, 2 });
+                            NetworkFunctions.network.RPC(GameNetworkCommand.CHANGE_WEAPON, RPCMode.Server, new object[] { ClientScript.serverID, 2 });
                             changeWeapon(2);
                         }
 
@@ -799,13 +797,13 @@ public class PlayerController : MonoBehaviour, IUpdateable
                                 if (changeWeaponInput > 0)
                                 {
                                     performedAction = true;
-                                    NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.CHANGE_WEAPON, RPCMode.Server, new object[] { ClientScript.serverID, (weaponIndex + 1) % 3 });
+                                    NetworkFunctions.network.RPC(GameNetworkCommand.CHANGE_WEAPON, RPCMode.Server, new object[] { ClientScript.serverID, (weaponIndex + 1) % 3 });
                                     changeWeapon((weaponIndex + 1) % 3);
                                 }
                                 else
                                 {
                                     performedAction = true;
-                                    NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.CHANGE_WEAPON, RPCMode.Server, new object[] { ClientScript.serverID, (weaponIndex + 2) % 3 });
+                                    NetworkFunctions.network.RPC(GameNetworkCommand.CHANGE_WEAPON, RPCMode.Server, new object[] { ClientScript.serverID, (weaponIndex + 2) % 3 });
                                     changeWeapon((weaponIndex + 2) % 3);
                                 }
                         }
@@ -972,7 +970,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
             {
                 if (GameControllerScript.allowKeyInput && GameControllerScript.allowMouseInput && GameControllerScript.allowFiring)
                 {
-                    if ((!weaponsControllerScript.triggerShot && leftShootButton != false && (!weaponsControllerScript.currentGun || weaponsControllerScript.currentGun.type != WeaponType.SingleFire
+                    if ((!weaponsControllerScript.triggerShot && leftShootButton && (!weaponsControllerScript.currentGun || weaponsControllerScript.currentGun.type != WeaponType.SingleFire
                         || weaponsControllerScript.primaryAmmoCounter < weaponsControllerScript.primaryAmmoCount)) || leftShootButtonDown)
                     {
                         if (ClientScript.teamCount == 0 || reticleOverTarget == null || !reticleOverTeammate)
@@ -989,7 +987,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     }
 
                     //Fire Secondary
-                    if (!weaponsControllerScript.hasSecondaryWeapons && !weaponsControllerScript.isReloadingPrimary() && rightShootButtonDown != false && !GameSettingsController.holdAimKey)
+                    if (!weaponsControllerScript.hasSecondaryWeapons && !weaponsControllerScript.isReloadingPrimary() && rightShootButtonDown && !GameSettingsController.holdAimKey)
                     {
                         if (zooming || !theCharacter.theAnimationController.isAttacking())
                         {
@@ -997,7 +995,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                                 StartCoroutine(toggleZoom());
                         }
                     }
-                    else if ((!weaponsControllerScript.triggerShotSecondary && rightShootButton != false && (!weaponsControllerScript.currentGun || weaponsControllerScript.currentGun.type != WeaponType.SingleFire
+                    else if ((!weaponsControllerScript.triggerShotSecondary && rightShootButton && (!weaponsControllerScript.currentGun || weaponsControllerScript.currentGun.type != WeaponType.SingleFire
                         || weaponsControllerScript.secondaryAmmoCounter < weaponsControllerScript.secondaryAmmoCount)) || rightShootButtonDown)
                     {
                         if (ClientScript.teamCount == 0 || reticleOverTarget == null || !reticleOverTeammate)
@@ -1087,10 +1085,9 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     exitRotation = Quaternion.LookRotation(operable.transform.forward, averageNorms);
                     operable.transform.rotation = exitRotation;
                     exitPosition /= gPointCount;
-                    float aL = exitPosition.y;
-                    Vector3 asV1 = operable.transform.position;
-                    asV1.y = aL;
-                    operable.transform.position = asV1;
+                    Vector3 groundedPosition = operable.transform.position;
+                    groundedPosition.y = exitPosition.y;
+                    operable.transform.position = groundedPosition;
                     float totalGroundGap = 0;
                     for (int i = 0; i < grpCount; i++)
                     {
@@ -1164,7 +1161,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
             exitRotation = operable.transform.rotation;
         }
         StartCoroutine(operable.ignoreInput());
-        NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.ATTEMPT_EXIT, RPCMode.Server, new object[] { ClientScript.serverID, location, exitPosition, exitRotation, driverBail });
+        NetworkFunctions.network.RPC(GameNetworkCommand.ATTEMPT_EXIT, RPCMode.Server, new object[] { ClientScript.serverID, location, exitPosition, exitRotation, driverBail });
     }
 
     public virtual bool allowEnterSpawnProtection()
@@ -1209,17 +1206,17 @@ public class PlayerController : MonoBehaviour, IUpdateable
                 else multiplier = weaponSlot[weaponIndex].moveSpeed;
                 if (networkPlayerScript.networkCharacter.theCharacterController.motor.parachuteDeployed) speed = 4 * multiplier;
                 if (networkPlayerScript.networkCharacter.theCharacterController.motor.isCrouch)
-                    if (speed > 3 * multiplier && spreadSensitivity > (0.25f))
-                        aGunSpread *= 1 + ((speed - 2.5f) / (1) * 1.4f) * spreadSensitivity;
-                    else if (speed > (0.05f) * multiplier)
+                    if (speed > 3 * multiplier && spreadSensitivity > 0.25f)
+                        aGunSpread *= 1 + ((speed - 2.5f) * 1.4f) * spreadSensitivity;
+                    else if (speed > 0.05f * multiplier)
                         aGunSpread *= 0.5f + (speed / 2.5f) * 1.2f * spreadSensitivity;
                     else
                         aGunSpread *= 0.5f;
                 else
                 {
                     if (speed > 5 * multiplier && spreadSensitivity > 0.25f)
-                        aGunSpread *= 3 + ((speed - 5) / (1) * 2) * spreadSensitivity;
-                    else if (speed > (0.05f) * multiplier)
+                        aGunSpread *= 3 + ((speed - 5) * 2) * spreadSensitivity;
+                    else if (speed > 0.05f * multiplier)
                         aGunSpread *= 1 + (speed / 5) * 2 * spreadSensitivity;
                 }
                 if (isGunSpreadOff())
@@ -1281,12 +1278,9 @@ public class PlayerController : MonoBehaviour, IUpdateable
 
     public virtual void addGunRecoil()
     {
-        float aRecoil = 0;
-        aRecoil = 0.4f * recoilSensitivity;
-        recoilV += aRecoil;
+        recoilV += 0.4f * recoilSensitivity;
 
-        aRecoil = UnityEngine.Random.Range(0.25f, -0.25f) * recoilSensitivity;
-        recoilH += aRecoil;
+        recoilH += UnityEngine.Random.Range(0.25f, -0.25f) * recoilSensitivity;
 
     }
 
@@ -1311,7 +1305,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                 if (weaponsControllerScript.currentGun && weaponsControllerScript.currentGun.scopeCamera)
                 {
                     if (weapon.variableScope)
-                        scopeZoom = Mathf.Lerp(60 / weapon.minZoom, scopeZoom, Mathf.Round(zoomLevel / 100 * (weapon.zoomSteps - 1)) * 1.0f / (weapon.zoomSteps - 1));
+                        scopeZoom = Mathf.Lerp(60 / weapon.minZoom, scopeZoom, Mathf.Round(zoomLevel / 100 * (weapon.zoomSteps - 1)) / (weapon.zoomSteps - 1));
                     if (weaponsControllerScript.currentGun.scopeEdgeLocator)
                     {
                         Vector2 posA = playerCamera.WorldToScreenPoint(weaponsControllerScript.currentGun.scopeEdgeLocator.position);
@@ -1377,7 +1371,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
 
     public virtual void addLaser(Transform origin)
     {
-        LineRenderer laser = (LineRenderer)origin.GetComponent(typeof(LineRenderer));
+        LineRenderer laser = origin.GetComponent<LineRenderer>();
         if (!laser)
         {
             LogMgr.Log("No LineRenderer Attached");
@@ -1412,23 +1406,19 @@ public class PlayerController : MonoBehaviour, IUpdateable
     }
     public virtual void setCurrentWeaponVisible(bool visible, bool forced)
     {
-        Renderer foo = null;
-        Light anLight = null;
         foreach (WeaponScript weapon in weaponSlot)
         {
             if (weapon)
             {
                 foreach (Renderer aRenderer in weapon.renderers)
                 {
-                    foo = aRenderer;
-                    if (foo)
-                        foo.gameObject.SetActive(false);
+                    if (aRenderer)
+                        aRenderer.gameObject.SetActive(false);
                 }
                 foreach (Light aLight in weapon.lights)
                 {
-                    anLight = aLight;
-                    if (anLight)
-                        anLight.enabled = false;
+                    if (aLight)
+                        aLight.enabled = false;
                 }
                 if (weapon.gunAnimation)
                     weapon.gunAnimation.Stop();
@@ -1441,15 +1431,13 @@ public class PlayerController : MonoBehaviour, IUpdateable
                 {
                     foreach (Renderer aRenderer in weaponSlot[weaponIndex].renderers)
                     {
-                        foo = aRenderer;
-                        if (foo)
-                            foo.gameObject.SetActive(visible);
+                        if (aRenderer)
+                            aRenderer.gameObject.SetActive(visible);
                     }
                     foreach (Light aLight in weaponSlot[weaponIndex].lights)
                     {
-                        anLight = aLight;
-                        if (anLight)
-                            anLight.enabled = visible;
+                        if (aLight)
+                            aLight.enabled = visible;
                     }
                 }
         }
@@ -1498,7 +1486,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
         if (operable)
         {
             GameObject instance = new GameObject();
-            AudioSource operableAudioSource = (AudioSource)instance.AddComponent(typeof(AudioSource));
+            AudioSource operableAudioSource = instance.AddComponent<AudioSource>();
             operableAudioSource.dopplerLevel = 0;
             operableAudioSource.minDistance = 10;
             operableAudioSource.maxDistance = 150;
@@ -1614,9 +1602,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
     }
     public virtual void OnExit(bool ignoreView)
     {
-        Quaternion q = CameraControllerScript.theInstance.transform.rotation;
-        float aY = q.eulerAngles.y;
-        theCharacter.setCameraRotaton(aY, 0);
+        theCharacter.setCameraRotaton(CameraControllerScript.theInstance.transform.rotation.eulerAngles.y, 0);
         theCharacter.IgnoreCulling(GameControllerScript.thePlayerController == this);
         theCharacter.SetCullingVisible(true, true);
         networkPlayerScript.resetLocalBulletCount();
@@ -1697,7 +1683,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
         else
             speechTimer = Time.time + theCharacter.soundEffectController.speech1[speechID].length;
         StartCoroutine(OnSpeak(speechID));
-        NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.CHARACTER_SPEAK, RPCMode.Server, new object[] { ClientScript.serverID, speechID, teamOnly });
+        NetworkFunctions.network.RPC(GameNetworkCommand.CHARACTER_SPEAK, RPCMode.Server, new object[] { ClientScript.serverID, speechID, teamOnly });
     }
     public virtual void OnFirePrimary(Transform weaponTip)
     {
@@ -1810,13 +1796,12 @@ public class PlayerController : MonoBehaviour, IUpdateable
         while (!item.downloadItemCompleted)
         {
             yield return null;
-            if (!(Time.time - downloadStartTime > 120)) continue;
-            yield break;
+            if (Time.time - downloadStartTime > 120) yield break;
         }
 
         if (operable) yield break;    //Already inside another vehicle
         string scriptName = itemScript.spawnable.getOperableScriptName();
-        NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.OPERABLE_SPAWN, RPCMode.Server, new object[] { ClientScript.serverID, itemID, scriptName, position, rotation });
+        NetworkFunctions.network.RPC(GameNetworkCommand.OPERABLE_SPAWN, RPCMode.Server, new object[] { ClientScript.serverID, itemID, scriptName, position, rotation });
     }
 
     public virtual void useItem(int slot)
@@ -1843,7 +1828,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
             DeployableObject deployableSpawnable = null;
             int targetPlayerID = -1;
             if (itemSpawnable != null && itemSpawnable.GetType() == typeof(DeployableObject))
-                deployableSpawnable = (DeployableObject)(itemSpawnable);
+                deployableSpawnable = (DeployableObject)itemSpawnable;
 
             if (deployableSpawnable != null)
             {
@@ -1893,8 +1878,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     }
                     if (validSpot)
                     {
-                        float yaw = 0;
-                        yaw = Vector3.Angle(Vector3.forward, theCharacter.transform.forward);
+                        float yaw = Vector3.Angle(Vector3.forward, theCharacter.transform.forward);
                         if (Vector3.Angle(Vector3.right, theCharacter.transform.forward) > Vector3.Angle(-Vector3.right, theCharacter.transform.forward))
                             yaw *= -1;
                         if (Vector3.Angle(Vector3.up, surfaceHit.normal) > 120)
@@ -1911,7 +1895,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     }
                     if (!ignoreDeployZone && deployableSpawnable.deployZone)
                     {
-                        DeployZone dZone = (DeployZone)Instantiate(ClientScript.theInstance.deployZone);
+                        DeployZone dZone = Instantiate(ClientScript.theInstance.deployZone);
                         StartCoroutine(dZone.checkCollision(this, slot, deployPoint, deployRotation, deployableSpawnable.deployZone));
                     }
                     else
@@ -1933,7 +1917,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                         }
 
                         InventoryController.equippedItemData[slot].coolDownTimer = Time.time + anItem.stats_reload;
-                        NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.UTILITY_ITEM_USE, RPCMode.Server, new object[] { ClientScript.serverID, slot, itemSpawnable.maxHealth, deployPoint, deployRotation, itemSpawnable.getOperableScriptName(), deployableSpawnable.consumableScriptName, deployableSpawnable.createInstanceOnServer, targetPlayerID });
+                        NetworkFunctions.network.RPC(GameNetworkCommand.UTILITY_ITEM_USE, RPCMode.Server, new object[] { ClientScript.serverID, slot, itemSpawnable.maxHealth, deployPoint, deployRotation, itemSpawnable.getOperableScriptName(), deployableSpawnable.consumableScriptName, deployableSpawnable.createInstanceOnServer, targetPlayerID });
                     }
 
                 }
@@ -1948,7 +1932,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                 {
                     InventoryController.equippedItemData[slot].coolDownTimer = Time.time + anItem.stats_reload;
                     ClientScript.theInstance.specialMessage(anItem.title);
-                    NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.UTILITY_ITEM_USE, RPCMode.Server, new object[] { ClientScript.serverID, slot, itemSpawnable.maxHealth, Vector3.zero, Quaternion.identity, itemSpawnable.getOperableScriptName(), itemSpawnable.consumableScriptName, true, targetPlayerID });
+                    NetworkFunctions.network.RPC(GameNetworkCommand.UTILITY_ITEM_USE, RPCMode.Server, new object[] { ClientScript.serverID, slot, itemSpawnable.maxHealth, Vector3.zero, Quaternion.identity, itemSpawnable.getOperableScriptName(), itemSpawnable.consumableScriptName, true, targetPlayerID });
                 }
             }
         }
@@ -1974,10 +1958,10 @@ public class PlayerController : MonoBehaviour, IUpdateable
         ItemScript itemData = InventoryController.theInstance.masterItemList[itemID];
         SpawnableObject spawnable = null;
         if (itemData.spawnable == InventoryController.theInstance.genericSpawnable)
-            spawnable = (SpawnableObject)Instantiate(itemData.spawnable, targetPoint, targetRotation);
+            spawnable = Instantiate(itemData.spawnable, targetPoint, targetRotation);
         else
         {
-            spawnable = (SpawnableObject)Instantiate(itemData.spawnable, theCharacter.rightGun.position, theCharacter.rightGun.rotation);
+            spawnable = Instantiate(itemData.spawnable, theCharacter.rightGun.position, theCharacter.rightGun.rotation);
             if (theCharacter.theAnimationController.isCurrentView)
                 spawnable.transform.parent = FirstPersonScript.theInstance.rightGun;
             else
@@ -2069,9 +2053,9 @@ public class PlayerController : MonoBehaviour, IUpdateable
 
     public virtual bool isBetweenAngle(float a, float min, float max)
     {
-        for (; max < min; max += 360) { }
-        for (; a > max; a -= 360) { }
-        for (; a < min; a += 360) { }
+        while (max < min) max += 360;
+        while (a > max) a -= 360;
+        while (a < min) a += 360;
         return a <= max;
     }
     public virtual void setCameraTogglePrimarySecondary()
@@ -2196,9 +2180,9 @@ public class PlayerController : MonoBehaviour, IUpdateable
                         GameControllerScript.thePlayerController.hitMarkerTime = Time.time;
 
                 if (object.Equals(NetworkFunctions.network.ConnectionType, typeof(LegacyNetworkConnection)))
-                    NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.MODIFY_PLAYER_HEALTH, RPCMode.Server, new object[] { aDamage, ClientScript.sessionID, networkPlayerScript.playerID, attackerID, method });
+                    NetworkFunctions.network.RPC(GameNetworkCommand.MODIFY_PLAYER_HEALTH, RPCMode.Server, new object[] { aDamage, ClientScript.sessionID, networkPlayerScript.playerID, attackerID, method });
                 else
-                    NetworkFunctions.network.RPC((GameNetworkCommand)GameNetworkCommand.PLAYER_HEALTH, RPCMode.Server, new object[] { aDamage, ClientScript.sessionID, networkPlayerScript.playerID, attackerID, method });
+                    NetworkFunctions.network.RPC(GameNetworkCommand.PLAYER_HEALTH, RPCMode.Server, new object[] { aDamage, ClientScript.sessionID, networkPlayerScript.playerID, attackerID, method });
             }
         }
     }
@@ -2333,13 +2317,12 @@ public class PlayerController : MonoBehaviour, IUpdateable
             spawnPosition = transform.position;
             spawnRotation = transform.rotation;
 
-            float aFloat = spawnRotation.eulerAngles.y + 180;
             Vector3 anEuler = spawnRotation.eulerAngles;
-            anEuler.y = aFloat;
+            anEuler.y += 180;
             spawnRotation.eulerAngles = anEuler;
         }
         currentTypeID = typeID;
-        theCharacter = (CharacterControllerScript)DynamicObjectPooler.SpawnPlayer(spawnPosition, spawnRotation).GetComponent(typeof(CharacterControllerScript));
+        theCharacter = DynamicObjectPooler.SpawnPlayer(spawnPosition, spawnRotation).GetComponent<CharacterControllerScript>();
         theCharacter.transform.parent = transform;
         theCharacter.initialize(this);
         secondaryCameraPosition = findChild("SecondaryCameraPosition", theCharacter.transform);
@@ -2347,12 +2330,12 @@ public class PlayerController : MonoBehaviour, IUpdateable
         cameraRotationAngleY = theCharacter.transform.eulerAngles.y + 180;
         cameraRotationAngleX = 0;
 
-        hudObject = (HUDObject)theCharacter.GetComponent(typeof(HUDObject));
+        hudObject = theCharacter.GetComponent<HUDObject>();
         if (hudObject != null)
             hudObject.SetAsPlayer(networkPlayerScript);
         else
         {
-            hudObject = (HUDObject)Instantiate(HUDController.instance.hudObjectPrefab).GetComponent(typeof(HUDObject));
+            hudObject = Instantiate(HUDController.instance.hudObjectPrefab).GetComponent<HUDObject>();
             hudObject.transform.parent = theCharacter.transform;
             hudObject.transform.localPosition = Vector3.zero;
             hudObject.SetAsPlayer(networkPlayerScript);
@@ -2409,8 +2392,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
         float spreadY = 0;
         if (useGunSpread)
         {
-            float bulletSpread = 0;
-            bulletSpread = spreadAmount * 60f / fieldOfView * (Screen.height / 500f);
+            float bulletSpread = spreadAmount * 60f / fieldOfView * (Screen.height / 500f);
             Vector2 newReticle = new Vector2(-1000, -1000);
             while (newReticle.sqrMagnitude > bulletSpread * bulletSpread)
             {
@@ -2444,7 +2426,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
             {
                 spreadX = 0;
                 spreadY = 0;
-                aRay = cameraToUse.ViewportPointToRay(new Vector3((1.0f * (point.x + spreadX)) / cameraToUse.pixelWidth, (1.0f * (point.y + spreadY)) / cameraToUse.pixelHeight, 0));
+                aRay = cameraToUse.ViewportPointToRay(new Vector3((point.x + spreadX) / cameraToUse.pixelWidth, (point.y + spreadY) / cameraToUse.pixelHeight, 0));
             }
         }
         else
@@ -2457,7 +2439,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                     else
                         point = cameraToUse.WorldToScreenPoint(weaponsControllerScript.currentGun.ironSightTip.position);
                 }
-            aRay = cameraToUse.ViewportPointToRay(new Vector3((1.0f * (point.x + spreadX)) / cameraToUse.pixelWidth, (1.0f * (point.y + spreadY)) / cameraToUse.pixelHeight, 0));
+            aRay = cameraToUse.ViewportPointToRay(new Vector3((point.x + spreadX) / cameraToUse.pixelWidth, (point.y + spreadY) / cameraToUse.pixelHeight, 0));
         }
 
         endPoint = aRay.GetPoint(maxRange);
@@ -2477,7 +2459,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                 lastRange = hitRay.distance;
                 if (aimPoint.sqrMagnitude < 7 * 7)
                 {
-                    aimPoint = aimPoint.normalized * (float)7;
+                    aimPoint = aimPoint.normalized * 7;
                     lastRange = 7;
                 }
                 aimPoint = aRay.origin + aimPoint;
