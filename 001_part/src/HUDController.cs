@@ -258,7 +258,7 @@ public class HUDController : MonoBehaviour
 	private int lastCurAmmo;
 	private int lastRemainAmmo;
 	private bool wasZooming;
-	private bool wasNoShoot;
+	private bool wasOverTeammate;
 	private bool wasHitMarker;
 	private bool wasSprinting;
 	private int[] ammoCounts = new int[4];
@@ -269,7 +269,7 @@ public class HUDController : MonoBehaviour
 	private int[] objectiveTeams;
 	private int[] screenObjectIndices;
 	private HelicopterController heli;
-	private AircraftController air;
+	private AircraftController aircraft;
 	private bool isAerial;
 	private bool isChatActive;
 	private float lastChatTime;
@@ -572,13 +572,13 @@ public class HUDController : MonoBehaviour
 					else if (thePlayerController.operable.operableBehavior.GetType() == typeof(AircraftController))
 					{
 						isAerial = true;
-						air = thePlayerController.operable.operableBehavior as AircraftController;
+						aircraft = thePlayerController.operable.operableBehavior as AircraftController;
 					}
 				}
 				else
 				{
 					isAerial = false;
-					air = null;
+					aircraft = null;
 					heli = null;
 				}
 				altimeter.gameObject.SetActive(isAerial);
@@ -599,7 +599,7 @@ public class HUDController : MonoBehaviour
 			{
 				Vector3 bodyAngles = default(Vector3);
 				if (heli != null) bodyAngles = heli.heloBody.localEulerAngles;
-				else if (air != null) bodyAngles = air.aircraftBody.localEulerAngles;
+				else if (aircraft != null) bodyAngles = aircraft.aircraftBody.localEulerAngles;
 				int height = (int)thePlayerController.operable.getRootPosition().y;
 				Vector2 indicatorSize = altimeterHeightIndicator.anchorMax - altimeterHeightIndicator.anchorMin;
 				// Altitude is mapped linearly from -25 m to 250 m onto 0 to 1 and clamped. For
@@ -656,7 +656,7 @@ public class HUDController : MonoBehaviour
 		{
 			isAerial = false;
 			heli = null;
-			air = null;
+			aircraft = null;
 			reticle.sprite = null;
 			reticle.enabled = false;
 			hud.OnExitVehicle();
@@ -954,10 +954,10 @@ public class HUDController : MonoBehaviour
 			if (zooming != wasZooming) hud.OnToggleZoom(zooming);
 			// The reticle is rebuilt only when one of its inputs changes. The was* fields below
 			// hold last frame's values for this comparison.
-			if (hasVehicle != hadVehicle || zooming != wasZooming || overTeammate != wasNoShoot || hitMarker != wasHitMarker || sprinting != wasSprinting) hud.SetWeaponReticle(hasVehicle, zooming, hitMarker, overTeammate, !sprinting);
+			if (hasVehicle != hadVehicle || zooming != wasZooming || overTeammate != wasOverTeammate || hitMarker != wasHitMarker || sprinting != wasSprinting) hud.SetWeaponReticle(hasVehicle, zooming, hitMarker, overTeammate, !sprinting);
 			if (!hasVehicle && !sprinting && !zooming) hud.UpdateCrosshairSpread(spread, (int)thePlayerController.getReticlePosition().y);
 			wasZooming = zooming;
-			wasNoShoot = overTeammate;
+			wasOverTeammate = overTeammate;
 			wasHitMarker = hitMarker;
 			wasSprinting = sprinting;
 			// The timestamp of the last frame that had a mobile spawn is stored for the UI timer.
@@ -1113,7 +1113,7 @@ public class HUDController : MonoBehaviour
 					}
 					position.y = mapTop + hudObject.heightInMinimap;
 					if (isOwn) position.y = position.y + 0.1f;
-					hudObject.minimapTransform.localRotation = Quaternion.identity * flatRotation;
+					hudObject.minimapTransform.localRotation = flatRotation;
 					scale = new Vector3(objectSize, objectSize, objectSize);
 					Vector3 euler = hudObject.minimapTransform.eulerAngles;
 					euler.x = 90;
@@ -1166,17 +1166,17 @@ public class HUDController : MonoBehaviour
 		hitDirections = new List<HitDirection>();
 	}
 
-	public static void registerUpdateableGUIs(IUpdateable obj)
+	public static void registerUpdateableGUIs(IUpdateable updateable)
 	{
-		updateableHUDs.Add(obj);
+		updateableHUDs.Add(updateable);
 	}
 
-	public static void unregisterUpdateableGUIs(IUpdateable obj)
+	public static void unregisterUpdateableGUIs(IUpdateable updateable)
 	{
 		if (updateableHUDs == null) return;
 		for (int i = updateableHUDs.Count - 1; i >= 0; i--)
 		{
-			if (obj == updateableHUDs[i])
+			if (updateable == updateableHUDs[i])
 			{
 				updateableHUDs.RemoveAt(i);
 				break;
@@ -1314,32 +1314,32 @@ public class HUDController : MonoBehaviour
 		hud.PrintMessage(msg, Color.white, 3f, false);
 	}
 
-	public void printMessage(string msg, Color c)
+	public void printMessage(string msg, Color color)
 	{
-		hud.PrintMessage(msg, c, 3f, false);
+		hud.PrintMessage(msg, color, 3f, false);
 	}
 
-	public void printMessage(string msg, Color c, float t)
+	public void printMessage(string msg, Color color, float seconds)
 	{
-		hud.PrintMessage(msg, c, t, false);
+		hud.PrintMessage(msg, color, seconds, false);
 	}
 
-	public void printMessage(string msg, Color c, float t, bool p)
+	public void printMessage(string msg, Color color, float seconds, bool p)
 	{
-		hud.PrintMessage(msg, c, t, p);
+		hud.PrintMessage(msg, color, seconds, p);
 	}
 
-	public void showReward(string text, int xp, int honors, Vector3 v, bool displayOnly)
+	public void showReward(string text, int xp, int honors, Vector3 position, bool displayOnly)
 	{
 		LogMgr.LogWarning("showReward called!");
-		StartCoroutine(m_showReward(text, xp, honors, v, displayOnly));
+		StartCoroutine(m_showReward(text, xp, honors, position, displayOnly));
 	}
 
-	private IEnumerator m_showReward(string text, int xp, int honors, Vector3 v, bool displayOnly)
+	private IEnumerator m_showReward(string text, int xp, int honors, Vector3 position, bool displayOnly)
 	{
 		if (!ClientScript.isGameRanked) yield break;
-		RewardMessage reward = new RewardMessage(text, xp, honors, v);
-		if (v != GameControllerScript.nullPosition) reward.position = v;
+		RewardMessage reward = new RewardMessage(text, xp, honors, position);
+		if (position != GameControllerScript.nullPosition) reward.position = position;
 		if (!displayOnly && xp > 0)
 		{
 			// XP is credited after a 3-second delay, and only for ranked games with positive XP
@@ -1350,10 +1350,10 @@ public class HUDController : MonoBehaviour
 		}
 	}
 
-	public void displayNewRank(int metalID)
+	public void displayNewRank(int rankID)
 	{
 		CharacterControllerScript.stopMovement = true;
-		achievementRank = metalID;
+		achievementRank = rankID;
 	}
 
 	public void displayStreakAchievement(int streak)
@@ -1362,7 +1362,7 @@ public class HUDController : MonoBehaviour
 		achievementStreak = streak;
 	}
 
-	public void setPlayerListVisible(bool b)
+	public void setPlayerListVisible(bool visible)
 	{
 	}
 
@@ -1555,46 +1555,46 @@ public class HUDController : MonoBehaviour
 		instance.hud.AddDeathIndicator(v, teamID);
 	}
 
-	public static void AddHUDObject(HUDObject h)
+	public static void AddHUDObject(HUDObject hudObject)
 	{
-		hudObjects.Add(h);
+		hudObjects.Add(hudObject);
 		// IDs increase by one per object. OnMatchOpened resets the counter to 0, so the first
 		// object after that gets id 1.
-		h.id = nextHOID = nextHOID + 1;
+		hudObject.id = ++nextHOID;
 		// Only objects that are neither players nor vehicles get an on-screen marker. Those with a
 		// letter also join the lettered minimap objective list.
-		if (!h.isPlayerObject && h.operable == null)
+		if (!hudObject.isPlayerObject && hudObject.operable == null)
 		{
-			GetSpriteIDs(h);
+			GetSpriteIDs(hudObject);
 			if (instance.screenObjects == null) instance.screenObjects = new List<HUDObject>();
-			instance.screenObjects.Add(h);
-			instance.hud.AddScreenHUDObject(h);
-			if (!string.IsNullOrEmpty(h.letter))
+			instance.screenObjects.Add(hudObject);
+			instance.hud.AddScreenHUDObject(hudObject);
+			if (!string.IsNullOrEmpty(hudObject.letter))
 			{
 				if (instance.minimapObjectives == null) instance.minimapObjectives = new List<HUDObject>();
-				instance.minimapObjectives.Add(h);
+				instance.minimapObjectives.Add(hudObject);
 				// The list is kept sorted by letter, and the index handed to the UI is the
 				// object's sorted position. The UI's list must follow the same order.
 				instance.minimapObjectives.Sort((h1, h2) => string.Compare(h1.letter, h2.letter));
-				int index = instance.minimapObjectives.IndexOf(h);
-				instance.hud.AddMinimapObjective(h, index);
+				int index = instance.minimapObjectives.IndexOf(hudObject);
+				instance.hud.AddMinimapObjective(hudObject, index);
 			}
 		}
 	}
 
-	public static void RemoveHUDObject(HUDObject o)
+	public static void RemoveHUDObject(HUDObject hudObject)
 	{
-		if (o == null) return;
-		if (o.mapObject != null) o.mapObject.enabled = false;
-		if (o == instance.curProgressObject) HideProgress();
-		if (!o.isPlayerObject && o.operable == null)
+		if (hudObject == null) return;
+		if (hudObject.mapObject != null) hudObject.mapObject.enabled = false;
+		if (hudObject == instance.curProgressObject) HideProgress();
+		if (!hudObject.isPlayerObject && hudObject.operable == null)
 		{
 			int index = -1;
 			if (instance.screenObjects != null)
 			{
 				// screenObjects and the UI's screen object list are kept index-aligned, so the
 				// same index is removed from both. The same applies to minimapObjectives.
-				index = instance.screenObjects.IndexOf(o);
+				index = instance.screenObjects.IndexOf(hudObject);
 				if (index != -1)
 				{
 					instance.screenObjects.RemoveAt(index);
@@ -1603,7 +1603,7 @@ public class HUDController : MonoBehaviour
 			}
 			if (instance.minimapObjectives != null)
 			{
-				index = instance.minimapObjectives.IndexOf(o);
+				index = instance.minimapObjectives.IndexOf(hudObject);
 				if (index != -1)
 				{
 					instance.minimapObjectives.RemoveAt(index);
@@ -1611,27 +1611,27 @@ public class HUDController : MonoBehaviour
 				}
 			}
 		}
-		hudObjects.Remove(o);
+		hudObjects.Remove(hudObject);
 	}
 
-	public static void GetSpriteIDs(HUDObject h)
+	public static void GetSpriteIDs(HUDObject hudObject)
 	{
-		if (h == null) return;
-		if (h.primaryTexture != null) h.primarySpriteID = instance.hud.GetSpriteID(h.primaryTexture);
-		if (h.secondaryTexture != null) h.secondarySpriteID = instance.hud.GetSpriteID(h.secondaryTexture);
-		if (h.minimapTex != null) h.minimapSpriteID = instance.hud.GetSpriteID(h.minimapTex);
+		if (hudObject == null) return;
+		if (hudObject.primaryTexture != null) hudObject.primarySpriteID = instance.hud.GetSpriteID(hudObject.primaryTexture);
+		if (hudObject.secondaryTexture != null) hudObject.secondarySpriteID = instance.hud.GetSpriteID(hudObject.secondaryTexture);
+		if (hudObject.minimapTex != null) hudObject.minimapSpriteID = instance.hud.GetSpriteID(hudObject.minimapTex);
 	}
 
-	public static void ShowProgress(HUDObject ho)
+	public static void ShowProgress(HUDObject hudObject)
 	{
-		if (ho != null)
+		if (hudObject != null)
 		{
-			instance.curProgressObject = ho;
+			instance.curProgressObject = hudObject;
 			instance.showProgress = true;
 			// Current and target progress both start at the real value so the bar does not animate
 			// in from an old value.
-			instance.nextProgress = instance.curProgress = ho.GetProgress();
-			instance.hud.ShowProgress(instance.curProgress, (int)ho.curTeam, ho.primarySpriteID, ho.letter);
+			instance.nextProgress = instance.curProgress = hudObject.GetProgress();
+			instance.hud.ShowProgress(instance.curProgress, (int)hudObject.curTeam, hudObject.primarySpriteID, hudObject.letter);
 		}
 		else
 		{
@@ -1648,21 +1648,21 @@ public class HUDController : MonoBehaviour
 		instance.showProgress = false;
 	}
 
-	public static void ShowInteract(object o, string message)
+	public static void ShowInteract(object key, string message)
 	{
-		if (o == null) return;
-		HUDCtrl.theInstance.ShowInteract(o, message);
+		if (key == null) return;
+		HUDCtrl.theInstance.ShowInteract(key, message);
 	}
 
-	public static void HideInteract(object o)
+	public static void HideInteract(object key)
 	{
 		if (instance.curInteractObject != null)
 		{
 			// The object is matched by reference or by Equals, so an equal but distinct key also
 			// clears it.
-			if (instance.curInteractObject == o || instance.curInteractObject.Equals(o)) instance.curInteractObject = null;
+			if (instance.curInteractObject == key || instance.curInteractObject.Equals(key)) instance.curInteractObject = null;
 		}
-		instance.hud.HideInteract(o, false);
+		instance.hud.HideInteract(key, false);
 	}
 
 	public static void OnMatchOpened()
@@ -2071,7 +2071,7 @@ public class HUDController : MonoBehaviour
 				if (activeBoosts[i] != null && isLocalPlayer)
 				{
 					ItemData data = InventoryController.getEquippedItemData(activeBoosts[i].itemID);
-					if (data != null) boostExpirations[i] = (int)data.expiration;
+					if (data != null) boostExpirations[i] = data.expiration;
 					else boostExpirations[i] = -1;
 				}
 				else boostExpirations[i] = int.MaxValue;
@@ -2095,16 +2095,16 @@ public class HUDController : MonoBehaviour
 		RewardGUI.AddReward(reward);
 	}
 
-	public static void DisplayEarnedAchievement(Achievement a, PlayerAchievement pa)
+	public static void DisplayEarnedAchievement(Achievement achievement, PlayerAchievement playerAchievement)
 	{
-		instance.StartCoroutine(instance._DisplayEarnedAchievement(a, pa));
+		instance.StartCoroutine(instance._DisplayEarnedAchievement(achievement, playerAchievement));
 	}
 
-	private IEnumerator _DisplayEarnedAchievement(Achievement a, PlayerAchievement pa)
+	private IEnumerator _DisplayEarnedAchievement(Achievement achievement, PlayerAchievement playerAchievement)
 	{
-		LogMgr.LogWarning(LogCategory.PlayerController, "DEA fromm " + a.achievementName);
+		LogMgr.LogWarning(LogCategory.PlayerController, "DEA fromm " + achievement.achievementName);
 		HUDReward reward = null;
-		if (pa != null && pa.IsCompleted)
+		if (playerAchievement != null && playerAchievement.IsCompleted)
 		{
 			reward = new HUDReward(3);
 		}
@@ -2112,12 +2112,12 @@ public class HUDController : MonoBehaviour
 		{
 			reward = new HUDReward(2);
 		}
-		if (a.type == AchievementType.Achievement)
+		if (achievement.type == AchievementType.Achievement)
 		{
 			reward.text[0] = "Earned new Achievement!";
 			reward.image = genericAchievementTextures[0];
 		}
-		else if (a.type == AchievementType.Mission)
+		else if (achievement.type == AchievementType.Mission)
 		{
 			reward.text[0] = "Completed Mission!";
 			reward.image = genericAchievementTextures[1];
@@ -2126,38 +2126,38 @@ public class HUDController : MonoBehaviour
 		{
 			reward.noBackground = true;
 			reward.text[0] = "Earned new Badge!";
-			Sprite icon = AchievementViewController.GetIcon(a.thumbnailID);
+			Sprite icon = AchievementViewController.GetIcon(achievement.thumbnailID);
 			reward.image = icon.texture;
 			if (icon.packed)
 			{
 				reward.packed = true;
-				reward.coords = new Rect((1f * icon.textureRect.x) / reward.image.width, (1f * icon.textureRect.y) / reward.image.height, (1f * icon.textureRect.width) / reward.image.width, (1f * icon.textureRect.height) / reward.image.height);
+				reward.coords = new Rect(icon.textureRect.x / reward.image.width, icon.textureRect.y / reward.image.height, icon.textureRect.width / reward.image.width, icon.textureRect.height / reward.image.height);
 			}
-			Rect iconRect = new Rect(0f, 0f, (icon.textureRect.width - icon.border.x) - icon.border.z, (icon.textureRect.height - icon.border.y) - icon.border.w);
+			Rect iconRect = new Rect(0f, 0f, icon.textureRect.width - icon.border.x - icon.border.z, icon.textureRect.height - icon.border.y - icon.border.w);
 			// A non-square badge gets an aspect ratio that scales its longer side relative to the
 			// shorter side. For example, 128 x 64 gives (2, 1).
 			if (iconRect.width != iconRect.height)
 			{
 				if (iconRect.width > iconRect.height)
 				{
-					reward.aspect = new Vector2((1f * iconRect.width) / iconRect.height, 1f);
+					reward.aspect = new Vector2(iconRect.width / iconRect.height, 1f);
 				}
 				else
 				{
-					reward.aspect = new Vector2(1f, (1f * iconRect.height) / iconRect.width);
+					reward.aspect = new Vector2(1f, iconRect.height / iconRect.width);
 				}
 				reward.useAspect = true;
 			}
 		}
-		reward.text[1] = a.achievementName;
+		reward.text[1] = achievement.achievementName;
 		reward.textColors[1] = Color.yellow;
-		if (pa != null && pa.IsCompleted)
+		if (playerAchievement != null && playerAchievement.IsCompleted)
 		{
-			reward.text[2] = a.FormatReward();
-			if (a.rewardItemID > -1)
+			reward.text[2] = achievement.FormatReward();
+			if (achievement.rewardItemID > -1)
 			{
 				ItemReference itemReference = new ItemReference();
-				yield return StartCoroutine(InventoryViewController.instance.LoadItemInfo(a.rewardItemID, itemReference));
+				yield return StartCoroutine(InventoryViewController.instance.LoadItemInfo(achievement.rewardItemID, itemReference));
 				if (itemReference != null) reward.text[2] = reward.text[2].Replace("^0", itemReference.itemName);
 			}
 		}
@@ -2185,7 +2185,7 @@ public class HUDController : MonoBehaviour
 		instance.hud.SetPlayerNameAndClass(playerName, playerClass, teamID);
 		instance.hud.ClearHitAndDeathIndicators();
 		instance.hud.UpdatePlayerNamesByTeam(teamID);
-		if (instance.thePlayerController != null && instance.thePlayerController.networkPlayerScript.isMine()) instance.hud.SetWeaponReticle(instance.thePlayerController.operable != null, instance.wasZooming, instance.wasHitMarker, instance.wasNoShoot, !instance.wasSprinting);
+		if (instance.thePlayerController != null && instance.thePlayerController.networkPlayerScript.isMine()) instance.hud.SetWeaponReticle(instance.thePlayerController.operable != null, instance.wasZooming, instance.wasHitMarker, instance.wasOverTeammate, !instance.wasSprinting);
 		else instance.hud.SetWeaponReticle(false, false, false, false, false);
 	}
 
@@ -2604,11 +2604,11 @@ public class HUDController : MonoBehaviour
 		hud.AddChat(senderID, sender, msg, color, type);
 	}
 
-	public void SetChatTyping(bool b)
+	public void SetChatTyping(bool typing)
 	{
-		isChatActive = b;
-		hud.SetChatTyping(b);
-		if (!b) lastChatTime = Time.time;
+		isChatActive = typing;
+		hud.SetChatTyping(typing);
+		if (!typing) lastChatTime = Time.time;
 	}
 
 	public void OnSendChatMessage(int mode, string text)
