@@ -62,13 +62,13 @@ public class SettingsViewController : MonoBehaviour
 		Hashtable result = new Hashtable();
 		if (type == 0)
 		{
-			int num = GameSettingsController.resolutionWidthSetting;
-			int num2 = GameSettingsController.resolutionHeightSetting;
+			int savedWidth = GameSettingsController.resolutionWidthSetting;
+			int savedHeight = GameSettingsController.resolutionHeightSetting;
 			GameSettingsController.resolutionWidthSetting = 0;
 			GameSettingsController.resolutionHeightSetting = 0;
 			result = SettingsViewController.GetQualitySettings(1);
-			GameSettingsController.resolutionWidthSetting = num;
-			GameSettingsController.resolutionHeightSetting = num2;
+			GameSettingsController.resolutionWidthSetting = savedWidth;
+			GameSettingsController.resolutionHeightSetting = savedHeight;
 		}
 		else if (type == 1)
 		{
@@ -109,36 +109,32 @@ public class SettingsViewController : MonoBehaviour
 			// height is nearest 2000. For example, 1280x720 sums to 2000, a difference of 0. With
 			// no resolutions at all it stays 0.
 			hashtable[@"Resolution"] = 0;
-			bool flag = true;
-			int num = (Screen.resolutions.Length - 1);
-			while (num >= 0)
+			bool noExactMatch = true;
+			for (int i = Screen.resolutions.Length - 1; i >= 0; i--)
 			{
-				if (GameSettingsController.resolutionWidthSetting == Screen.resolutions[num].width && GameSettingsController.resolutionHeightSetting == Screen.resolutions[num].height)
+				if (GameSettingsController.resolutionWidthSetting == Screen.resolutions[i].width && GameSettingsController.resolutionHeightSetting == Screen.resolutions[i].height)
 				{
-					hashtable[@"Resolution"] = num;
-					flag = false;
+					hashtable[@"Resolution"] = i;
+					noExactMatch = false;
 					break;
 				}
-				num--;
 			}
-			if (flag)
+			if (noExactMatch)
 			{
-				float num2 = -1f;
-				int num3 = 0;
-				num = (Screen.resolutions.Length - 1);
-				while (num >= 0)
+				float bestDifference = -1f;
+				int bestIndex = 0;
+				for (int i = Screen.resolutions.Length - 1; i >= 0; i--)
 				{
-					float num4 = Mathf.Abs(2000f - (float)(Screen.resolutions[num].width + Screen.resolutions[num].height));
+					float difference = Mathf.Abs(2000f - (Screen.resolutions[i].width + Screen.resolutions[i].height));
 					// -1 means no candidate yet. The scan runs from the last index down and uses a
 					// strict <, so on a tie the higher index wins.
-					if (num4 < num2 || num2 == -1f)
+					if (difference < bestDifference || bestDifference == -1f)
 					{
-						num2 = num4;
-						num3 = num;
+						bestDifference = difference;
+						bestIndex = i;
 					}
-					num--;
 				}
-				hashtable[@"Resolution"] = num3;
+				hashtable[@"Resolution"] = bestIndex;
 			}
 			hashtable.Add("Quality", GameSettingsController.qualityMode);
 			hashtable.Add("TexQuality", GameSettingsController.qualitySetting);
@@ -193,8 +189,8 @@ public class SettingsViewController : MonoBehaviour
 			}
 			// Distances are stored as ints and shown as fractions, so 70 becomes 0.7.
 			// ApplySettings multiplies by 100 and rounds back.
-			hashtable.Add("Shadow", (float)GameSettingsController.shadowDistance / 100f);
-			hashtable.Add("View", (float)GameSettingsController.clippingDistance / 100f);
+			hashtable.Add("Shadow", GameSettingsController.shadowDistance / 100f);
+			hashtable.Add("View", GameSettingsController.clippingDistance / 100f);
 			if (GameSettingsController.bloodlust)
 			{
 				hashtable.Add("Blood", 1);
@@ -285,7 +281,7 @@ public class SettingsViewController : MonoBehaviour
 			{
 				hashtable.Add("Music", 0);
 			}
-			hashtable.Add("MVol", (float)GameSettingsController.musicVolume / 100f);
+			hashtable.Add("MVol", GameSettingsController.musicVolume / 100f);
 			if (GameSettingsController.audioOn)
 			{
 				hashtable.Add("Sound", 1);
@@ -294,7 +290,7 @@ public class SettingsViewController : MonoBehaviour
 			{
 				hashtable.Add("Sound", 0);
 			}
-			hashtable.Add("SVol", (float)GameSettingsController.audioVolume / 100f);
+			hashtable.Add("SVol", GameSettingsController.audioVolume / 100f);
 		}
 		if (type == 3)
 		{
@@ -310,27 +306,27 @@ public class SettingsViewController : MonoBehaviour
 		if (type == 0)
 		{
 			// Must be a valid index into Screen.resolutions.
-			int num = RuntimeServices.UnboxInt32(sets[@"Resolution"]);
-			int num2 = GameSettingsController.resolutionWidthSetting;
-			int num3 = GameSettingsController.resolutionHeightSetting;
-			GameSettingsController.resolutionWidthSetting = Screen.resolutions[num].width;
-			GameSettingsController.resolutionHeightSetting = Screen.resolutions[num].height;
+			int resolutionIndex = RuntimeServices.UnboxInt32(sets[@"Resolution"]);
+			int oldWidth = GameSettingsController.resolutionWidthSetting;
+			int oldHeight = GameSettingsController.resolutionHeightSetting;
+			GameSettingsController.resolutionWidthSetting = Screen.resolutions[resolutionIndex].width;
+			GameSettingsController.resolutionHeightSetting = Screen.resolutions[resolutionIndex].height;
 			// A changed resolution is applied right away only in fullscreen. Otherwise it is only
 			// stored.
 			if (Screen.fullScreen)
 			{
-				if (num2 != GameSettingsController.resolutionWidthSetting || num3 != GameSettingsController.resolutionHeightSetting)
+				if (oldWidth != GameSettingsController.resolutionWidthSetting || oldHeight != GameSettingsController.resolutionHeightSetting)
 				{
 					GameSettingsController.setResolution(true);
 				}
 			}
 			GameSettingsController.qualityMode = RuntimeServices.UnboxInt32(sets[@"Quality"]);
-			int num4 = RuntimeServices.UnboxInt32(sets[@"TexQuality"]);
+			int texQuality = RuntimeServices.UnboxInt32(sets[@"TexQuality"]);
 			// Runs before the effect flags below are written, so any of those flags it sets end up
 			// with the table's values.
-			if (num4 != GameSettingsController.qualitySetting)
+			if (texQuality != GameSettingsController.qualitySetting)
 			{
-				GameSettingsController.qualitySetting = num4;
+				GameSettingsController.qualitySetting = texQuality;
 				GameSettingsController.matchQualityOptions();
 			}
 			GameSettingsController.colorEffect = RuntimeServices.UnboxBoolean(sets[@"ColorEffect"]);
@@ -346,13 +342,13 @@ public class SettingsViewController : MonoBehaviour
 			{
 				GameSettingsController.ambientOcclusion2 = GameSettingsController.ambientOcclusion;
 			}
-			float num5 = RuntimeServices.UnboxSingle(sets[@"Shadow"]);
+			float distance = RuntimeServices.UnboxSingle(sets[@"Shadow"]);
 			// The fraction goes back to an int: 0.4 becomes 40.
-			num5 *= 100f;
-			GameSettingsController.shadowDistance = Mathf.RoundToInt(num5);
-			num5 = RuntimeServices.UnboxSingle(sets[@"View"]);
-			num5 *= 100f;
-			GameSettingsController.clippingDistance = Mathf.RoundToInt(num5);
+			distance *= 100f;
+			GameSettingsController.shadowDistance = Mathf.RoundToInt(distance);
+			distance = RuntimeServices.UnboxSingle(sets[@"View"]);
+			distance *= 100f;
+			GameSettingsController.clippingDistance = Mathf.RoundToInt(distance);
 			GameSettingsController.bloodlust = RuntimeServices.UnboxBoolean(sets[@"Blood"]);
 			// Called last so it sees every value written above.
 			GameSettingsController.setQuality();
@@ -377,11 +373,11 @@ public class SettingsViewController : MonoBehaviour
 		{
 			GameSettingsController.musicOn = RuntimeServices.EqualityOperator(sets[@"Music"], 1);
 			GameSettingsController.audioOn = RuntimeServices.EqualityOperator(sets[@"Sound"], 1);
-			float num6 = RuntimeServices.UnboxSingle(sets[@"MVol"]);
+			float volume = RuntimeServices.UnboxSingle(sets[@"MVol"]);
 			// Truncated, not rounded: 0.555 becomes 55.
-			GameSettingsController.musicVolume = (int)(num6 * 100f);
-			num6 = RuntimeServices.UnboxSingle(sets[@"SVol"]);
-			GameSettingsController.audioVolume = (int)(num6 * 100f);
+			GameSettingsController.musicVolume = (int)(volume * 100f);
+			volume = RuntimeServices.UnboxSingle(sets[@"SVol"]);
+			GameSettingsController.audioVolume = (int)(volume * 100f);
 			LobbyController.theInstance.updateVolume();
 		}
 		if (type == 3)
@@ -401,20 +397,18 @@ public class SettingsViewController : MonoBehaviour
 		// nearest 2000 in width + height.
 		if (GameSettingsController.resolutionWidthSetting == 0 && GameSettingsController.resolutionHeightSetting == 0)
 		{
-			float num = -1f;
-			int num2 = 0;
-			int num3 = (Screen.resolutions.Length - 1);
-			while (num3 >= 0)
+			float bestDifference = -1f;
+			int bestIndex = 0;
+			for (int i = Screen.resolutions.Length - 1; i >= 0; i--)
 			{
-				float num4 = Mathf.Abs(2000f - (float)(Screen.resolutions[num3].width + Screen.resolutions[num3].height));
-				if (num4 < num || num == -1f)
+				float difference = Mathf.Abs(2000f - (Screen.resolutions[i].width + Screen.resolutions[i].height));
+				if (difference < bestDifference || bestDifference == -1f)
 				{
-					num = num4;
-					num2 = num3;
+					bestDifference = difference;
+					bestIndex = i;
 				}
-				num3--;
 			}
-			hashtable[@"Resolution"] = num2;
+			hashtable[@"Resolution"] = bestIndex;
 		}
 		hashtable.Add("Quality", quality);
 		// Presets are 0 to 3. Any other value yields only "Quality" and possibly "Resolution".
@@ -507,10 +501,10 @@ public class SettingsViewController : MonoBehaviour
 	/// </summary>
 	public virtual void SetTonemapping(bool on)
 	{
-		UnityStandardAssets.ImageEffects.ColorCorrectionCurves component = (UnityStandardAssets.ImageEffects.ColorCorrectionCurves)CameraControllerScript.theInstance.GetComponent(typeof(UnityStandardAssets.ImageEffects.ColorCorrectionCurves));
-		UnityStandardAssets.ImageEffects.Tonemapping component2 = (UnityStandardAssets.ImageEffects.Tonemapping)CameraControllerScript.theInstance.GetComponent(typeof(UnityStandardAssets.ImageEffects.Tonemapping));
-		component.enabled = on;
-		component2.enabled = on;
+		UnityStandardAssets.ImageEffects.ColorCorrectionCurves colorCorrection = CameraControllerScript.theInstance.GetComponent<UnityStandardAssets.ImageEffects.ColorCorrectionCurves>();
+		UnityStandardAssets.ImageEffects.Tonemapping tonemapping = CameraControllerScript.theInstance.GetComponent<UnityStandardAssets.ImageEffects.Tonemapping>();
+		colorCorrection.enabled = on;
+		tonemapping.enabled = on;
 	}
 
 	/// <summary>
@@ -520,8 +514,8 @@ public class SettingsViewController : MonoBehaviour
 	public virtual void SetPlatformID()
 	{
 		this.platform = 0;
-		RuntimePlatform platform = Application.platform;
-		switch (platform)
+		RuntimePlatform runtimePlatform = Application.platform;
+		switch (runtimePlatform)
 		{
 		case RuntimePlatform.WindowsPlayer:
 		case RuntimePlatform.WindowsEditor:
@@ -529,7 +523,7 @@ public class SettingsViewController : MonoBehaviour
 			this.platform = 0;
 			return;
 		}
-		switch (platform)
+		switch (runtimePlatform)
 		{
 		case RuntimePlatform.OSXEditor:
 		case RuntimePlatform.OSXPlayer:
@@ -537,7 +531,7 @@ public class SettingsViewController : MonoBehaviour
 			this.platform = 1;
 			return;
 		default:
-			if (platform != RuntimePlatform.LinuxPlayer)
+			if (runtimePlatform != RuntimePlatform.LinuxPlayer)
 			{
 				return;
 			}
