@@ -39,8 +39,8 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 	{
 		// These mirror the shared state counters, so a client that joins mid-match starts from the
 		// current counts instead of zero.
-		this.redCaptures = base.getState("redCaptures");
-		this.blueCaptures = base.getState("blueCaptures");
+		this.redCaptures = getState("redCaptures");
+		this.blueCaptures = getState("blueCaptures");
 		LogMgr.Log("OnMatchBegin");
 	}
 
@@ -51,21 +51,19 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 
 	public override void OnRoundEnd(int winner)
 	{
-		string str = RuntimeServices.op_Addition("OnRoundEnd: ", winner);
-		LogMgr.Log(str);
+		LogMgr.Log(RuntimeServices.op_Addition("OnRoundEnd: ", winner));
 	}
 
 	public override void OnMatchEnd(int winner)
 	{
-		string str = RuntimeServices.op_Addition("OnMatchEnd: ", winner);
-		LogMgr.Log(str);
+		LogMgr.Log(RuntimeServices.op_Addition("OnMatchEnd: ", winner));
 		if (NetworkFunctions.network.isServer)
 		{
 			// The top three by score get fixed rewards, and this happens on the server only, so
 			// each reward is granted once.
-			base.rewardPlayer(base.getPlayerIDByScore(0), "MVP Award", 20, 15);
-			base.rewardPlayer(base.getPlayerIDByScore(1), "2nd Place Award", 10, 10);
-			base.rewardPlayer(base.getPlayerIDByScore(2), "3rd Place Award", 5, 5);
+			rewardPlayer(getPlayerIDByScore(0), "MVP Award", 20, 15);
+			rewardPlayer(getPlayerIDByScore(1), "2nd Place Award", 10, 10);
+			rewardPlayer(getPlayerIDByScore(2), "3rd Place Award", 5, 5);
 		}
 	}
 
@@ -73,24 +71,24 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 	{
 		if (NetworkFunctions.network.isServer && Extensions.get_length(GameModeController.objectives) > 0)
 		{
-			string str = null;
-			ObjectiveObject[] objectiveObjectArray = GameModeController.objectives;
-			int num = objectiveObjectArray.Length;
-			for (int i = 0; i < num; i++)
+			string tagPrefix = null;
+			ObjectiveObject[] objectives = GameModeController.objectives;
+			int count = objectives.Length;
+			for (int i = 0; i < count; i++)
 			{
 				// Only the first 12 characters of the tag are compared, so a name like
 				// "CapturePoint2" still counts as a capture point.
-				if (Extensions.get_length(objectiveObjectArray[i].tagName) > 12)
+				if (Extensions.get_length(objectives[i].tagName) > 12)
 				{
-					str = objectiveObjectArray[i].tagName.Substring(0, 12);
+					tagPrefix = objectives[i].tagName.Substring(0, 12);
 				}
 				else
 				{
-					str = objectiveObjectArray[i].tagName;
+					tagPrefix = objectives[i].tagName;
 				}
-				if (str == "CapturePoint")
+				if (tagPrefix == "CapturePoint")
 				{
-					objectiveObjectArray[i].OnUpdate();
+					objectives[i].OnUpdate();
 				}
 			}
 		}
@@ -98,48 +96,48 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 		{
 			// A score-limit win is checked before time expiry, so a match that hits both limits on
 			// the same frame ends through the score path.
-			if (base.isScoreLimit())
+			if (isScoreLimit())
 			{
 				if (gameMode.teams == 0)
 				{
-					base.declareWinner(base.getPlayerIDByScore(0), base.getPlayerIDByScore(1), base.getPlayerIDByScore(2));
+					declareWinner(getPlayerIDByScore(0), getPlayerIDByScore(1), getPlayerIDByScore(2));
 					return;
 				}
-				base.declareWinner(base.getTopScoringTeam());
+				declareWinner(getTopScoringTeam());
 				return;
 			}
-			if (base.isTimeExpired())
+			if (isTimeExpired())
 			{
 				if (gameMode.teams == 0)
 				{
-					base.declareWinner(base.getPlayerIDByScore(0), base.getPlayerIDByScore(1), base.getPlayerIDByScore(2));
+					declareWinner(getPlayerIDByScore(0), getPlayerIDByScore(1), getPlayerIDByScore(2));
 					return;
 				}
-				base.declareWinner(base.getTopScoringTeam());
+				declareWinner(getTopScoringTeam());
 				return;
 			}
 		}
 		// Majority holds 2 when red holds more points and 1 when blue holds more. The leading team
 		// gains its capture count once per second, for example 3 points per second with three
 		// points held.
-		if (base.getState("Majority") == 2)
+		if (getState("Majority") == 2)
 		{
 			if (Time.time > this.tick)
 			{
 				if (NetworkFunctions.network.isServer)
 				{
-					base.addScore(1, base.getState("redCaptures"));
+					addScore(1, getState("redCaptures"));
 				}
 				// The tick advances on clients too, so they follow the same one-second cadence,
 				// but only the server adds score.
 				this.tick = Time.time + 1f;
 			}
 		}
-		else if (base.getState("Majority") == 1 && Time.time > this.tick)
+		else if (getState("Majority") == 1 && Time.time > this.tick)
 		{
 			if (NetworkFunctions.network.isServer)
 			{
-				base.addScore(0, base.getState("blueCaptures"));
+				addScore(0, getState("blueCaptures"));
 			}
 			this.tick = Time.time + 1f;
 		}
@@ -147,9 +145,8 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 
 	public override void OnObjectiveActivated(ObjectiveObject o)
 	{
-		string str = RuntimeServices.op_Addition("OnObjectiveActivated: ", o.id);
-		LogMgr.Log(str);
-		Player player = base.findPlayer(o.playerActivated);
+		LogMgr.Log(RuntimeServices.op_Addition("OnObjectiveActivated: ", o.id));
+		Player player = findPlayer(o.playerActivated);
 		ControlPoint controlPoint = o as ControlPoint;
 		int[] registrationList = null;
 		// Team 1 gets the red message and red scoring, team 0 the blue; a player on any other team
@@ -173,22 +170,20 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 					o.setValue(4, (int)ObjectiveBased_GameMode.completionTime);
 					o.setValue(3, 0);
 					o.setState(5);
-					base.addScore(1, 10);
+					addScore(1, 10);
 					// Each player registered for the capturing team gets a capture, a reward and
 					// 10 player score.
 					registrationList = o.getRegistrationList(1);
 					if (registrationList != null)
 					{
-						int[] numArray = registrationList;
-						int num = numArray.Length;
-						for (int i = 0; i < num; i++)
+						for (int i = 0; i < registrationList.Length; i++)
 						{
-							base.addPlayerCapture(numArray[i], 1);
-							base.rewardPlayer(numArray[i], "Control Points", 3, 5);
-							base.addPlayerScore(numArray[i], 10);
+							addPlayerCapture(registrationList[i], 1);
+							rewardPlayer(registrationList[i], "Control Points", 3, 5);
+							addPlayerScore(registrationList[i], 10);
 						}
 					}
-					base.incrementState("redCaptures");
+					incrementState("redCaptures");
 				}
 			}
 		}
@@ -203,29 +198,26 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 				o.setValue(3, (int)ObjectiveBased_GameMode.completionTime);
 				o.setValue(4, 0);
 				o.setState(4);
-				base.addScore(0, 10);
+				addScore(0, 10);
 				registrationList = o.getRegistrationList(0);
 				if (registrationList != null)
 				{
-					int[] numArray2 = registrationList;
-					int num2 = numArray2.Length;
-					for (int j = 0; j < num2; j++)
+					for (int j = 0; j < registrationList.Length; j++)
 					{
-						base.addPlayerCapture(numArray2[j], 1);
-						base.rewardPlayer(numArray2[j], "Control Points", 3, 5);
-						base.addPlayerScore(numArray2[j], 10);
+						addPlayerCapture(registrationList[j], 1);
+						rewardPlayer(registrationList[j], "Control Points", 3, 5);
+						addPlayerScore(registrationList[j], 10);
 					}
 				}
-				base.incrementState("blueCaptures");
+				incrementState("blueCaptures");
 			}
 		}
 	}
 
 	public override void OnObjectiveCancelled(ObjectiveObject o)
 	{
-		string str = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Capture Point ", o.id), " Canceled by "), o.playerCancelled);
-		LogMgr.Log(str);
-		Player player = base.findPlayer(o.playerCancelled);
+		LogMgr.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Capture Point ", o.id), " Canceled by "), o.playerCancelled));
+		Player player = findPlayer(o.playerCancelled);
 		ControlPoint controlPoint = o as ControlPoint;
 		int[] registrationList = null;
 		// A team 1 player cancelling removes 10 from team 0 and decrements blueCaptures, so the
@@ -247,18 +239,16 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 					o.setValue(3, 0);
 					o.setValue(4, 0);
 					o.setState(0);
-					base.addScore(0, -10);
+					addScore(0, -10);
 					registrationList = o.getRegistrationList(1);
 					if (registrationList != null)
 					{
-						int[] numArray = registrationList;
-						int num = numArray.Length;
-						for (int i = 0; i < num; i++)
+						for (int i = 0; i < registrationList.Length; i++)
 						{
-							base.addPlayerScore(numArray[i], 10);
+							addPlayerScore(registrationList[i], 10);
 						}
 					}
-					base.decrementState("blueCaptures");
+					decrementState("blueCaptures");
 				}
 			}
 		}
@@ -273,18 +263,16 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 				o.setValue(3, 0);
 				o.setValue(4, 0);
 				o.setState(0);
-				base.addScore(1, -10);
+				addScore(1, -10);
 				registrationList = o.getRegistrationList(0);
 				if (registrationList != null)
 				{
-					int[] numArray2 = registrationList;
-					int num2 = numArray2.Length;
-					for (int j = 0; j < num2; j++)
+					for (int j = 0; j < registrationList.Length; j++)
 					{
-						base.addPlayerScore(numArray2[j], 10);
+						addPlayerScore(registrationList[j], 10);
 					}
 				}
-				base.decrementState("redCaptures");
+				decrementState("redCaptures");
 			}
 		}
 	}
@@ -295,87 +283,81 @@ public class Territories_GameMode : ObjectiveBased_GameMode
 
 	public override void OnObjectiveFailed(ObjectiveObject o)
 	{
-		string str = RuntimeServices.op_Addition("OnObjectiveFailed: ", o.id);
-		LogMgr.Log(str);
+		LogMgr.Log(RuntimeServices.op_Addition("OnObjectiveFailed: ", o.id));
 	}
 
 	public override void OnObjectiveRestarted(ObjectiveObject o)
 	{
-		string str = RuntimeServices.op_Addition("OnObjectiveRestarted: ", o.id);
-		LogMgr.Log(str);
+		LogMgr.Log(RuntimeServices.op_Addition("OnObjectiveRestarted: ", o.id));
 	}
 
 	public override void OnStateChanged(string name, int state)
 	{
-		string str = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("OnStateChanged: ", name), ", "), state);
-		LogMgr.Log(str);
+		LogMgr.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("OnStateChanged: ", name), ", "), state));
 		if (name == "redCaptures" || name == "blueCaptures")
 		{
 			// A tie, including 0 to 0, sets Majority to 0, and then neither team gains per-second
 			// score.
-			if (base.getState("redCaptures") > base.getState("blueCaptures"))
+			if (getState("redCaptures") > getState("blueCaptures"))
 			{
 				if (NetworkFunctions.network.isServer)
 				{
-					base.setState("Majority", 2);
+					setState("Majority", 2);
 				}
 			}
-			else if (base.getState("blueCaptures") <= base.getState("redCaptures"))
+			else if (getState("blueCaptures") <= getState("redCaptures"))
 			{
 				if (NetworkFunctions.network.isServer)
 				{
-					base.setState("Majority", 0);
+					setState("Majority", 0);
 				}
 			}
 			else if (NetworkFunctions.network.isServer)
 			{
-				base.setState("Majority", 1);
+				setState("Majority", 1);
 			}
-			this.redCaptures = base.getState("redCaptures");
-			this.blueCaptures = base.getState("blueCaptures");
+			this.redCaptures = getState("redCaptures");
+			this.blueCaptures = getState("blueCaptures");
 		}
-		string str1 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(base.getState("redCaptures"), " "), base.getState("blueCaptures"));
-		LogMgr.Log(str1);
+		LogMgr.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(getState("redCaptures"), " "), getState("blueCaptures")));
 	}
 
 	public override void OnDestroyPlayer(int p, bool left)
 	{
-		string str = null;
+		string tagPrefix = null;
 		if (Extensions.get_length(GameModeController.objectives) > 0)
 		{
-			str = null;
-			ObjectiveObject[] objectiveObjectArray = GameModeController.objectives;
-			int num = objectiveObjectArray.Length;
-			for (int i = 0; i < num; i++)
+			ObjectiveObject[] objectives = GameModeController.objectives;
+			int count = objectives.Length;
+			for (int i = 0; i < count; i++)
 			{
-				if (Extensions.get_length(objectiveObjectArray[i].tagName) > 12)
+				if (Extensions.get_length(objectives[i].tagName) > 12)
 				{
-					str = objectiveObjectArray[i].tagName.Substring(0, 12);
+					tagPrefix = objectives[i].tagName.Substring(0, 12);
 				}
 				else
 				{
-					str = objectiveObjectArray[i].tagName;
+					tagPrefix = objectives[i].tagName;
 				}
-				if (str == "CapturePoint")
+				if (tagPrefix == "CapturePoint")
 				{
-					ControlPoint component = (ControlPoint)objectiveObjectArray[i].GetComponent(typeof(ControlPoint));
-					if (component != null)
+					ControlPoint controlPoint = objectives[i].GetComponent<ControlPoint>();
+					if (controlPoint != null)
 					{
 						// A client reports the death to the point, while the server removes the
 						// player's registration, so the player no longer counts toward a capture.
 						if (NetworkFunctions.network.isClient)
 						{
-							component.playerDied(base.findPlayer(p).networkPlayerController.thePlayerController);
+							controlPoint.playerDied(findPlayer(p).networkPlayerController.thePlayerController);
 						}
 						else if (NetworkFunctions.network.isServer)
 						{
-							component.unregisterPlayer(p);
+							controlPoint.unregisterPlayer(p);
 						}
 						if (p == ClientScript.playerID)
 						{
-							string playerName = base.findPlayer(p).playerName;
-							string str1 = RuntimeServices.op_Addition(playerName, " Died in Zone");
-							LogMgr.Log(str1);
+							string playerName = findPlayer(p).playerName;
+							LogMgr.Log(RuntimeServices.op_Addition(playerName, " Died in Zone"));
 						}
 					}
 				}
