@@ -79,8 +79,8 @@ public class Grenades : MonoBehaviour
 	{
 		this.grenade_red.SetActive(false);
 		this.grenade_blue.SetActive(false);
-		this.m_audio = (AudioSource)this.GetComponent(typeof(AudioSource));
-		this.theRigidbody = (Rigidbody)this.GetComponent(typeof(Rigidbody));
+		this.m_audio = this.GetComponent<AudioSource>();
+		this.theRigidbody = this.GetComponent<Rigidbody>();
 		this.theTransform = this.transform;
 		// Collisions stay off while the grenade is carried, so it cannot hit its thrower before
 		// the throw.
@@ -148,7 +148,7 @@ public class Grenades : MonoBehaviour
 		this.grenadeOffset.localPosition = Vector3.zero;
 		if (this.playerControllerScript && this.playerControllerScript.theCharacter)
 		{
-			Collider grenadeCollider = (Collider)this.GetComponent(typeof(Collider));
+			Collider grenadeCollider = this.GetComponent<Collider>();
 			if (this.playerControllerScript.theCharacter.gameObject.activeInHierarchy)
 			{
 				// The thrower's body, head and the pass-by trigger are ignored, so the grenade
@@ -166,7 +166,7 @@ public class Grenades : MonoBehaviour
 			this.theRigidbody.centerOfMass = this.theTransform.InverseTransformPoint(grenadeCollider.bounds.center);
 			// The impulse is 25 toward the aim point, plus 1 upward, plus 70% of the thrower's
 			// velocity.
-			this.theRigidbody.AddForce((this.playerControllerScript.targetPoint - this.transform.position).normalized * (float)25 + new Vector3((float)0, 1f, (float)0) + this.playerControllerScript.theCharacter.getVelocity() * 0.7f, ForceMode.Impulse);
+			this.theRigidbody.AddForce((this.playerControllerScript.targetPoint - this.transform.position).normalized * 25f + new Vector3(0f, 1f, 0f) + this.playerControllerScript.theCharacter.getVelocity() * 0.7f, ForceMode.Impulse);
 			this.theRigidbody.AddTorque(UnityEngine.Random.value * 5, UnityEngine.Random.value * 5, UnityEngine.Random.value * 5);
 		}
 		if (this.smoke)
@@ -233,7 +233,7 @@ public class Grenades : MonoBehaviour
 				// units unless the viewer owns the grenade.
 				if (screenPosition.z < 15 || this.playerControllerScript.networkPlayerScript.isMine())
 				{
-					GUI.DrawTexture(new Rect(screenPosition.x - this.grenadeHUD.width * 0.5f, Screen.height - screenPosition.y - 35, (float)this.grenadeHUD.width, (float)this.grenadeHUD.height), this.grenadeHUD);
+					GUI.DrawTexture(new Rect(screenPosition.x - this.grenadeHUD.width * 0.5f, Screen.height - screenPosition.y - 35, this.grenadeHUD.width, this.grenadeHUD.height), this.grenadeHUD);
 				}
 			}
 		}

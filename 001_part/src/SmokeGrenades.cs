@@ -46,8 +46,8 @@ public class SmokeGrenades : UnityEngine.MonoBehaviour
 	{
 		this.grenade_red.SetActive(false);
 		this.grenade_blue.SetActive(false);
-		this.m_audio = (UnityEngine.AudioSource)this.GetComponent(typeof(UnityEngine.AudioSource));
-		this.theRigidbody = (UnityEngine.Rigidbody)this.GetComponent(typeof(UnityEngine.Rigidbody));
+		this.m_audio = this.GetComponent<UnityEngine.AudioSource>();
+		this.theRigidbody = this.GetComponent<UnityEngine.Rigidbody>();
 		this.theTransform = this.transform;
 		this.theRigidbody.detectCollisions = false;
 		if (null != this.smokePS) {
@@ -59,14 +59,14 @@ public class SmokeGrenades : UnityEngine.MonoBehaviour
 	{
 		this.isExploded = false;
 		this.playerID = this.deployable.ownerID;
-		Player p = ClientScript.players[this.playerID];
+		Player owner = ClientScript.players[this.playerID];
 		// Team 0 or type 8 gets the blue model, every other player the red one.
-		if (p.teamID == 0 || p.typeID == 8) {
+		if (owner.teamID == 0 || owner.typeID == 8) {
 			this.grenade_blue.SetActive(true);
 		} else {
 			this.grenade_red.SetActive(true);
 		}
-		this.playerControllerScript = p.networkPlayerController.thePlayerController;
+		this.playerControllerScript = owner.networkPlayerController.thePlayerController;
 	}
 	
 	public virtual  System.Collections.IEnumerator OnDeploy()
@@ -93,7 +93,7 @@ public class SmokeGrenades : UnityEngine.MonoBehaviour
 		this.transform.parent = null;
 		this.grenadeOffset.localPosition = UnityEngine.Vector3.zero;
 		if (null != this.playerControllerScript && null != this.playerControllerScript.theCharacter) {
-			UnityEngine.Collider myCollider = (UnityEngine.Collider)this.GetComponent(typeof(UnityEngine.Collider));
+			UnityEngine.Collider myCollider = this.GetComponent<UnityEngine.Collider>();
 			if (this.playerControllerScript.theCharacter.gameObject.activeInHierarchy) {
 				// Stops the grenade from colliding with its own thrower's body and head as it
 				// leaves the hand.
@@ -131,7 +131,7 @@ public class SmokeGrenades : UnityEngine.MonoBehaviour
 			smokePS.transform.parent = null;
 			smokePS.Stop();
 			// add a destructor to this particle system
-			TimedObjectDestructor destructor = smokePS.gameObject.AddComponent(typeof(TimedObjectDestructor)) as TimedObjectDestructor;
+			TimedObjectDestructor destructor = smokePS.gameObject.AddComponent<TimedObjectDestructor>();
 			destructor.timeOut = 10;
 		}
 		// Destroyed a second later; a wait here would never end, as deactivating stops this coroutine.
@@ -147,12 +147,12 @@ public class SmokeGrenades : UnityEngine.MonoBehaviour
 			this.handleDetonation();
 			return;
 		}
-		float mag = collision.relativeVelocity.magnitude;
-		if (mag > 1) {
+		float impactSpeed = collision.relativeVelocity.magnitude;
+		if (impactSpeed > 1) {
 			this.m_audio.PlayOneShot(this.hitSound);
 			// Volume scales with impact speed, so a hit at 10 plays at full volume; it is set
 			// after PlayOneShot.
-			this.m_audio.volume = mag / 10f;
+			this.m_audio.volume = impactSpeed / 10f;
 		}
 	}
 	
@@ -163,9 +163,8 @@ public class SmokeGrenades : UnityEngine.MonoBehaviour
 			return;
 		}
 		this.isExploded = true;
-		UnityEngine.GameObject particleN = null;
-		particleN = ImpactParticlePooler.CreateExplosionParticle(this.impactType, true, this.transform.position, UnityEngine.Quaternion.identity);
-		DOTscript dotScript = (DOTscript)particleN.GetComponentInChildren(typeof(DOTscript));
+		UnityEngine.GameObject explosion = ImpactParticlePooler.CreateExplosionParticle(this.impactType, true, this.transform.position, UnityEngine.Quaternion.identity);
+		DOTscript dotScript = explosion.GetComponentInChildren<DOTscript>();
 		if (null != dotScript) {
 			dotScript.begin(this.deployable.ownerID);
 			LogMgr.Log(this.deployable.ownerID + string.Empty);

@@ -64,7 +64,7 @@ public class SocialGUI : INavigable
 		if (!this.showAchievements)
 		{
 			GUI.color = new Color(0f, 0f, 0f, this.alpha);
-			GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), GUIControl.TheSkin.box.normal.background);
+			GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), GUIControl.TheSkin.box.normal.background);
 		}
 		GUI.color = Color.white;
 		// Inside a match, the tab bar moves down and doubles in height.

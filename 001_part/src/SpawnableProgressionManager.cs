@@ -70,7 +70,7 @@ public class SpawnableProgressionManager : MonoBehaviour
 		List<object> dictCollections;
 
 		version = int.Parse(dict["version"].ToString()); //defensive int-parsing
-		dictCollections = (dict["collections"] as List<object>);
+		dictCollections = dict["collections"] as List<object>;
 
 		int maxUpgradeLevel = int.Parse(dict["MaxUpgradeLevel"].ToString());//defensive int-parsing
 
@@ -205,7 +205,7 @@ public class SpawnableProgressionManager : MonoBehaviour
 	}
 
 
-	public static bool IsInit() { return (instance ? instance.init : false); }
+	public static bool IsInit() { return instance ? instance.init : false; }
 
 	/// <summary>
 	/// An empty url reuses the last requested one; any other url is remembered for later reloads.

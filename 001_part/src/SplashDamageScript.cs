@@ -39,7 +39,7 @@ public class SplashDamageScript : MonoBehaviour
 		gameObject.SetActive(true);
 		// Lifting the volume 0.2 along the surface normal keeps it from starting inside the hit
 		// surface.
-		theTransform.position = hit.point + (hit.normal * 0.2f);
+		theTransform.position = hit.point + hit.normal * 0.2f;
 		splash(id, hitTarget, theType, true);
 	}
 	/// <summary>
@@ -72,37 +72,35 @@ public class SplashDamageScript : MonoBehaviour
 
 	public virtual void OnTriggerEnter(Collider other)
 	{
-		Transform theTransform;
+		Transform target;
 		PlayerController thePlayerController;
 
-		theTransform = other.transform;
+		target = other.transform;
 		// Damage is keyed to the root or player transform so several colliders on one body count
 		// as one hit.
-		if (theTransform.root) theTransform = theTransform.root;
+		if (target.root) target = target.root;
 		thePlayerController = RCUtils.findPlayerControllerParent(other.transform);
-		if (thePlayerController) theTransform = thePlayerController.transform;
-		if (theTransform == null) return;
-		if (targetAlreadyHit(theTransform)) return;
+		if (thePlayerController) target = thePlayerController.transform;
+		if (target == null) return;
+		if (targetAlreadyHit(target)) return;
 
-		Vector3 sp;
-
-		sp = this.theTransform.position;
-		Vector3 pos;
+		Vector3 splashPoint = this.theTransform.position;
+		Vector3 targetPoint;
 		RaycastHit hit;
-		if (!dontMoveUp) sp += new Vector3(0, 0.2f, 0);
+		if (!dontMoveUp) splashPoint += new Vector3(0, 0.2f, 0);
 		if (thePlayerController)
-			if (((!receiverControlsDamage) && (playerID == ClientScript.playerID)) || ((receiverControlsDamage) && (thePlayerController.networkPlayerScript.isMine())))
+			if ((!receiverControlsDamage && playerID == ClientScript.playerID) || (receiverControlsDamage && thePlayerController.networkPlayerScript.isMine()))
 			{
-				pos = thePlayerController.theCharacter.transform.position + new Vector3(0, 0.8f, 0);
+				targetPoint = thePlayerController.theCharacter.transform.position + new Vector3(0, 0.8f, 0);
 				// Within 1 unit of the chest point (squared distance < 1) damage applies without a
 				// line-of-sight test.
-				if ((sp - pos).sqrMagnitude < 1) thePlayerController.applyPlayerDamage((int)splashDamage, string.Empty, playerID, type);
+				if ((splashPoint - targetPoint).sqrMagnitude < 1) thePlayerController.applyPlayerDamage((int)splashDamage, string.Empty, playerID, type);
 				else
 				{
-					if (Physics.Linecast(pos, sp, out hit, GameControllerScript.theInstance.projectileIgnoreMaskIncludeSelf.value))
+					if (Physics.Linecast(targetPoint, splashPoint, out hit, GameControllerScript.theInstance.projectileIgnoreMaskIncludeSelf.value))
 					{
 						// A hit within 0.1 units of the chest point counts as unobstructed.
-						if ((hit.point - pos).sqrMagnitude < 0.01f)
+						if ((hit.point - targetPoint).sqrMagnitude < 0.01f)
 							thePlayerController.applyPlayerDamage((int)splashDamage, string.Empty, playerID, type);
 					}
 					else
@@ -114,21 +112,21 @@ public class SplashDamageScript : MonoBehaviour
 		bool valid;
 		OperableController theOperable;
 		SpawnableObject spawnableObject;
-		Component[] comps;
+		Component[] targetScripts;
 		// Object and target damage is applied only by the thrower's client.
-		if ((theTransform) && (playerID == ClientScript.playerID))
+		if (target && playerID == ClientScript.playerID)
 		{
 			valid = false;
-			pos = theTransform.position + new Vector3(0, 0.5f, 0);
-			theOperable = (OperableController)theTransform.GetComponent(typeof(OperableController));
-			spawnableObject = (SpawnableObject)theTransform.GetComponent(typeof(SpawnableObject));
-			if ((theOperable) || (spawnableObject) || (theTransform.name == "Target"))
+			targetPoint = target.position + new Vector3(0, 0.5f, 0);
+			theOperable = target.GetComponent<OperableController>();
+			spawnableObject = target.GetComponent<SpawnableObject>();
+			if (theOperable || spawnableObject || target.name == "Target")
 			{
-				if (Physics.Linecast(pos, sp, out hit, GameControllerScript.theInstance.projectileIgnoreMaskIncludeSelf.value))
+				if (Physics.Linecast(targetPoint, splashPoint, out hit, GameControllerScript.theInstance.projectileIgnoreMaskIncludeSelf.value))
 				{
 					// A blocker within 0.2 units, or one belonging to the target itself, does not
 					// block.
-					if ((hit.point - pos).sqrMagnitude < 0.04f || hit.transform.root == theTransform)
+					if ((hit.point - targetPoint).sqrMagnitude < 0.04f || hit.transform.root == target)
 						valid = true;
 				}
 				else
@@ -137,12 +135,12 @@ public class SplashDamageScript : MonoBehaviour
 				{
 					if (theOperable) theOperable.applyDamage((int)splashDamage, string.Empty, ClientScript.serverID, type, theOperable.theTransform.position + new Vector3(0, 1.8f, 0));
 					else if (spawnableObject) spawnableObject.applyDamage((int)splashDamage, type);
-					if (theTransform.name == "Target")
+					if (target.name == "Target")
 					{
-						comps = other.GetComponentsInChildren(typeof(TargetScript));
-						if (comps != null)
+						targetScripts = other.GetComponentsInChildren(typeof(TargetScript));
+						if (targetScripts != null)
 						{
-							foreach (TargetScript downTarget in comps)
+							foreach (TargetScript downTarget in targetScripts)
 								downTarget.ApplyScore();
 						}
 					}

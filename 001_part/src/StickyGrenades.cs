@@ -45,7 +45,7 @@ public class StickyGrenades : MonoBehaviour
 	{
 		grenade_red.SetActive(false);
 		grenade_blue.SetActive(false);
-		theRigidbody = (Rigidbody)GetComponent(typeof(Rigidbody));
+		theRigidbody = GetComponent<Rigidbody>();
 		theTransform = transform;
 		// Collisions stay off until OnDeploy so the held grenade cannot stick to anything.
 		theRigidbody.detectCollisions = false;
@@ -82,7 +82,7 @@ public class StickyGrenades : MonoBehaviour
 		Destroy(gameObject, 5f);
 		// Blocks sticking during the first 0.2 s so the grenade does not attach near the thrower.
 		delaySticking = true;
-		if ((playerControllerScript.networkPlayerScript.isMine()) && (playerControllerScript.getCameraPrimaryPosition()))
+		if (playerControllerScript.networkPlayerScript.isMine() && playerControllerScript.getCameraPrimaryPosition())
 		{
 			FirstPersonScript.setFPSshader(grenade_red.transform, true);
 			FirstPersonScript.setFPSshader(grenade_blue.transform, true);
@@ -98,23 +98,22 @@ public class StickyGrenades : MonoBehaviour
 		theRigidbody.collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
 		transform.parent = null;
 		grenadeOffset.localPosition = Vector3.zero;
-		if ((playerControllerScript) && (playerControllerScript.theCharacter))
+		if (playerControllerScript && playerControllerScript.theCharacter)
 		{
-			Collider cc;
-			cc = (Collider)GetComponent(typeof(Collider));
+			Collider grenadeCollider = GetComponent<Collider>();
 			// Ignoring the thrower's colliders keeps the grenade from hitting its own owner on
 			// release.
 			if(playerControllerScript.theCharacter.gameObject.activeInHierarchy)
-				Physics.IgnoreCollision(cc, playerControllerScript.theCharacter.controller, true);
+				Physics.IgnoreCollision(grenadeCollider, playerControllerScript.theCharacter.controller, true);
 			if(playerControllerScript.theCharacter.headCollider.gameObject.activeInHierarchy)
-				Physics.IgnoreCollision(cc, playerControllerScript.theCharacter.headCollider, true);
+				Physics.IgnoreCollision(grenadeCollider, playerControllerScript.theCharacter.headCollider, true);
 			if(playerControllerScript.theCharacter.gameObject.activeInHierarchy)
-				Physics.IgnoreCollision(cc, playerControllerScript.theCharacter.chestCollider, true);
-			if (BulletPassBy.theInstance) Physics.IgnoreCollision(cc, BulletPassBy.theInstance, true);
-			theRigidbody.centerOfMass = theTransform.InverseTransformPoint(cc.bounds.center);
+				Physics.IgnoreCollision(grenadeCollider, playerControllerScript.theCharacter.chestCollider, true);
+			if (BulletPassBy.theInstance) Physics.IgnoreCollision(grenadeCollider, BulletPassBy.theInstance, true);
+			theRigidbody.centerOfMass = theTransform.InverseTransformPoint(grenadeCollider.bounds.center);
 			// Impulse is 25 toward the aim point, plus 1 upward, plus 70% of the thrower's
 			// velocity.
-			theRigidbody.AddForce((playerControllerScript.targetPoint - transform.position).normalized * 25.0f + (new Vector3(0, 1, 0)) + (playerControllerScript.theCharacter.getVelocity() * 0.7f), ForceMode.Impulse);
+			theRigidbody.AddForce((playerControllerScript.targetPoint - transform.position).normalized * 25.0f + new Vector3(0, 1, 0) + playerControllerScript.theCharacter.getVelocity() * 0.7f, ForceMode.Impulse);
 			theRigidbody.AddTorque(UnityEngine.Random.value * 5, UnityEngine.Random.value * 5, UnityEngine.Random.value * 5);
 		}
 		if(smoke)
@@ -122,10 +121,8 @@ public class StickyGrenades : MonoBehaviour
 		else if(smokePS)
 			smokePS.Play(true);
 		yield return new WaitForSeconds(0.2f);
-		float trailTime;
-
-		trailTime = 0;
-		if ((grenade_blue.activeSelf) && (grenadeTrail_blue))
+		float trailTime = 0;
+		if (grenade_blue.activeSelf && grenadeTrail_blue)
 		{
 			trailTime = grenadeTrail_blue.time;
 			// Trail time is shortened for one frame, then restored, before the trail is enabled.
@@ -134,7 +131,7 @@ public class StickyGrenades : MonoBehaviour
 			grenadeTrail_blue.time = trailTime;
 			grenadeTrail_blue.enabled = true;
 		}
-		if ((grenade_red.activeSelf) && (grenadeTrail_red))
+		if (grenade_red.activeSelf && grenadeTrail_red)
 		{
 			trailTime = grenadeTrail_red.time;
 			grenadeTrail_red.time = 0.3f;
@@ -151,19 +148,19 @@ public class StickyGrenades : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		UnityEngine.Vector3 velocity;
-		float speed;
+		UnityEngine.Vector3 movement;
+		float distance;
 		// sqrMinimumExtent is never assigned here, so it stays 0 and the test only skips frames
 		// with no movement.
 		if ((previousPosition - theTransform.position).sqrMagnitude <= sqrMinimumExtent)
 			return;
-		velocity = theTransform.position - previousPosition;
-		speed = velocity.magnitude;
+		movement = theTransform.position - previousPosition;
+		distance = movement.magnitude;
 		// The swept ray catches "Ignore Rat Trap" colliders that the grenade could pass through
 		// within one frame.
-		if (Physics.Raycast(previousPosition, velocity, out hit, speed, GameControllerScript.theInstance.projectileIgnoreMask.value) && hit.collider.CompareTag("Ignore Rat Trap"))
+		if (Physics.Raycast(previousPosition, movement, out hit, distance, GameControllerScript.theInstance.projectileIgnoreMask.value) && hit.collider.CompareTag("Ignore Rat Trap"))
 		{
-			theTransform.position = hit.point - velocity / speed * partialExtent;
+			theTransform.position = hit.point - movement / distance * partialExtent;
 			handleDetonation();
 			Destroy(gameObject);
 		}
@@ -175,14 +172,12 @@ public class StickyGrenades : MonoBehaviour
 		// The HUD icon appears 0.7 s after the throw; before that showHUDTimer blocks it, and it
 		// starts at infinity.
 		if (Time.time <= showHUDTimer) return;
-		CameraControllerScript cc  = CameraControllerScript.theInstance;
-		Vector3 pos;
-		pos = cc.mainCamera.WorldToScreenPoint(theTransform.position);
-		if (pos.z <= 0) return;
+		Vector3 screenPosition = CameraControllerScript.theInstance.mainCamera.WorldToScreenPoint(theTransform.position);
+		if (screenPosition.z <= 0) return;
 		// Other players' grenades show only within 15 units of the camera.
-		if ((pos.z >= 15) && (!playerControllerScript.networkPlayerScript.isMine()))
+		if (screenPosition.z >= 15 && !playerControllerScript.networkPlayerScript.isMine())
 			return;
-		GUI.DrawTexture(new Rect(pos.x - grenadeHUD.width * 0.5f, Screen.height - pos.y - 35, grenadeHUD.width, grenadeHUD.height), grenadeHUD);
+		GUI.DrawTexture(new Rect(screenPosition.x - grenadeHUD.width * 0.5f, Screen.height - screenPosition.y - 35, grenadeHUD.width, grenadeHUD.height), grenadeHUD);
 	}
 
 	public virtual void OnCollisionEnter(Collision collision)
@@ -196,11 +191,10 @@ public class StickyGrenades : MonoBehaviour
 		}
 		else
 		{
-			ContactPoint contactPoint;
-			contactPoint = collision.contacts[0];
+			ContactPoint contactPoint = collision.contacts[0];
 			theRigidbody.isKinematic = true;
 			theRigidbody.useGravity = false;
-			LogMgr.Log((contactPoint.otherCollider).name);
+			LogMgr.Log(contactPoint.otherCollider.name);
 			// Parenting to the hit collider makes the grenade follow moving objects.
 			transform.parent = contactPoint.otherCollider.transform;
 		}

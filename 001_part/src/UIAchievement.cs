@@ -77,29 +77,29 @@ public class UIAchievement : MonoBehaviour
 	{
 		this.achievement = a;
 		this.title.text = a.achievementName;
-		int num = 0;
+		int rank = 0;
 		if (pa != null)
 		{
 			if (pa.IsCompleted)
 			{
-				num = a.ranks.Length - 1;
+				rank = a.ranks.Length - 1;
 			}
 			else
 			{
-				num = pa.Rank;
+				rank = pa.Rank;
 			}
 		}
-		this.itemRank = num;
-		if (a.ranks[num].objectiveValues.Length > 0)
+		this.itemRank = rank;
+		if (a.ranks[rank].objectiveValues.Length > 0)
 		{
 			// "&t" is replaced by the first objective value of the shown rank.
-			this.desc.text = a.GetDescription().Replace("&t", a.ranks[num].objectiveValues[0].ToString());
+			this.desc.text = a.GetDescription().Replace("&t", a.ranks[rank].objectiveValues[0].ToString());
 		}
 		else
 		{
 			this.desc.text = "Something went wrong";
 		}
-		this.points.text = a.GetPoints(num).ToString();
+		this.points.text = a.GetPoints(rank).ToString();
 		// A reward appears only at the final rank.
 		if (this.itemRank == a.ranks.Length - 1)
 		{
@@ -142,17 +142,16 @@ public class UIAchievement : MonoBehaviour
 	{
 		this.achievement = a;
 		this.title.text = a.achievementName;
-		int num = fromRank;
 		this.itemRank = fromRank;
-		if (a.ranks[num].objectiveValues.Length > 0)
+		if (a.ranks[fromRank].objectiveValues.Length > 0)
 		{
-			this.desc.text = a.GetDescription().Replace("&t", a.ranks[num].objectiveValues[0].ToString());
+			this.desc.text = a.GetDescription().Replace("&t", a.ranks[fromRank].objectiveValues[0].ToString());
 		}
 		else
 		{
 			this.desc.text = "Something went wrong";
 		}
-		this.points.text = a.GetPoints(num).ToString();
+		this.points.text = a.GetPoints(fromRank).ToString();
 		if (fromRank == a.ranks.Length - 1)
 		{
 			this.reward.text = a.FormatReward();
