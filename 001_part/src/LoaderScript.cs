@@ -32,8 +32,8 @@ public class LoaderScript : MonoBehaviour
 	{
 		s_version = version;
 		mirrors = BuildTargetController.theInstance.downloadPaths;
-		var url = mirrors[UnityEngine.Random.Range(0, mirrors.Length)];
-		StartCoroutine(startDownload(url, DynamicAssetController.platformPath + "gameclient_" + version + ".unity3d"));
+		var baseURL = mirrors[UnityEngine.Random.Range(0, mirrors.Length)];
+		StartCoroutine(startDownload(baseURL, DynamicAssetController.platformPath + "gameclient_" + version + ".unity3d"));
 	}
 
 	public virtual void  OnGUI()
@@ -62,8 +62,7 @@ public class LoaderScript : MonoBehaviour
 		var frameHeight = (int)(progressFrame.height * coeff * 1.25f);
 		
 		// Draw Progress Frame
-		var progressFrameRect  = new Rect();
-		progressFrameRect = new Rect(Screen.width * .5f - frameWidth / 2, Screen.height * .45f - frameHeight/2, frameWidth, frameHeight);
+		var progressFrameRect = new Rect(Screen.width * .5f - frameWidth / 2, Screen.height * .45f - frameHeight/2, frameWidth, frameHeight);
 		GUI.DrawTexture(progressFrameRect, progressFrame);
 		
 		// Prepare Inner ProgressBar by clipping on left upper corner
@@ -102,8 +101,8 @@ public class LoaderScript : MonoBehaviour
 		// Load SharedAsset1
 		AssetBundle assetBundle = null;
 		UnityEngine.Object[] assets = null;
-		var mirror = 0;
-		while(mirror < 3)
+		var attempt = 0;
+		while(attempt < 3)
 		{
 			www = UnityEngine.WWW.LoadFromCacheOrDownload(platformURL + "sharedassets_2.unity3d", 0);
 			www.threadPriority = ThreadPriority.High; // Set preload priority max
@@ -121,7 +120,7 @@ public class LoaderScript : MonoBehaviour
 					break;
 				}
 			}
-			mirror++;
+			attempt++;
 			baseURL = nextMirror(baseURL);
 			platformURL = baseURL + "platform/" + platform + "/";
 		}
@@ -129,8 +128,8 @@ public class LoaderScript : MonoBehaviour
 		loadingSharedAssetProgress1 = 1;
 		
 		// Load SharedAsset2
-		mirror = 0;
-		while(mirror < 3)
+		attempt = 0;
+		while(attempt < 3)
 		{
 			www = UnityEngine.WWW.LoadFromCacheOrDownload(platformURL + "arena_sharedassets_2.unity3d", 6);
 			www.threadPriority = ThreadPriority.High; // Set preload priority max
@@ -148,7 +147,7 @@ public class LoaderScript : MonoBehaviour
 					break;
 				}
 			}
-			mirror++;
+			attempt++;
 			baseURL = nextMirror(baseURL);
 			platformURL = baseURL + "platform/" + platform + "/";
 		}
@@ -205,8 +204,8 @@ public class LoaderScript : MonoBehaviour
 		{
 			var downloadStart = Time.time;
 			
-			mirror = 0;
-			while(mirror < 3)
+			attempt = 0;
+			while(attempt < 3)
 			{
 				www = UnityEngine.WWW.LoadFromCacheOrDownload(baseURL + url, 0);
 				
@@ -229,7 +228,7 @@ public class LoaderScript : MonoBehaviour
 				
 				if (string.IsNullOrEmpty(www.error)) break;
 				
-				mirror++;
+				attempt++;
 				baseURL = nextMirror(baseURL);
 			}
 		}
