@@ -44,7 +44,7 @@ public class AnimationController : MonoBehaviour
 
 	public virtual bool isAttacking()
 	{
-		return ((Animation)GetComponent(typeof(Animation))).IsPlaying("attack");
+		return (GetComponent<Animation>()).IsPlaying("attack");
 	}
 
 	public virtual bool isDeployingObject()
@@ -54,13 +54,13 @@ public class AnimationController : MonoBehaviour
 
 	public virtual void resetReload()
 	{
-		((Animation)GetComponent(typeof(Animation))).Stop("reload");
+		(GetComponent<Animation>()).Stop("reload");
 	}
 
 	// Plays on the first-person arms when the deployable is in first-person mode, else on the body.
 	public virtual void playDeployAnimation(PlayerController player, DeployableObject deployable, string clipName, bool onOtherPlayer)
 	{
-		Animation anim = (Animation)(deployable.fpsMode ? FirstPersonScript.theInstance.GetComponent(typeof(Animation)) : GetComponent(typeof(Animation)));
+		Animation anim = deployable.fpsMode ? FirstPersonScript.theInstance.GetComponent<Animation>() : GetComponent<Animation>();
 		anim.CrossFade(clipName);
 		this.deployable = deployable;
 		deployEndTime = Time.time + (anim[clipName] != null ? anim[clipName].length : 1f);

@@ -9,6 +9,6 @@ public class BulletPassBy : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		theInstance = (Collider)GetComponent(typeof(Collider));
+		theInstance = GetComponent<Collider>();
 	}
 }

@@ -43,7 +43,7 @@ public class CharacterControllerScript : MonoBehaviour
 	{
 		playerController = player;
 		NetworkPlayerScript networkPlayer = player.networkPlayerScript;
-		networkPlayer.networkCharacter = (NetworkCharacter)GetComponent(typeof(NetworkCharacter));
+		networkPlayer.networkCharacter = GetComponent<NetworkCharacter>();
 		networkPlayer.networkCharacter.theCharacterController = this;
 		networkPlayer.thePlayerController = player;
 		networkPlayer.theCharacterTransform = transform;
@@ -96,10 +96,10 @@ public class CharacterControllerScript : MonoBehaviour
 		if (player.networkPlayerScript.isMine() && GameControllerScript.allowMouseInput)
 		{
 			float sensitivity = GameSettingsController.mouseSensitivity * (player.fieldOfView / 60);
-			float aY = InputMapper.GetAxis("AimV") * sensitivity * 7.5f;
-			if (GameSettingsController.inverseLook) aY = -aY;
+			float pitchDelta = InputMapper.GetAxis("AimV") * sensitivity * 7.5f;
+			if (GameSettingsController.inverseLook) pitchDelta = -pitchDelta;
 			cameraRotationY += InputMapper.GetAxis("AimH") * sensitivity * 6;
-			cameraRotationX = Mathf.Clamp(cameraRotationX - aY, -90, 90);
+			cameraRotationX = Mathf.Clamp(cameraRotationX - pitchDelta, -90, 90);
 		}
 		if (player.networkPlayerScript.isMine()) myTransform.rotation = Quaternion.Euler(0f, cameraRotationY, 0f);
 		else cameraRotationY = myTransform.eulerAngles.y;
@@ -144,7 +144,7 @@ public class CharacterControllerScript : MonoBehaviour
 	{
 		if (!force && cullingComponent.visible == visible) return;
 		cullingComponent.visible = visible;
-		foreach (Renderer aRenderer in GetComponentsInChildren(typeof(Renderer), true)) aRenderer.enabled = visible;
+		foreach (Renderer aRenderer in GetComponentsInChildren<Renderer>(true)) aRenderer.enabled = visible;
 	}
 
 	// The collision capsule, standing on the ground, is lower when crouched.
@@ -165,7 +165,7 @@ public class CharacterControllerScript : MonoBehaviour
 	public virtual IEnumerator OnFirePrimary()
 	{
 		WeaponScript gun = weaponsControllerScript.currentGun;
-		((Animation)GetComponent(typeof(Animation))).CrossFade(gun && gun.type == WeaponType.Melee ? "attack" : "fire");
+		(GetComponent<Animation>()).CrossFade(gun && gun.type == WeaponType.Melee ? "attack" : "fire");
 		yield return new WaitForSeconds(0.05f);
 		if (gun) gun.hideMuzzleFlash();
 	}

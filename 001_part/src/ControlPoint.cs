@@ -12,7 +12,7 @@ public class ControlPoint : ObjectiveObject
 	public static void evaluateAll(PlayerController player)
 	{
 		int id = player.networkPlayerScript.playerID;
-		foreach (ControlPoint point in FindObjectsOfType(typeof(ControlPoint)))
+		foreach (ControlPoint point in FindObjectsOfType<ControlPoint>())
 		{
 			point.unregisterPlayer(id);
 			Collider area = point.GetComponent<Collider>();
@@ -24,7 +24,7 @@ public class ControlPoint : ObjectiveObject
 
 	public virtual void Awake()
 	{
-		hudObject = (HUDObject)GetComponent(typeof(HUDObject));
+		hudObject = GetComponent<HUDObject>();
 	}
 
 	// The point's marker shows the running timer (the capturing or owning team's) against the capture time, and who is in.
@@ -58,9 +58,9 @@ public class ControlPoint : ObjectiveObject
 	}
 
 	// A client: a player in the zone died, so the zone no longer counts that player.
-	public virtual void playerDied(PlayerController pc)
+	public virtual void playerDied(PlayerController player)
 	{
-		unregisterPlayer(pc.networkPlayerScript.playerID);
+		unregisterPlayer(player.networkPlayerScript.playerID);
 	}
 
 	// The server: a dead or leaving player no longer counts toward a capture.

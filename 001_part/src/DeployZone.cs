@@ -11,7 +11,7 @@ public class DeployZone : MonoBehaviour
 
 	public virtual IEnumerator checkCollision(PlayerController player, int slot, Vector3 point, Quaternion rotation, BoxCollider footprint)
 	{
-		BoxCollider zone = (BoxCollider)GetComponent(typeof(BoxCollider));
+		BoxCollider zone = GetComponent<BoxCollider>();
 		zone.center = footprint.center;
 		zone.size = footprint.size;
 		transform.position = point;

@@ -41,7 +41,7 @@ public class DeployableObject : SpawnableObject
 	public virtual void deploy()
 	{
 		transform.parent = null;
-		if (!GetComponent(typeof(Rigidbody)))
+		if (!GetComponent<Rigidbody>())
 		{
 			transform.position = targetPosition;
 			transform.rotation = targetRotation;

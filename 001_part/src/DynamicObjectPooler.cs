@@ -15,9 +15,9 @@ public class DynamicObjectPooler : MonoBehaviour
 		theInstance = this;
 	}
 
-	// Nothing gives a body back to the pool yet, so each spawn makes a new one.
+	// Nothing gives a body back to the pool, so each spawn makes a new one.
 	public static GameObject SpawnPlayer(Vector3 position, Quaternion rotation)
 	{
-		return (GameObject)Instantiate(theInstance.playerPrefab, position, rotation);
+		return Instantiate(theInstance.playerPrefab, position, rotation);
 	}
 }

@@ -19,21 +19,21 @@ public class FirstPersonScript : MonoBehaviour
 
 	public virtual void setVisible(bool visible)
 	{
-		foreach (Renderer aRenderer in GetComponentsInChildren(typeof(Renderer), true)) aRenderer.enabled = visible;
+		foreach (Renderer aRenderer in GetComponentsInChildren<Renderer>(true)) aRenderer.enabled = visible;
 	}
 
 	// A model in the hand is drawn with the first-person (view-model) shader, over the world; otherwise with the world's.
 	public static void setFPSshader(Transform root, bool fps)
 	{
-		foreach (Renderer aRenderer in root.GetComponentsInChildren(typeof(Renderer), true))
+		foreach (Renderer aRenderer in root.GetComponentsInChildren<Renderer>(true))
 			foreach (Material aMaterial in aRenderer.materials) aMaterial.shader = Shader.Find(fps ? "FPS/Diffuse" : "Diffuse");
 	}
 
 	// Lowers the gun; not while the hand holds an item being deployed.
 	public virtual bool changeGun()
 	{
-		if (rightGun.GetComponentInChildren(typeof(DeployableObject))) return false;
-		((Animation)GetComponent(typeof(Animation))).CrossFade("lower");
+		if (rightGun.GetComponentInChildren<DeployableObject>()) return false;
+		(GetComponent<Animation>()).CrossFade("lower");
 		return true;
 	}
 
@@ -47,7 +47,7 @@ public class FirstPersonScript : MonoBehaviour
 	// Animation event: the deployable in the hand is let go.
 	public virtual void deployObjectEvent()
 	{
-		DeployableObject held = (DeployableObject)rightGun.GetComponentInChildren(typeof(DeployableObject));
+		DeployableObject held = rightGun.GetComponentInChildren<DeployableObject>();
 		if (held) held.deploy();
 	}
 }

@@ -37,8 +37,8 @@ public class GUIControl
 
 	public virtual Rect GetAlignedPos()
 	{
-		Rect p = (this.parent != null) ? this.parent.GetAlignedPos() : new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
-		return new Rect(p.x + this.screenAnchor.x * p.width, p.y + this.screenAnchor.y * p.height, this.screenAnchor.width * p.width, this.screenAnchor.height * p.height);
+		Rect parentRect = (this.parent != null) ? this.parent.GetAlignedPos() : new Rect(0f, 0f, Screen.width, Screen.height);
+		return new Rect(parentRect.x + this.screenAnchor.x * parentRect.width, parentRect.y + this.screenAnchor.y * parentRect.height, this.screenAnchor.width * parentRect.width, this.screenAnchor.height * parentRect.height);
 	}
 
 	public virtual void Alpha(float a)

@@ -163,11 +163,10 @@ public class GameSettingsController : MonoBehaviour
 		QualitySettings.antiAliasing = antiAliasing * 4;
 		QualitySettings.shadowDistance = shadowDistance * maxShadowDistance / 100f;
 		CameraControllerScript.theInstance.mainCamera.farClipPlane = clippingDistance * maxClippingDistance / 100f;
-		ColorCorrectionCurves colorCorrection = (ColorCorrectionCurves)CameraControllerScript.theInstance.GetComponent(typeof(ColorCorrectionCurves));
-		colorCorrection.enabled = colorEffect;
+		CameraControllerScript.theInstance.GetComponent<ColorCorrectionCurves>().enabled = colorEffect;
 	}
 
-	public static void updateObjectQuality(GameObject obj)
+	public static void updateObjectQuality(GameObject spawnedObject)
 	{
 		// The quality settings act through the engine's quality settings and the camera (setQuality); a spawned
 		// object carries none of its own.

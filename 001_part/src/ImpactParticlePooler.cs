@@ -33,7 +33,7 @@ public class ImpactParticlePooler : MonoBehaviour
 		GameObject particle = pool.Find(p => !p.activeSelf);
 		if (!particle)
 		{
-			particle = (GameObject)Instantiate(prefab);
+			particle = Instantiate(prefab);
 			pool.Add(particle);
 		}
 		particle.transform.position = pos;

@@ -29,9 +29,9 @@ public class LobbyController : MonoBehaviour
 		theInstance = this;
 	}
 
-	public static void setVisible(bool v)
+	public static void setVisible(bool visible)
 	{
-		LobbyController.visible = v;
+		LobbyController.visible = visible;
 	}
 
 	/// <summary>
@@ -40,7 +40,7 @@ public class LobbyController : MonoBehaviour
 	/// </summary>
 	public virtual void updateVolume()
 	{
-		AudioSource music = (AudioSource)GetComponent(typeof(AudioSource));
+		AudioSource music = GetComponent<AudioSource>();
 		music.volume = GameSettingsController.musicOn ? GameSettingsController.musicVolume / 100f : 0f;
 		AudioListener.volume = GameSettingsController.audioOn ? GameSettingsController.audioVolume / 100f : 0f;
 	}

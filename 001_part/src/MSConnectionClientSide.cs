@@ -34,7 +34,7 @@ public class MSConnectionClientSide : MonoBehaviour
 	{
 		// A Steam login waits for the Steam client, which answers with doPlatformLoginWithParams.
 		if (LobbyController.loginMode == LoginMode.Steam) {
-			Component steamClient = (Component) FindObjectOfType(typeof(RC_SteamClient));
+			Component steamClient = FindObjectOfType<RC_SteamClient>();
 			steamClient.SendMessage("setMasterServer", gameObject);
 			steamClient.SendMessage("LoginSteam");
 		}

@@ -9,6 +9,6 @@ public class MiniMapController : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		theCamera = (Camera)GetComponent(typeof(Camera));
+		theCamera = GetComponent<Camera>();
 	}
 }

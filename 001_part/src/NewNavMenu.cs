@@ -23,6 +23,6 @@ public class NewNavMenu : MonoBehaviour
 		}
 		Vector2 size = GUI.skin.box.CalcSize(new GUIContent(this.currentTooltip));
 		GUI.color = Color.white;
-		GUI.Box(new Rect(Input.mousePosition.x, (float)Screen.height - Input.mousePosition.y - size.y, size.x, size.y), this.currentTooltip);
+		GUI.Box(new Rect(Input.mousePosition.x, Screen.height - Input.mousePosition.y - size.y, size.x, size.y), this.currentTooltip);
 	}
 }

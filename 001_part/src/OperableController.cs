@@ -44,9 +44,9 @@ public class OperableController : MonoBehaviour
 	{
 		theTransform = transform;
 		lastPosition = transform.position;
-		operableBehavior = (IOperable)GetComponent(typeof(IOperable));
-		spawnable = (SpawnableObject)GetComponent(typeof(SpawnableObject));
-		HUDObject marker = (HUDObject)GetComponentInChildren(typeof(HUDObject));
+		operableBehavior = GetComponent<IOperable>();
+		spawnable = GetComponent<SpawnableObject>();
+		HUDObject marker = GetComponentInChildren<HUDObject>();
 		if (marker) marker.operable = this;
 		operableBehavior.OnInitialize();
 		operableBehavior.updateStats(data);

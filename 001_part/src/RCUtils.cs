@@ -14,7 +14,7 @@ public class RCUtils
 	{
 		for (; t != null; t = t.parent)
 		{
-			PlayerController player = (PlayerController)t.GetComponent(typeof(PlayerController));
+			PlayerController player = t.GetComponent<PlayerController>();
 			if (player) return player;
 		}
 		return null;

@@ -13,7 +13,7 @@ public class SpawnPoint : MonoBehaviour
 	public static Transform getSpawnPoint(int index, int teamID)
 	{
 		int i = 0;
-		foreach (SpawnPoint point in FindObjectsOfType(typeof(SpawnPoint)))
+		foreach (SpawnPoint point in FindObjectsOfType<SpawnPoint>())
 			if (point.teamID == teamID && i++ == index) return point.transform;
 		return null;
 	}

@@ -43,7 +43,7 @@ public class WeaponScript : MonoBehaviour
 
 	public virtual void disableGunCollider()
 	{
-		Collider gunCollider = (Collider)GetComponent(typeof(Collider));
+		Collider gunCollider = GetComponent<Collider>();
 		if (gunCollider) gunCollider.enabled = false;
 	}
 }
