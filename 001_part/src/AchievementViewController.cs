@@ -45,9 +45,9 @@ public class AchievementViewController : MonoBehaviour
 	/// <summary>
 	/// The time left until the mission's expiration (a Unix time in seconds).
 	/// </summary>
-	public static string FormatExpiration(Achievement m)
+	public static string FormatExpiration(Achievement mission)
 	{
-		TimeSpan left = DateTimeOffset.FromUnixTimeSeconds(m.expiration) - DateTimeOffset.UtcNow;
+		TimeSpan left = DateTimeOffset.FromUnixTimeSeconds(mission.expiration) - DateTimeOffset.UtcNow;
 		if (left.Ticks <= 0)
 		{
 			return "Expired";

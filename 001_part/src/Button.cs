@@ -13,9 +13,9 @@ public class Button : Label
 
 	private ButtonAction action;
 
-	public virtual void SetAction(ButtonAction a)
+	public virtual void SetAction(ButtonAction action)
 	{
-		this.action = a;
+		this.action = action;
 	}
 
 	public override void Draw()

@@ -87,8 +87,8 @@ public class ClientScript : MonoBehaviour
 	// The seconds left of the game mode's time limit.
 	public virtual float getTimeRemaining()
 	{
-		GameModeController c = GameControllerScript.gameModeController;
-		return c && c.mode ? Mathf.Max(0f, c.gameMode.timeLimit - (Time.time - c.mode.beginTime)) : 0f;
+		GameModeController controller = GameControllerScript.gameModeController;
+		return controller && controller.mode ? Mathf.Max(0f, controller.gameMode.timeLimit - (Time.time - controller.mode.beginTime)) : 0f;
 	}
 
 	public virtual void updateAntiHack()

@@ -1,4 +1,4 @@
-// The store and inventory item lists by category (IInventoryView callbacks); no category is named yet.
+// The store and inventory item lists by category (IInventoryView callbacks); no category is named.
 public enum ItemCategory
 {
 }

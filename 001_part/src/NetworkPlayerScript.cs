@@ -10,9 +10,9 @@ public class NetworkPlayerScript : MonoBehaviour
 	public int teamID = -1;
 	public int infantryClass = -1;
 	public int spawnIndex;
-	// (-5000, -5000, -5000) means unknown.
+	// GameControllerScript.nullPosition means unknown.
 	[NonSerialized]
-	public Vector3 spawnLocation = new Vector3(-5000f, -5000f, -5000f);
+	public Vector3 spawnLocation = GameControllerScript.nullPosition;
 	public NetworkCharacter networkCharacter;
 	public PlayerController thePlayerController;
 	public Transform theCharacterTransform;

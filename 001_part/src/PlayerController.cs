@@ -2158,7 +2158,7 @@ public class PlayerController : MonoBehaviour, IUpdateable
                         }
                     }
 
-                if (networkPlayerScript.spawnIndex >= 0 && networkPlayerScript.spawnLocation == new Vector3(-5000, -5000, -5000))
+                if (networkPlayerScript.spawnIndex >= 0 && networkPlayerScript.spawnLocation == GameControllerScript.nullPosition)
                 {
                     Transform aTransform = SpawnPoint.getSpawnPoint(networkPlayerScript.spawnIndex, teamID);
                     if (aTransform) networkPlayerScript.spawnLocation = aTransform.position;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The options menu view. Only the selected key-binding preset is held here so far.
+/// The options menu view; it holds the selected key-binding preset.
 /// </summary>
 [Serializable]
 public class SettingsGUI : MonoBehaviour
