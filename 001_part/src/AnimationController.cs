@@ -44,7 +44,7 @@ public class AnimationController : MonoBehaviour
 
 	public virtual bool isAttacking()
 	{
-		return (GetComponent<Animation>()).IsPlaying("attack");
+		return GetComponent<Animation>().IsPlaying("attack");
 	}
 
 	public virtual bool isDeployingObject()
@@ -54,7 +54,7 @@ public class AnimationController : MonoBehaviour
 
 	public virtual void resetReload()
 	{
-		(GetComponent<Animation>()).Stop("reload");
+		GetComponent<Animation>().Stop("reload");
 	}
 
 	// Plays on the first-person arms when the deployable is in first-person mode, else on the body.

@@ -28,7 +28,7 @@ public class CameraControllerScript : MonoBehaviour
 
 	public virtual void playAudio(AudioClip clip)
 	{
-		(mainCamera.GetComponent<AudioSource>()).PlayOneShot(clip);
+		mainCamera.GetComponent<AudioSource>().PlayOneShot(clip);
 	}
 
 	public static bool isRocketCam()

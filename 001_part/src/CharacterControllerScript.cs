@@ -165,7 +165,7 @@ public class CharacterControllerScript : MonoBehaviour
 	public virtual IEnumerator OnFirePrimary()
 	{
 		WeaponScript gun = weaponsControllerScript.currentGun;
-		(GetComponent<Animation>()).CrossFade(gun && gun.type == WeaponType.Melee ? "attack" : "fire");
+		GetComponent<Animation>().CrossFade(gun && gun.type == WeaponType.Melee ? "attack" : "fire");
 		yield return new WaitForSeconds(0.05f);
 		if (gun) gun.hideMuzzleFlash();
 	}

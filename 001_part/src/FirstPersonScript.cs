@@ -33,7 +33,7 @@ public class FirstPersonScript : MonoBehaviour
 	public virtual bool changeGun()
 	{
 		if (rightGun.GetComponentInChildren<DeployableObject>()) return false;
-		(GetComponent<Animation>()).CrossFade("lower");
+		GetComponent<Animation>().CrossFade("lower");
 		return true;
 	}
 

@@ -98,7 +98,7 @@ public class WeaponsController : MonoBehaviour
 		waitForReload = false;
 		if (primaryUseReload && primaryAmmoCounter > 0) primaryReloadEnd = Time.time + primaryReloadTime;
 		if (secondaryUseReload && secondaryAmmoCounter > 0) secondaryReloadEnd = Time.time + secondaryReloadTime;
-		if (owner.theCharacter) (owner.theCharacter.GetComponent<Animation>()).CrossFade("reload");
+		if (owner.theCharacter) owner.theCharacter.GetComponent<Animation>().CrossFade("reload");
 	}
 
 	public virtual void Update()
