@@ -30,7 +30,7 @@ public class AdditiveGunAnimation : MonoBehaviour {
     /// time in Update.
     /// </summary>
     public virtual void  Start() {
-        theAnimation = (Animation)GetComponent(typeof(Animation));
+        theAnimation = GetComponent<Animation>();
 
         theAnimation.AddClip(baseAnimation, baseAnimation.name);
         baseState = theAnimation[baseAnimation.name];
@@ -61,14 +61,14 @@ public class AdditiveGunAnimation : MonoBehaviour {
     /// </summary>
     public virtual AnimationState setUpPose(AnimationClip clip, int layer) {
         theAnimation.AddClip(clip, clip.name);
-        AnimationState atemp = theAnimation[clip.name];
-        atemp.layer = layer;
-        atemp.blendMode = AnimationBlendMode.Additive;
-        atemp.speed = 0.0f;
-        atemp.enabled = true;
-        atemp.weight = 1;
+        AnimationState poseState = theAnimation[clip.name];
+        poseState.layer = layer;
+        poseState.blendMode = AnimationBlendMode.Additive;
+        poseState.speed = 0.0f;
+        poseState.enabled = true;
+        poseState.weight = 1;
 
-        return atemp;
+        return poseState;
     }
     public virtual void  Update() {
         // Each weight becomes a time in the frozen clip; 0.5 samples the middle frame.

@@ -34,11 +34,10 @@ public class BulletAnimation_BulletFeed : MonoBehaviour
 		// playFireAnimation then does nothing.
 		if (this.ammoBelt == null)
 		{
-			string str = RuntimeServices.op_Addition(RuntimeServices.op_Addition("The variable ammoBelt of BulletAnimation_BulletFeed has not been assigned (", this.transform.root.name), ").");
-			Debug.LogError(str);
+			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("The variable ammoBelt of BulletAnimation_BulletFeed has not been assigned (", this.transform.root.name), ")."));
 			return;
 		}
-		this.ammoBeltRenderer = (Renderer)this.ammoBelt.GetComponent(typeof(Renderer));
+		this.ammoBeltRenderer = this.ammoBelt.GetComponent<Renderer>();
 		this.feedAnimation.playAutomatically = false;
 		this.feedAnimation.AddClip(this.feedAnimationClip, "BulletFeed");
 		this.bulletFeedState = this.feedAnimation["BulletFeed"];
@@ -54,7 +53,7 @@ public class BulletAnimation_BulletFeed : MonoBehaviour
 			return;
 		}
 		// PlayNow with a zero fade restarts the feed at once on every shot.
-		this.feedAnimation.CrossFadeQueued(this.bulletFeedState.name, (float)0, QueueMode.PlayNow);
+		this.feedAnimation.CrossFadeQueued(this.bulletFeedState.name, 0f, QueueMode.PlayNow);
 		this.bulletFeedState.enabled = true;
 	}
 

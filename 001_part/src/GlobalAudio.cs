@@ -43,11 +43,11 @@ public class GlobalAudio : MonoBehaviour
 		// that the first instance stays.
 		if (GlobalAudio.s_instance)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			UnityEngine.Object.Destroy(gameObject);
 			return;
 		}
 		GlobalAudio.s_instance = this;
-		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+		UnityEngine.Object.DontDestroyOnLoad(gameObject);
 	}
 
 	private void m_play(int index, int team)

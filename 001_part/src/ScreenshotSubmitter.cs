@@ -37,16 +37,16 @@ public class ScreenshotSubmitter : UnityEngine.MonoBehaviour
 		UnityEngine.GUI.depth = -300;
 		if (this.reportWindowOpen) {
 			GameControllerScript.cursorVisible = true;
-			UnityEngine.Rect rect = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 150, UnityEngine.Screen.height / 2 - 100, 300, 200);
-			UnityEngine.Rect rect2 = new UnityEngine.Rect(rect.x, rect.yMax, 80, 30);
-			UnityEngine.GUI.Box(rect, string.Empty);
+			UnityEngine.Rect boxRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 150, UnityEngine.Screen.height / 2 - 100, 300, 200);
+			UnityEngine.Rect buttonRect = new UnityEngine.Rect(boxRect.x, boxRect.yMax, 80, 30);
+			UnityEngine.GUI.Box(boxRect, string.Empty);
 			// The text area covers the whole box and caps input at 1500 characters.
-			this.reportText = UnityEngine.GUI.TextArea(rect, this.reportText, 1500);
-			if (UnityEngine.GUI.Button(rect2, "CANCEL")) {
+			this.reportText = UnityEngine.GUI.TextArea(boxRect, this.reportText, 1500);
+			if (UnityEngine.GUI.Button(buttonRect, "CANCEL")) {
 				this.ClearSubmission();
 			}
-			rect2.x = rect.xMax - rect2.width;
-			if (UnityEngine.GUI.Button(rect2, "SUBMIT")) {
+			buttonRect.x = boxRect.xMax - buttonRect.width;
+			if (UnityEngine.GUI.Button(buttonRect, "SUBMIT")) {
 				this.reportWindowOpen = false;
 				this.DoSubmit();
 			}

@@ -1,7 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class SocialViewController : MonoBehaviour
@@ -18,25 +16,24 @@ public class SocialViewController : MonoBehaviour
 	/// </summary>
 	public virtual void OnShow(string state)
 	{
-		string a = state;
-		if (a == "profile")
+		if (state == "profile")
 		{
 			LobbyController.tabIndex = 2;
 		}
-		else if (a == "mail")
+		else if (state == "mail")
 		{
 			LobbyController.tabIndex = 4;
 		}
-		else if (a == "friends")
+		else if (state == "friends")
 		{
 			LobbyController.tabIndex = 1;
 		}
-		else if (a == "clan")
+		else if (state == "clan")
 		{
 			LobbyController.tabIndex = 5;
 			ClanController.theInstance.checkConnection();
 		}
-		else if (a == "leaderboard")
+		else if (state == "leaderboard")
 		{
 			LobbyController.tabIndex = 3;
 		}

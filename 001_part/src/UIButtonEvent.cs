@@ -54,7 +54,7 @@ public class UIButtonEvent : MonoBehaviour
 			return;
 		case ButtonParamType.GameObject:
 			// Passes this component's own GameObject.
-			this.gameObjectListener(base.gameObject);
+			this.gameObjectListener(gameObject);
 			return;
 		default:
 			return;
